@@ -1,0 +1,11 @@
+using UI.Popup;
+
+namespace BelraTia.VegasBingo
+{
+	/// <summary>
+	/// Adds nothing of its own; all behaviour comes from PopupBase.
+	/// </summary>
+	public class PopBingoNoMatch : PopupBase
+	{
+	}
+}
