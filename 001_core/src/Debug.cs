@@ -24,7 +24,7 @@ public static class Debug {
     static String path;
 
     /// <summary>
-    /// Only ON writes output; FILE and OFF print nothing through these methods.
+    /// ON prints the output, FILE appends it to the log file (FileLog), OFF drops it.
     /// </summary>
     public static DEBUGGER m_DebugLevel = DEBUGGER.OFF; 
 
@@ -42,6 +42,7 @@ public static class Debug {
                             )
             );
         }
+        else if (m_DebugLevel == DEBUGGER.FILE) FileLog(aStrLog);
     }
     [Conditional("USE_LOG")]
     public static void Log(object aObj) {
@@ -57,24 +58,28 @@ public static class Debug {
                             )
             );
         }
+        else if (m_DebugLevel == DEBUGGER.FILE) FileLog(aObj.ToString());
     }
     [Conditional("USE_LOG")]
     public static void LogException(Exception exception) {
         if (m_DebugLevel == DEBUGGER.ON) {
             UnityEngine.Debug.LogException(exception);
         }
+        else if (m_DebugLevel == DEBUGGER.FILE) FileLog(exception.ToString());
     }
     [Conditional("USE_LOG")]
     public static void LogError(Exception exception) {
         if (m_DebugLevel == DEBUGGER.ON) {
             UnityEngine.Debug.LogError(exception);
         }
+        else if (m_DebugLevel == DEBUGGER.FILE) FileLog(exception.ToString());
     }
     [Conditional("USE_LOG")]
     public static void LogException(Exception exception, UnityEngine.Object context) {
         if (m_DebugLevel == DEBUGGER.ON) {
             UnityEngine.Debug.LogException(exception, context);
         }
+        else if (m_DebugLevel == DEBUGGER.FILE) FileLog(exception.ToString());
     }
     [Conditional("USE_LOG")]
     public static void LogWarning(string aStrLog) {
@@ -89,6 +94,7 @@ public static class Debug {
                             )
             );
         }
+        else if (m_DebugLevel == DEBUGGER.FILE) FileLog(aStrLog);
     }
     [Conditional("USE_LOG")]
     public static void LogWarning(string aStrLog, object aObj) {
@@ -104,6 +110,7 @@ public static class Debug {
                             )
             );
         }
+        else if (m_DebugLevel == DEBUGGER.FILE) FileLog(aStrLog + " " + aObj.ToString());
     }
     [Conditional("USE_LOG")]
     public static void LogError(string aStrLog) {
@@ -118,6 +125,7 @@ public static class Debug {
                             )
             );
         }
+        else if (m_DebugLevel == DEBUGGER.FILE) FileLog(aStrLog);
     }
     [Conditional("USE_LOG")]
     public static void LogError(string aStrLog, object aObj) {
@@ -133,6 +141,7 @@ public static class Debug {
                             )
             );
         }
+        else if (m_DebugLevel == DEBUGGER.FILE) FileLog(aStrLog + " " + aObj.ToString());
     }
 
     [Conditional("USE_LOG")]

@@ -342,7 +342,7 @@ namespace slot_machine
 			328352,
 			133920,
 			23808,
-			10762,
+			21514,
 			25668,
 			634880,
 			561162,
@@ -1553,12 +1553,12 @@ namespace slot_machine
     }
 
     /// <summary>
-    /// Runs the 3x3 patterns, but _match has 9 slots and the switch also maps 15 and 31.
+    /// Runs the 3x3 patterns like match_line_3_3; the switch also maps 15 and 31.
     /// </summary>
     public class match_line_25_3
     {
         protected readonly List< ulong > _line_l = new List< ulong >( );
-        symbol[] _match = new slot_machine.symbol[ 9 ];
+        symbol[] _match = new slot_machine.symbol[ 3 ];
 
 	    public match_line_25_3( uint use_line_size = 5 )
 	    {
@@ -1610,9 +1610,7 @@ namespace slot_machine
                     {
                         continue;
                     }
-                    // cnt_ % 9 equals cnt_ for 0..8, so each cell of the line is kept at its own
-                    // cell index rather than its column.
-                    _match[ cnt_ % 9 ] = s_[ cnt_ ];
+                    _match[ cnt_ % 3 ] = s_[ cnt_ ];
                 }
 
                 slot_machine.symbol s_min_ = _match[ 0 ];

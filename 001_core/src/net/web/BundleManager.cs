@@ -736,6 +736,7 @@ public class
 		// meantime.
 		if ( asset_bundle_keys == null || asset_bundle_keys.Length == 0 )
 		{
+			yield return null; // lets LoadFromCacheOrDownload register the id first
 			lock(_lock_threads_load_from_cache_or_download) {
 				if (_threads_load_from_cache_or_download.ContainsKey (id)) {
 					on_complete ();
@@ -987,6 +988,7 @@ public class
 				// Once the retries are used up, the key is recorded as failed and the loop moves
 				// on to the next bundle.
 				failed.Add( asset_bundle_keys[i] );
+				retry = 2;
 
 				lock (_lock_threads_load_from_cache_or_download) {
 					if (_threads_load_from_cache_or_download.ContainsKey (id)) {

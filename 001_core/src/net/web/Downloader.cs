@@ -14,8 +14,7 @@ namespace core.net.web
 	public class Downloader:CDisposable
 	{
 		/// <summary>
-		/// Result holder handed to callbacks; disposing it resets every field so a pooled Element
-		/// can reuse the same instance.
+		/// Result holder handed to callbacks; a pooled Element gets a fresh one when it is returned.
 		/// </summary>
 		public class Response : CDisposable
 		{
@@ -190,6 +189,7 @@ namespace core.net.web
 				if(m_response!=null){
 					m_response.Dispose();
 				}
+				m_response=new Response();
 				return this; 
 			}
 		}
@@ -427,7 +427,7 @@ namespace core.net.web
 		    int i=0;
 			Color[] colors = sourceTex.GetPixels (0, 0, sourceTex.width, sourceTex.height);
 		    int len = sourceTex.width * sourceTex.height;
-		    texture2d = new Texture2D(sourceTex.height, sourceTex.width, TextureFormat.ARGB32, false);
+		    texture2d = new Texture2D(sourceTex.width, sourceTex.height, TextureFormat.ARGB32, false);
 		    // Squared radius is half the width minus 2; width 100 gives 48*48 = 2304.
 		    int r = (sourceTex.width / 2 - 2) * (sourceTex.width / 2 - 2);
 		    int a = sourceTex.width / 2;
@@ -590,7 +590,7 @@ namespace core.net.web
 				}
 			}  else if(element.m_type == TYPE.TEXTURE_CACHE) { 
 				// Only checks the entry state; no texture is loaded into the response.
-				if(texCache.cached_state(element.m_cachingKey,-1) == Core.ERROR.SUCCESS){
+				if(texCache.cached_state(element.m_cachingKey,-1) == (int)Core.ERROR.SUCCESS){
 					element.m_response.m_type = element.m_type;
 					element.m_response.m_result = Core.ERROR.SUCCESS;
 				}

@@ -230,7 +230,7 @@ namespace slot_machine.machine
 						type = e_reel_type._special_;
 			
 						//! 特調轉輪決策組沒有此倍率決策
-						if( false == ( get_special_decisions().ContainsKey( bet_index ) ) )
+						if( false == ( get_special_decisions().ContainsKey( bet_info_.get_id() ) ) )
 						{
 							StackFrame frame = new StackFrame( true );
 							log_tool.log( "{0} ( {1}:{2} )", (uint)bet_info_.get_id(), frame.GetFileName(), frame.GetFileLineNumber().ToString() );

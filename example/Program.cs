@@ -1,0 +1,59 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+namespace Example
+{
+	/// <summary>
+	/// The Unity player's part: starts the CDN stand-in, registers the scenes, loads the boot scene
+	/// and runs the frame loop, driven by commands on stdin.
+	/// </summary>
+	public static class Program
+	{
+		public static int Main(string[] args)
+		{
+			string cdnRoot = Path.Combine(AppContext.BaseDirectory, "cdn");
+			Directory.CreateDirectory(cdnRoot);
+			using (var cdn = new Stubs.CdnServer(cdnRoot))
+			{
+				Scenes.Register();
+				SceneManager.LoadScene(Scenes.BOOT);
+				Host.RunFrames(2);
+				Console.WriteLine("CDN at " + cdn.Url);
+				Console.WriteLine(Host.Screen());
+				Console.WriteLine("commands: click <object>, wait <seconds>, show, quit");
+
+				string line;
+				while ((line = Console.ReadLine()) != null)
+				{
+					string[] words = line.Trim().Split(new[] { ' ' }, 2, StringSplitOptions.RemoveEmptyEntries);
+					if (words.Length == 0)
+						continue;
+					switch (words[0])
+					{
+					case "quit":
+						return 0;
+					case "show":
+						Console.WriteLine(Host.Screen());
+						break;
+					case "wait":
+						Host.RunSeconds(words.Length > 1 ? float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture) : 1f);
+						Console.WriteLine(Host.Screen());
+						break;
+					case "click":
+						if (words.Length < 2 || !Host.Click(words[1]))
+							Console.WriteLine("no button " + (words.Length > 1 ? words[1] : ""));
+						Host.RunFrames(1);
+						Console.WriteLine(Host.Screen());
+						break;
+					default:
+						Console.WriteLine("unknown command " + words[0]);
+						break;
+					}
+				}
+			}
+			return 0;
+		}
+	}
+}
