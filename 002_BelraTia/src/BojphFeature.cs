@@ -115,7 +115,7 @@ public class BojphFeature : SlotFeature
         // wild list 추가.
         for (int j = 0, j_max = 5; j < j_max; ++j)
         {
-            for (int i = 0, i_max = 4; i < i_max; ++i)
+            for (int i = 0, i_max = _reel_manager.bShowOneReelSymbolCnt; i < i_max; ++i)
             {
                 if (41 == _reel_manager.get_reel_line(j).get_result_symbol_id()[i])
                 {

@@ -340,7 +340,7 @@ public class BojphFreeSpin : SlotFreeSpin
         _slot_obj_manager.set_win_text(1);
 
         _go_free_spin_info.SetActive(false);
-        _slot_manager.get_send_packet.cs_PlayTypeNotify((ushort)slot_machine.e_play_type.play_type_special);
+        _slot_manager.get_send_packet.cs_PlayTypeNotify(2);
         _slot_obj_manager.set_win_reel_bg(true);
         _reel_manager.SetShowAllMark(false);
         _reel_manager.set_show_all_mark_disable(true);

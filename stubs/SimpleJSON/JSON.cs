@@ -178,8 +178,9 @@ namespace SimpleJSON
 				if (pos < s.Length && s[pos] == '}') { pos++; return obj; }
 				while (true) {
 					skip(s, ref pos);
-					if (pos >= s.Length || s[pos] != '"') throw fail(pos);
-					string key = parse_string(s, ref pos);
+					if (pos >= s.Length) throw fail(pos);
+					// As in SimpleJSON, a key may also be written without quotes.
+					string key = s[pos] == '"' ? parse_string(s, ref pos) : parse_value(s, ref pos).Value;
 					skip(s, ref pos);
 					if (pos >= s.Length || s[pos] != ':') throw fail(pos);
 					pos++;
@@ -213,6 +214,8 @@ namespace SimpleJSON
 				|| double.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out d)) {
 				return new JSONNumber(word);
 			}
+			// As in SimpleJSON, a word without quotes is a string.
+			if (word.Length > 0) return new JSONString(word);
 			throw fail(start);
 		}
 

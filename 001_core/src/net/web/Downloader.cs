@@ -558,7 +558,7 @@ namespace core.net.web
 			}
 			var fullurl = element.m_url+element.m_uriParams;
 			if(element.m_type==TYPE.ASSET_BUNDLE){
-				www = UnityEngine.Networking.UnityWebRequest.GetAssetBundle(fullurl);
+				www = UnityEngine.Networking.UnityWebRequest.Get(fullurl);
 			}else{
 				www = UnityEngine.Networking.UnityWebRequest.Get(fullurl);
 				// Non-bundle requests ask every HTTP cache layer to skip stored copies, so caching
