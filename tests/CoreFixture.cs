@@ -7,7 +7,7 @@ using core.foundation;
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Fresh engine, device, data folder and Core for each core test.
+/// Fresh engine, device, data folder and singletons for each test.
 /// </summary>
 static class CoreFixture
 {
@@ -26,8 +26,10 @@ static class CoreFixture
 		Environment.SetEnvironmentVariable("UNITY_STUB_DATA", dir);
 		UnityEngine.Host.Reset();
 		UnityEngine.AndroidDevice.Reset();
-		// Destroying Core sets CSingleton's process-wide flag; each test starts with a live Core again.
-		typeof(CSingleton<Core>).GetField("_applicationIsQuitting", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		// Destroying a singleton sets CSingleton's process-wide flag; each test starts with live singletons again.
+		foreach (Type t in typeof(Core).Assembly.GetTypes())
+			if (!t.IsAbstract && !t.ContainsGenericParameters && t.BaseType != null && t.BaseType.IsGenericType && t.BaseType.GetGenericTypeDefinition() == typeof(CSingleton<>))
+				t.BaseType.GetField("_applicationIsQuitting", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		typeof(Debug).GetField("path", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		Debug.m_DebugLevel = Debug.DEBUGGER.OFF;
 		Core.is_playing_rewarded_video = false;
