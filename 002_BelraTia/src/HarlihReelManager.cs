@@ -174,7 +174,7 @@ public class HarlihReelManager : ReelManager {
             }
 
             // FIVE_OK_KIND already played above, so it takes the normal-win path here.
-            if (_e_slot_big_win_type == SLOT_BIG_WIN_TYPE.NO_BIG || _e_slot_big_win_type == SLOT_BIG_WIN_TYPE.FIVE_OK_KIND )
+            if (_e_slot_big_win_type == SLOT_BIG_WIN_TYPE.NONE || _e_slot_big_win_type == SLOT_BIG_WIN_TYPE.FIVE_OK_KIND )
             {
                 _slot_manager.GameStatus = eSLGameStatus.SPIN_WIN_SEQUENCE;
 
@@ -182,7 +182,7 @@ public class HarlihReelManager : ReelManager {
                 {
                     if (!_slot_manager.GetAutoSpin)
                     {
-                        _slot_obj_manager.ChangeSpinBtn(eSpinBtnType.STOP);
+                        _slot_obj_manager.ChangeSpinBtn((int)eSpinBtnType.STOP);
                     }
 
                     yield return _wfs_1_0f;
@@ -197,7 +197,7 @@ public class HarlihReelManager : ReelManager {
                 _slot_manager.GameStatus = eSLGameStatus.SPIN_WIN_SEQUENCE;
                 if (!_slot_manager.GetAutoSpin)
                 {
-                    _slot_obj_manager.ChangeSpinBtn(eSpinBtnType.STOP);
+                    _slot_obj_manager.ChangeSpinBtn((int)eSpinBtnType.STOP);
                 }
             }
 
