@@ -16,11 +16,13 @@ namespace Example
 			string cdnRoot = Path.Combine(AppContext.BaseDirectory, "cdn");
 			Directory.CreateDirectory(cdnRoot);
 			using (var cdn = new Stubs.CdnServer(cdnRoot))
+			using (var server = new Stubs.GameServer())
 			{
+				BelraTia.Networker.server_port = server.Port;
 				Scenes.Register();
 				SceneManager.LoadScene(Scenes.BOOT);
 				Host.RunFrames(2);
-				Console.WriteLine("CDN at " + cdn.Url);
+				Console.WriteLine("CDN at " + cdn.Url + ", game server at 127.0.0.1:" + server.Port);
 				Console.WriteLine(Host.Screen());
 				Console.WriteLine("commands: click <object>, wait <seconds>, show, quit");
 

@@ -11,11 +11,17 @@ public class BootStrap : CSingleton<BootStrap>
 {
 	Core m_core = null;
 
+	/// <summary>
+	/// The manager of the scene being played.
+	/// </summary>
+	public MonoBehaviour currentManager;
+
 	void Awake()
 	{
 		DontDestroyOnLoad(gameObject);
 
 		// Creating Core builds the Android bridge at once.
 		m_core = CSingleton<Core>.Instance;
+		CSingleton<BelraTia.Networker>.Instance.Connect();
 	}
 }

@@ -92,8 +92,11 @@ namespace UnityEngine
 					foreach (object e in l) nl.Add(CopyValue(e, map));
 					return nl;
 			}
-			if (!IsSerializableClass(v.GetType())) return v;
-			object n = New(v.GetType());
+			Type vt = v.GetType();
+			// Serializable structs of the game are copied field by field too, so their references are mapped.
+			bool gameStruct = vt.IsValueType && !vt.IsPrimitive && !vt.IsEnum && !IsEngine(vt) && !IsSystem(vt) && vt.IsDefined(typeof(SerializableAttribute), false);
+			if (!IsSerializableClass(vt) && !gameStruct) return v;
+			object n = New(vt);
 			Copy(v, n, map);
 			return n;
 		}

@@ -1,0 +1,20 @@
+using core.foundation;
+using BelraTia.protocol.frontend;
+using BelraTia.protocol.frontend.ranking;
+
+namespace BelraTia.BaseScene {
+    /// <summary>
+    /// The top players ranking.
+    /// </summary>
+    public class TopPlayersManager : CSingleton<TopPlayersManager> {
+        /// <summary>
+        /// Asks the server for the ranking around the player.
+        /// </summary>
+        public void around_my_rank() {
+            top_players_lookup_request pk = null;
+            packet_factory.bring_object<top_players_lookup_request>(ref pk);
+            pk._user_no = CSingleton<GlobalInstance>.Instance.data.mine._user_no;
+            helper.send_formalization_packet<top_players_lookup_request>(ref pk);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace BelraTia.UI.Popup {
+    public class PopupBase : MonoBehaviour {
+        public void Show() {
+            gameObject.SetActive(true);
+        }
+    }
+}

@@ -1,0 +1,147 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+
+namespace BelraTia.protocol.frontend.lobby
+{
+    /// <summary>
+    /// Segment of the lobby service.
+    /// </summary>
+    public enum lobby_worker_segment : int
+    {
+        seg = 1,
+    }
+
+    [StructLayout(LayoutKind.Sequential, Pack = 1), packet_id((int)lobby_worker_segment.seg, (int)e_offset._cs_guest_to_facebook_transform_request_)]
+    public class guest_to_facebook_transform_request
+    {
+        public ulong _user_no;
+    }
+
+    [StructLayout(LayoutKind.Sequential, Pack = 1), packet_id((int)lobby_worker_segment.seg, (int)e_offset._sc_guest_to_facebook_transform_response_)]
+    public class guest_to_facebook_transform_response
+    {
+        public ulong _user_no;
+    }
+
+    [StructLayout(LayoutKind.Sequential, Pack = 1), packet_id((int)lobby_worker_segment.seg, (int)e_offset._cs_login_reward_info_request_)]
+    public class login_reward_info_request
+    {
+        public ulong _user_no;
+    }
+
+    [StructLayout(LayoutKind.Sequential, Pack = 1), packet_id((int)lobby_worker_segment.seg, (int)e_offset._sc_login_reward_info_response_)]
+    public class login_reward_info_response
+    {
+        public byte _last_step_id;
+        public ulong _last_process_time;
+    }
+
+    [StructLayout(LayoutKind.Sequential, Pack = 1), packet_id((int)lobby_worker_segment.seg, (int)e_offset._cs_login_reward_payout_request_)]
+    public class login_reward_payout_request
+    {
+        public ulong _user_no;
+        public byte _step_id;
+    }
+
+    /// <summary>
+    /// The player's totals after the payout.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1), packet_id((int)lobby_worker_segment.seg, (int)e_offset._sc_login_reward_payout_response_)]
+    public class login_reward_payout_response
+    {
+        public ulong _current_coin;
+        public ulong _current_diamond;
+        public uint _current_bingo_ball;
+        public uint _current_festival_ticket;
+        public uint _current_gallery_finger;
+    }
+
+    [StructLayout(LayoutKind.Sequential, Pack = 1, CharSet = CharSet.Ansi), packet_id((int)lobby_worker_segment.seg, (int)e_offset._cs_user_rewarded_video_pay_set_request_)]
+    public class user_rewarded_video_pay_set_request
+    {
+        public ulong _user_no;
+        public int _type;
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 256)]
+        public string _json;
+    }
+
+    [StructLayout(LayoutKind.Sequential, Pack = 1), packet_id((int)lobby_worker_segment.seg, (int)e_offset._sc_user_rewarded_video_pay_set_response_)]
+    public class user_rewarded_video_pay_set_response
+    {
+        public int _type;
+    }
+
+    /// <summary>
+    /// Lobby requests. Answers come back in the order asked, so each kind keeps its callbacks in
+    /// a queue; an error answer calls back with null.
+    /// </summary>
+    public class lobby_worker
+    {
+        Queue<Action<login_reward_payout_response>> _payout_callbacks = new Queue<Action<login_reward_payout_response>>();
+        Queue<Action<user_rewarded_video_pay_set_response>> _video_callbacks = new Queue<Action<user_rewarded_video_pay_set_response>>();
+
+        public void login_reward_info_request()
+        {
+            login_reward_info_request pk = null;
+            packet_factory.bring_object<login_reward_info_request>(ref pk);
+            pk._user_no = GlobalInstance.Instance.data.mine._user_no;
+            helper.send_formalization_packet<login_reward_info_request>(ref pk);
+        }
+
+        public void login_reward_payout_request(byte step_id_, Action<login_reward_payout_response> callback_)
+        {
+            login_reward_payout_request pk = null;
+            packet_factory.bring_object<login_reward_payout_request>(ref pk);
+            pk._user_no = GlobalInstance.Instance.data.mine._user_no;
+            pk._step_id = step_id_;
+            _payout_callbacks.Enqueue(callback_);
+            helper.send_formalization_packet<login_reward_payout_request>(ref pk);
+        }
+
+        public void user_rewarded_video_pay_set_request(int type_, string json_, Action<user_rewarded_video_pay_set_response> callback_)
+        {
+            user_rewarded_video_pay_set_request pk = null;
+            packet_factory.bring_object<user_rewarded_video_pay_set_request>(ref pk);
+            pk._user_no = GlobalInstance.Instance.data.mine._user_no;
+            pk._type = type_;
+            pk._json = json_;
+            _video_callbacks.Enqueue(callback_);
+            helper.send_formalization_packet<user_rewarded_video_pay_set_request>(ref pk);
+        }
+
+        public bool packet_process(ref inbound pk_)
+        {
+            if (pk_.segment() != (int)lobby_worker_segment.seg)
+            {
+                return false;
+            }
+
+            switch (pk_.offset())
+            {
+            case (int)e_offset._sc_login_reward_payout_response_:
+                answer(ref pk_, _payout_callbacks);
+                break;
+            case (int)e_offset._sc_login_reward_payout_response_error_:
+                _payout_callbacks.Dequeue()(null);
+                break;
+            case (int)e_offset._sc_user_rewarded_video_pay_set_response_:
+                answer(ref pk_, _video_callbacks);
+                break;
+            case (int)e_offset._sc_user_rewarded_video_pay_set_response_error_:
+                _video_callbacks.Dequeue()(null);
+                break;
+            }
+            return true;
+        }
+
+        static void answer<T>(ref inbound pk_, Queue<Action<T>> callbacks_) where T : class, new()
+        {
+            T pk = null;
+            packet_factory.bring_object<T>(ref pk);
+            converter.decode<T>(ref pk_.buffer()._buffer, ref pk, 0);
+            callbacks_.Dequeue()(pk);
+            packet_factory.return_object<T>(ref pk);
+        }
+    }
+}
