@@ -19,12 +19,13 @@ namespace Example
 			using (var server = new Stubs.GameServer())
 			{
 				BelraTia.Networker.server_port = server.Port;
+				LobbyScenes.Serve(cdn);
 				Scenes.Register();
 				SceneManager.LoadScene(Scenes.BOOT);
 				Host.RunFrames(2);
 				Console.WriteLine("CDN at " + cdn.Url + ", game server at 127.0.0.1:" + server.Port);
 				Console.WriteLine(Host.Screen());
-				Console.WriteLine("commands: click <object>, wait <seconds>, show, quit");
+				Console.WriteLine("commands: click <object>, wait <seconds>, show, slot (sit at the Bojph machine), game <Harlih|Rtppp|Mumu|CashAndDiamond|Muur>, quit");
 
 				string line;
 				while ((line = Console.ReadLine()) != null)
@@ -36,6 +37,16 @@ namespace Example
 					{
 					case "quit":
 						return 0;
+					case "slot":
+						BojphScene.Play(server);
+						Host.RunFrames(3);
+						Console.WriteLine(Host.Screen());
+						break;
+					case "game":
+						SceneManager.LoadScene(words.Length > 1 ? words[1] : "");
+						Host.RunFrames(3);
+						Console.WriteLine(Host.Screen());
+						break;
 					case "show":
 						Console.WriteLine(Host.Screen());
 						break;

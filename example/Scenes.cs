@@ -12,6 +12,9 @@ namespace Example
 		public static void Register()
 		{
 			Host.RegisterScene(BOOT, () => new GameObject("BootStrap").AddComponent<BootStrap>());
+			LobbyScenes.Register();
+			BojphScene.Register();
+			GameScenes.Register();
 		}
 	}
 }

@@ -145,6 +145,7 @@ public class NetTests : IDisposable
 		lobby._scrolls = new GameObject("Scrolls");
 		lobby._scrolls.SetActive(false);
 		BootStrap.Instance.currentManager = lobby;
+		BootStrap.Instance.enabled = false; // a bare scene: no start of the scene flow
 		var x = new GameObject("X").AddComponent<JackpotListener>();
 		var y = new GameObject("Y").AddComponent<JackpotListener>();
 

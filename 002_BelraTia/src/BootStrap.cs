@@ -16,6 +16,8 @@ public class BootStrap : CSingleton<BootStrap>
 	/// </summary>
 	public MonoBehaviour currentManager;
 
+	public BelraTia.users.account.LOGIN_TYPE lastLoginType = BelraTia.users.account.LOGIN_TYPE.LOGIN_TYPE_GUEST;
+
 	void Awake()
 	{
 		DontDestroyOnLoad(gameObject);
@@ -23,5 +25,15 @@ public class BootStrap : CSingleton<BootStrap>
 		// Creating Core builds the Android bridge at once.
 		m_core = CSingleton<Core>.Instance;
 		CSingleton<BelraTia.Networker>.Instance.Connect();
+	}
+
+	/// <summary>
+	/// The game starts at the daily bonus, which goes on to the lobby; failing that, at the title.
+	/// </summary>
+	void Start()
+	{
+		BelraTia.BaseScene.SceneManager.Instance.LoadScene("DailyBonus", delegate (string[] failed) {
+			BelraTia.BaseScene.SceneManager.Instance.LoadScene("Title", null);
+		});
 	}
 }

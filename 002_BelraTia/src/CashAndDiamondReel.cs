@@ -709,10 +709,6 @@ public class CashAndDiamondReel : MonoBehaviour
                 is_win_ani = true;
                 core.foundation.CSingleton<SoundPlayer>.Instance.play_sound(CashAndDiamondSound.Instance.get_snd_param()[6]);
             }
-            else if (12 == _result_symbol_id_arr[0])
-            {
-                core.foundation.CSingleton<SoundPlayer>.Instance.play_sound(CashAndDiamondSound.Instance.get_snd_param()[5]);
-            }
 
             if (true == is_win_ani)
             {
@@ -725,6 +721,10 @@ public class CashAndDiamondReel : MonoBehaviour
             {
                 win_symbol.set_disable_img(false);
             }
+        }
+        else
+        {
+            core.foundation.CSingleton<SoundPlayer>.Instance.play_sound(CashAndDiamondSound.Instance.get_snd_param()[5]);
         }
         #endregion
 

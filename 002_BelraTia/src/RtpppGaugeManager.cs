@@ -239,7 +239,7 @@ public class RtpppGaugeManager : MonoBehaviour
         // continues only after the golden sequence and the gauge reset.
         if(false == is_next_piggy_pot_normal_)
         {
-            _ac_move_symbol();
+            _ac_move_symbol?.Invoke();
         }
 
         yield return new WaitForSeconds(1f);
@@ -266,7 +266,7 @@ public class RtpppGaugeManager : MonoBehaviour
             yield return null;
         }
 
-        _ac_move_symbol();
+        _ac_move_symbol?.Invoke();
     }
 
     private IEnumerator play_new_coin_ani()

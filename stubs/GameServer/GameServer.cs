@@ -25,7 +25,14 @@ namespace Stubs
 	/// </summary>
 	public class GameServer : IDisposable
 	{
-		public class Player { public ulong coin = 1000000, table_no, session_key; public byte login_step; }
+		public class Player { public ulong coin = 1000000, table_no, session_key, login_time; public byte login_step; public uint bingo_ball; }
+
+		/// <summary>The login reward ladder: the items and the cooldown after the previous collection of each step.</summary>
+		public login_reward_step_info[] LoginRewardSteps = {
+			new login_reward_step_info { _cooldown = 0 }, new login_reward_step_info { _cooldown = 60 },
+			new login_reward_step_info { _cooldown = 120, _bingo_ball_count = 5 }, new login_reward_step_info { _cooldown = 600 },
+			new login_reward_step_info { _cooldown = 1800 }, new login_reward_step_info { _cooldown = 3600, _bingo_ball_count = 10 },
+		};
 
 		readonly TcpListener _listener = new TcpListener(IPAddress.Loopback, 0);
 		readonly Dictionary<(ushort, ushort), Type> _types = new Dictionary<(ushort, ushort), Type>();
@@ -125,6 +132,29 @@ namespace Stubs
 			finally { c.Close(); }
 		}
 
+		/// <summary>
+		/// A slot machine's reel data, which is the server's: the [sections] of its data file as SlotManager.SetReelParam
+		/// takes them, the seeds for the player's spins and the player's coins.
+		/// </summary>
+		public SlotManager.ReelParam ReelInfo(string data_file_, uint theme_id_, byte game_id_, ulong user_no_)
+		{
+			var sections = new Dictionary<string, string>();
+			string name = null;
+			foreach (string line in File.ReadAllLines(data_file_))
+			{
+				if (line.StartsWith("[")) sections[name = line.Trim('[', ']')] = "";
+				else if (name != null) sections[name] += line + "\n";
+			}
+			var rng = new System.Random();
+			var seeds = new ulong[64];
+			for (int i = 0; i < seeds.Length; i++) seeds[i] = (ulong)rng.NextInt64(1, long.MaxValue);
+			return new SlotManager.ReelParam
+			{
+				nThemaId = theme_id_, bGameId = game_id_, lSeeds = seeds, strBetInfo = sections["bet_info"], strSymbolSize = sections["symbol"],
+				strStrip = sections["strip"], strRate = sections["rate"], strOption = sections["option"], lCoin = PlayerOf(user_no_).coin,
+			};
+		}
+
 		Player PlayerOf(ulong user_no_)
 		{
 			lock (Players) { Player p; if (!Players.TryGetValue(user_no_, out p)) Players[user_no_] = p = new Player(); return p; }
@@ -176,10 +206,17 @@ namespace Stubs
 				break;
 			case login_reward_info_request _:
 				((login_reward_info_response)response_)._last_step_id = p.login_step;
+				((login_reward_info_response)response_)._last_process_time = p.login_time;
+				((login_reward_info_response)response_)._steps = LoginRewardSteps;
 				break;
 			case login_reward_payout_request rq:
-				if (rq._step_id == p.login_step + 1) { p.login_step = rq._step_id; p.coin += 10000UL * rq._step_id; }
+				if (rq._step_id == p.login_step + 1) {
+					p.login_step = rq._step_id; p.coin += 10000UL * rq._step_id;
+					p.bingo_ball += LoginRewardSteps[rq._step_id - 1]._bingo_ball_count;
+					p.login_time = (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+				}
 				((login_reward_payout_response)response_)._current_coin = p.coin;
+				((login_reward_payout_response)response_)._current_bingo_ball = p.bingo_ball;
 				break;
 			case user_rewarded_video_pay_set_request rq:
 				if (rq._type == 10) p.login_step = 0;

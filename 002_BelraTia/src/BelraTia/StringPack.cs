@@ -9,6 +9,19 @@ namespace BelraTia {
         public string PREFS_KEY_TODAY_MATCH_MAKING_REQUEST_COUNT = "today_match_making_request_count_";
         public string PREFS_KEY_TRY_AGAIN_LATER_COUNT = "try_again_later_count_";
 
+        public string STRING_PLUS_PERCENT = "+{0}%";
+        public string STRING_SCENE_LOAD_FAIL = "{0} could not be loaded. Please try again.";
+        public string STRING_WAITING = "WAITING";
+        public string STRING_DAYS_LEFT = " DAYS LEFT";
+        public string STRING_1DAY_LEFT = "1 DAY LEFT";
+        public string STRING_REWARDED_LOGIN_REWARD_VIDEO = "login_reward_reset";
+        public string STRING_VIP_GRADE_UP_MESSAGE = "Congratulations! You are now VIP {0}.";
+        /// <summary>
+        /// The VIP grade names, from grade 1; the grade cards are named after them.
+        /// </summary>
+        public string[] STRING_VIP_GRADE = { "White", "Yellow", "Green", "Pink", "Blue", "Red", "Black" };
+        public string[] STRING_BINGO_BALL_PACK_NAME = { "Small Ball Pack", "Medium Ball Pack", "Large Ball Pack" };
+
         /// <summary>
         /// Game names by theme id, then game id (slot_machine.machine.e_thema_id / e_game_id).
         /// </summary>

@@ -7,6 +7,8 @@ namespace BelraTia.BaseScene {
     /// The top players ranking.
     /// </summary>
     public class TopPlayersManager : CSingleton<TopPlayersManager> {
+        public System.Collections.Generic.List<ulong> top_player_codes = new System.Collections.Generic.List<ulong>();
+
         /// <summary>
         /// Asks the server for the ranking around the player.
         /// </summary>

@@ -100,7 +100,7 @@ namespace BelraTia.Common
                     .AddGetParam(CSingleton<GlobalInstance>.Instance.data.mine._playercode.ToString())
                     .SetRetryCount(2)
                     .SetCallback(delegate(Core.ERROR error, string res) {
-                        if (error == Core.ERROR.NONE)
+                        if (error == Core.ERROR.SUCCESS)
                         {
                             // The body arrives as a quoted JSON string. The outer quotes are
                             // trimmed and every backslash is removed, including any inside values,

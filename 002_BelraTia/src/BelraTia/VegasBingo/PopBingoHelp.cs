@@ -1,5 +1,5 @@
 using System.Collections;
-using UI.Text;
+using BelraTia.UI.Text;
 using UnityEngine;
 
 namespace BelraTia.VegasBingo

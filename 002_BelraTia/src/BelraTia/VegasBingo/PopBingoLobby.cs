@@ -2,8 +2,8 @@ using System;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
-using UI.Text;
-using UI.Scroll;
+using BelraTia.UI.Text;
+using BelraTia.UI.Scroll;
 
 namespace BelraTia.VegasBingo
 {
@@ -89,7 +89,6 @@ namespace BelraTia.VegasBingo
 			if( _is_show_bingo_help )
 			{
 				on_click_btn_help();
-				_is_show_bingo_help = false;
 			}
 			else
 			{

@@ -1,4 +1,4 @@
-using UI.Popup;
+using BelraTia.UI.Popup;
 
 namespace BelraTia.VegasBingo
 {

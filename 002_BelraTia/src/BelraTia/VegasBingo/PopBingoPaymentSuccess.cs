@@ -1,6 +1,6 @@
 using core.foundation;
-using UI.Popup;
-using UI.Text;
+using BelraTia.UI.Popup;
+using BelraTia.UI.Text;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -23,6 +23,21 @@ namespace BelraTia.protocol.frontend {
                         return now - now % 86400;
                 }
 
+                /// <summary>
+                /// Start of the current local day, in the seconds of Core.timestamp().
+                /// </summary>
+                public static ulong get_today()
+                {
+                        ulong now = CSingleton<Core>.Instance.timestamp();
+                        System.DateTime local = timestamp_to_local_datetime(now);
+                        return now - (ulong)(local - local.Date).TotalSeconds;
+                }
+
+                public static System.DateTime timestamp_to_local_datetime(ulong timestamp_)
+                {
+                        return CSingleton<Core>.Instance.epoc().AddSeconds(timestamp_).ToLocalTime();
+                }
+
                 public static bool is_destroyed(GameObject o_)
                 {
                         return o_ == null;

@@ -35,6 +35,20 @@ namespace BelraTia.protocol.frontend.lobby
     {
         public byte _last_step_id;
         public ulong _last_process_time;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 6)]
+        public login_reward_step_info[] _steps = new login_reward_step_info[6];
+    }
+
+    /// <summary>
+    /// One step of the login reward ladder.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    public struct login_reward_step_info
+    {
+        public uint _gallery_finger_count;
+        public uint _festival_ticket_count;
+        public uint _bingo_ball_count;
+        public ulong _cooldown;
     }
 
     [StructLayout(LayoutKind.Sequential, Pack = 1), packet_id((int)lobby_worker_segment.seg, (int)e_offset._cs_login_reward_payout_request_)]
@@ -119,6 +133,15 @@ namespace BelraTia.protocol.frontend.lobby
 
             switch (pk_.offset())
             {
+            case (int)e_offset._sc_login_reward_info_response_:
+                {
+                    login_reward_info_response pk = null;
+                    packet_factory.bring_object<login_reward_info_response>(ref pk);
+                    converter.decode<login_reward_info_response>(ref pk_.buffer()._buffer, ref pk, 0);
+                    LobbyCommon.ContentsManager.Instance.on_login_reward_info(pk);
+                    packet_factory.return_object<login_reward_info_response>(ref pk);
+                }
+                break;
             case (int)e_offset._sc_login_reward_payout_response_:
                 answer(ref pk_, _payout_callbacks);
                 break;

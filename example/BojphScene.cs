@@ -1,0 +1,361 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using core.system.objectpool;
+using BelraTia.UI.Text;
+
+namespace Example
+{
+	/// <summary>
+	/// The Bojph slot scene (blank art): the slot, reel and UI objects with their components and the
+	/// Inspector fields wired, and the symbol pools' prefabs.
+	/// </summary>
+	public static class BojphScene
+	{
+		public const string NAME = "Bojph";
+		static readonly uint[] s_symbol_ids = { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 21, 31, 41, 42, 51, 61, 62, 63, 64, 65, 66, 67, 68, 69, 70 };
+
+		public static void Register()
+		{
+			RegisterPrefabs();
+			Host.RegisterScene(NAME, Build);
+		}
+
+		/// <summary>
+		/// Sits the player at the machine: the server stand-in hands over the reel data (the data file
+		/// shipped with the game's code), and the scene loads and starts on it.
+		/// </summary>
+		public static void Play(Stubs.GameServer server_)
+		{
+			var data = BelraTia.GlobalInstance.Instance.data;
+			// The lobby would have matched the player to a table; joining it tells the server whose spins follow.
+			BelraTia.Networker.Instance._ringgame_worker.table_join_request(data._ring_game_table_no, data.mine._user_no, data._ring_game_server_session_key);
+			SlotManager.reel_param = server_.ReelInfo(DataFile(), 0, 0, data.mine._user_no);
+			UnityEngine.SceneManagement.SceneManager.LoadScene(NAME);
+		}
+
+		static string DataFile()
+		{
+			for (var dir = new System.IO.DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+			{
+				string path = System.IO.Path.Combine(dir.FullName, "002_BelraTia", "data", "puzzle_heist.txt");
+				if (System.IO.File.Exists(path)) return path;
+			}
+			throw new System.IO.FileNotFoundException("002_BelraTia/data/puzzle_heist.txt");
+		}
+
+		// ---- helpers ----
+
+		static GameObject Go(string name, Transform parent, bool active = true)
+		{
+			var go = new GameObject(name);
+			if (parent != null) go.transform.SetParent(parent, false);
+			go.SetActive(active);
+			return go;
+		}
+
+		static T Add<T>(string name, Transform parent, bool active = true) where T : Component
+		{
+			return Go(name, parent, active).AddComponent<T>();
+		}
+
+		static FieldInfo Field(Type t, string name)
+		{
+			for (; t != null; t = t.BaseType)
+			{
+				FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+				if (f != null) return f;
+			}
+			throw new MissingFieldException(name);
+		}
+
+		/// <summary>What the Inspector sets: a serialized field, private or not.</summary>
+		public static void Set(object o, string name, object value) { Field(o.GetType(), name).SetValue(o, value); }
+		public static T Get<T>(object o, string name) { return (T)Field(o.GetType(), name).GetValue(o); }
+
+		static Button Btn(string name, Transform parent, Action click, bool active = true)
+		{
+			var b = Add<Button>(name, parent, active);
+			b.onClick.AddListener(() => click());
+			return b;
+		}
+
+		static TextExt Text(string name, Transform parent)
+		{
+			return Add<TextExt>(name, parent);
+		}
+
+		static ImageFont Font(string name, Transform parent, bool active = true)
+		{
+			var go = Go(name, parent, false);
+			var f = go.AddComponent<ImageFont>();
+			var sprites = new Sprite[19];
+			for (int i = 0; i < sprites.Length; i++) { sprites[i] = Sprite.Create(null, new Rect(0, 0, 64, 84), Vector2.zero); sprites[i].name = "font" + i; }
+			Set(f, "arrSprImageNum", sprites);
+			go.SetActive(active);
+			return f;
+		}
+
+		static Animator Ani(string name, Transform parent, bool active = true) { return Add<Animator>(name, parent, active); }
+
+		static T[] Many<T>(string name, Transform parent, int n, Func<string, Transform, T> make)
+		{
+			var a = new T[n];
+			for (int i = 0; i < n; i++) a[i] = make(name + i, parent);
+			return a;
+		}
+
+		static BojphBonusMove Move(string name, Transform parent)
+		{
+			var m = Add<BojphBonusMove>(name, parent, false);
+			m.transform.localPosition = new Vector3(0, 0, 0);
+			return m;
+		}
+
+		/// <summary>An instance of a [Serializable] class nested private in a component.</summary>
+		static object Nested(Type owner, string type, string field, object value)
+		{
+			object o = Activator.CreateInstance(owner.GetNestedType(type, BindingFlags.NonPublic | BindingFlags.Public), true);
+			Field(o.GetType(), field).SetValue(o, value);
+			return o;
+		}
+
+		static Array ArrayOf(Type owner, string type, object[] items)
+		{
+			Array a = Array.CreateInstance(owner.GetNestedType(type, BindingFlags.NonPublic | BindingFlags.Public), items.Length);
+			for (int i = 0; i < items.Length; i++) a.SetValue(items[i], i);
+			return a;
+		}
+
+		// ---- prefabs ----
+
+		static void RegisterPrefabs()
+		{
+			var font = Host.Prefab("ImageFont");
+			for (int i = 0; i < 20; i++) { var c = new GameObject("Char" + i); c.AddComponent<Image>(); c.transform.SetParent(font.transform, false); }
+			Host.RegisterPrefab("Base/ImageFont", font);
+
+			foreach (uint id in s_symbol_ids)
+			{
+				var go = Host.Prefab("Symbol" + id);
+				Symbol s;
+				if (id == 42) { s = go.AddComponent<BojphBonusWildSymbol>(); Set(s, "_imgf_normal_prize", Font("Prize", go.transform)); }
+				else if (id >= 61 && id <= 69)
+				{
+					s = go.AddComponent<BojphPuzzleSymbol>();
+					Set(s, "_imgf_prize_info", Font("Prize", go.transform));
+					Set(s, "_ani_prize_info", Ani("PrizeInfo", go.transform));
+					Set(s, "_img_puzzle", Add<Image>("Puzzle", go.transform));
+				}
+				else if (id == 70)
+				{
+					s = go.AddComponent<BojphNumberSymbol>();
+					Set(s, "_imgf_multiple_info", Font("Multiple", go.transform));
+					Set(s, "_ani_win", Ani("Win", go.transform));
+				}
+				else s = go.AddComponent<BojphSymbol>();
+				var img = Add<Image>("Img", go.transform);
+				Set(s, "goSymbolImg", img.gameObject);
+				Set(s, "imgSymbol", img);
+				Set(s, "aniStopSymbolEffect", Ani("StopEff", go.transform, false));
+				Set(s, "goWinEffect", Go("WinEff", go.transform, false));
+				Set(s, "goSymbolDisableImg", Go("Dim", go.transform, false));
+				Host.RegisterPrefab("Bojph/Symbol/" + id, go);
+			}
+		}
+
+		static ReelControlManager.SpinControlParm Roll(float speed)
+		{
+			return new ReelControlManager.SpinControlParm
+			{
+				isTypeNormal = true, fSpinSpeed = speed, fSpinTime = 1f, fSpinInterval = 0.2f, fStartUpDelay = 0.1f,
+				fStartUpTime = 0.1f, fStartUpHeight = 1f, fStartDownDelayTime = 0.05f, fDownTime = 0.2f, fDelayDownTime = 0.3f,
+				fReelStopHeight = 0.3f, nReelIntervalCount = 5, arrNSpecialType = new[] { 1, 2, 3, 4, 5 }, arrNFeatureId = new int[0],
+				arrNSelectedStackedSymbold = new uint[0],
+			};
+		}
+
+		// ---- the scene ----
+
+		static void Build()
+		{
+			Transform root = Go("BojphSlot", null).transform;
+
+			var snd = Add<GameSoundManager>("GameSoundManager", root);
+			snd.SubSound = Many("", null, 17, (n, p) => new GameSoundManager.SND_PARAM());
+			snd.arrSndReelStop = Many("", null, 5, (n, p) => new GameSoundManager.SND_PARAM());
+			snd.arrSndScatterStop = Many("", null, 5, (n, p) => new GameSoundManager.SND_PARAM());
+			snd.arrSndBonusStop = Many("", null, 5, (n, p) => new GameSoundManager.SND_PARAM());
+			snd.arrSndJackpotStop = Many("", null, 5, (n, p) => new GameSoundManager.SND_PARAM());
+
+			// Slot manager and machine.
+			var slot = Add<BojphSlotManager>("SlotManager", root);
+			slot.gameObject.AddComponent<SlotColleagueManager>();
+			var pools = new List<ObjectPoolingData>();
+			foreach (uint id in s_symbol_ids) pools.Add(new ObjectPoolingData { poolId = id + " Pool", pathname = "Bojph/Symbol/" + id, initCount = 0, maxCount = 40 });
+			Set(slot, "arrPoolingData", pools.ToArray());
+			Add<BojphMachine>("BojphMachine", root);
+
+			var rc = Add<ReelControlManager>("ReelControlManager", root);
+			rc.Normal = Roll(5f);
+			rc.FreeSpin = Roll(5f);
+			rc.arrChasingParam = new[] { new ReelControlManager.ChasingParm { nSpinSpeed = 6f } };
+
+			var effect = Add<BojphReelEffect>("ReelEffect", root);
+			Set(effect, "arrGoBonusChasing", Many("BonusChasing", effect.transform, 2, (n, p) => Go(n, p, false)));
+			Set(effect, "arrGoNormalChasing", Many("Chasing", effect.transform, 5, (n, p) => Go(n, p, false)));
+
+			var reels = Add<BojphReelManager>("Reels", root);
+			reels.gameObject.AddComponent<CjpwReelManager>();
+			Set(reels, "_reel_lines_arr", Many<ReelLine>("Reel", reels.transform, 5, (n, p) => Add<BojphReelLine>(n, p)));
+			reels._reel_effect = effect;
+			reels._reel_control_manager = rc;
+			Set(reels, "arrGoPayLine", Many("PayLine", reels.transform, 50, (n, p) => Go(n, p, false)));
+			Set(reels, "goSpecialSymbolBg", Go("SpecialSymbolBg", reels.transform, false));
+
+			BuildUi(root);
+			BuildSpecials(root);
+		}
+
+		static void BuildUi(Transform root)
+		{
+			Transform ui = Go("UI", root).transform;
+			var obj = Add<BojphSlotObjManager>("SlotObjManager", root);
+			obj.aniSlotMachineFrameColor = Ani("FrameLightEFF", root);
+
+			Transform btns = Go("SpinButtons", ui).transform;
+			obj.RegisterGoSpinBtn = new[]
+			{
+				Btn("BtnSpin", btns, obj.ClickSpinBtn).gameObject,
+				Btn("BtnStop", btns, obj.ClickReelStopBtn, false).gameObject,
+				Btn("BtnSkip", btns, obj.ClickSkipBtn, false).gameObject,
+				Btn("BtnStopAuto", btns, obj.ClickAutoSpinOff, false).gameObject,
+			};
+			Btn("BtnAutoSpin", ui, obj.ClickLongSpinBtn);
+			Btn("BtnBetUp", ui, obj.ClickBetUp);
+			Btn("BtnBetDown", ui, obj.ClickBetDown);
+			obj.RegisterDarknessBtn = new[] { Add<Image>("BetUpImg", ui), Add<Image>("BetDownImg", ui) };
+			obj.RegisterGoDisableBetBtn = Go("DisableBetBtn", ui, false);
+			obj.RegisterTextMyCoin = Text("MyCoin", ui);
+			var total_credit = Go("TotalCredit", ui, false);
+			obj.RegistergoTotalCredit = total_credit;
+			obj.RegisterTxtTotalCredit = Text("TotalCreditText", total_credit.transform);
+			obj.RegisterTextTotalBet = Text("TotalBet", ui);
+			// The bottom bar and its bet list, found by their paths.
+			Transform bottom = Go("MachineType01BottomUI", Go("MachineType01BottomUIPos", Go("BottomCanvas", root).transform).transform).transform;
+			bottom.gameObject.AddComponent<MachineBottomUI>();
+			Add<SlotBetTable>("BetUI", bottom);
+			Add<MachineBottomUIText>("MachineBottomUIText", Go("FontCanvas", root).transform);
+
+			var win_gold = Go("WinGold", ui, false);
+			obj.RegisterGoWinGoldAni = win_gold;
+			obj.RegisterImgFWinAniGold = Font("WinGoldFont", win_gold.transform);
+			var black = Btn("BigWinBlackBg", ui, obj.ClickBigWinBlackBg, false);
+			obj.RegisterGoBigWinBlackBg = black.gameObject;
+			obj.RegisterAniBigWin = Ani("BigWin", ui, false);
+			obj.RegisterAniBigWinCoin = Ani("BigWinCoin", ui, false);
+			obj.RigsterImgFBigWinAniGold = Font("BigWinFont", ui, false);
+			Btn("BtnBigWinCollect", obj.transform, obj.ClickBigWinAniCollectBtn);
+			obj.RegisterAniJackpot = Ani("Jackpot", ui, false);
+			obj.RegisterAniJackpotCoin = Ani("JackpotCoin", ui, false);
+			obj.RegisterImgFJackPotAniGold = Font("JackpotFont", ui, false);
+			obj.RegisterGoFiveOfKind = Go("FiveOfKind", ui, false);
+			obj.register_machine_common_eff2 = Add<MachineCommonEFF2>("CommonEFF2", ui);
+			var total_win = Add<slot_machine.SlotTotalWin>("TotalWin", ui, false);
+			Set(total_win, "_imgf_total_win", Font("TotalWinFont", total_win.transform));
+			obj.register_slot_total_win = total_win;
+			obj.register_slot_middle_win = Add<slot_machine.SlotMiddleWinScore>("MiddleWin", ui);
+			Set(obj, "aniReelBlackBg", Ani("ReelBlackBg", ui));
+		}
+
+		static void BuildSpecials(Transform root)
+		{
+			// Free spins.
+			var fs = Add<BojphFreeSpin>("FreeSpin", root);
+			var start = Ani("FreeSpinStart", fs.transform, false);
+			Btn("BtnOk", start.transform, fs.click_btn_ok);
+			Set(fs, "_ani_reel_start", start);
+			var game_ui = Ani("FreeGameUI", fs.transform, false);
+			Set(fs, "_ani_free_game_ui", game_ui);
+			Set(fs, "_imgf_free_spin_cnt", Font("FreeSpinCnt", game_ui.transform));
+			Set(fs, "_f_free_spin_delay", 0.5f);
+			Set(fs, "_ani_free_game_bg", Ani("FreeGameBg", fs.transform, false));
+			var board = Go("ResultBoard", fs.transform, false);
+			Set(fs, "_go_result_board", board);
+			Set(fs, "_imgf_win_result_gold", Font("ResultGold", board.transform));
+			Set(fs, "_go_result_bg", Go("ResultBg", fs.transform, false));
+			Set(fs, "_go_free_spin_info", Go("FreeSpinInfo", fs.transform));
+			Set(fs, "_go_result_end_skip_rect", Btn("ResultSkip", fs.transform, fs.ClickResultSkip, false).gameObject);
+			Transform moves = Go("BonusMoves", fs.transform).transform;
+			var rows = new object[5];
+			for (int r = 0; r < 5; r++) rows[r] = Nested(typeof(BojphFreeSpin), "ph_bonus_symbol", "symbol_arr", Many("Coin" + r + "_", moves, 3, Move));
+			Set(fs, "_bonus_symbol_arr", ArrayOf(typeof(BojphFreeSpin), "ph_bonus_symbol", rows));
+			Set(fs, "_trs_end_pos", Go("EndPos", fs.transform).transform);
+
+			// Special-reel feature.
+			var feature = Add<BojphFeature>("Feature", root);
+			Set(feature, "_ani_controller_bg", Ani("FeatureBg", feature.transform));
+			var wild_rows = new object[5];
+			for (int r = 0; r < 5; r++) wild_rows[r] = Nested(typeof(BojphFeature), "cjpw_wild_symbol", "arr_symbol", Many("Wild" + r + "_", feature.transform, 3, (n, p) => Add<CjpwSymbol>(n, p, false)));
+			Set(feature, "_arr_wild_symbol", ArrayOf(typeof(BojphFeature), "cjpw_wild_symbol", wild_rows));
+			Add<BojphReSpin>("ReSpin", root);
+
+			// Puzzle panel and its flying pieces.
+			var panel = Add<BojphBonusPanel>("BonusPanel", root);
+			Transform pt = panel.transform;
+			Set(panel, "_ani_this", Ani("PanelAni", pt));
+			Set(panel, "_imgf_total_limit_spin_cnt", Font("LimitSpin", pt));
+			Set(panel, "_imgf_remain_current_spin_cnt", Font("RemainSpin", pt));
+			Set(panel, "_imgf_current_bonus_cnt", Font("Pieces", pt));
+			Set(panel, "_imgf_complete_bonus_cnt", Font("Required", pt));
+			Set(panel, "_puzzle_arr", Many("Puzzle", pt, 9, (n, p) =>
+			{
+				var s = Add<BojphPuzzleSymbol>(n, p);
+				Set(s, "_imgf_prize_info", Font("Prize", s.transform));
+				Set(s, "_ani_prize_info", Ani("PrizeInfo", s.transform));
+				Set(s, "goWinEffect", Go("WinEff", s.transform, false));
+				Set(s, "goSymbolDisableImg", Go("Dim", s.transform, false));
+				return s;
+			}));
+			Set(panel, "_go_puzzle_eff_arr", Many("PuzzleEff", pt, 9, (n, p) => Go(n, p, false)));
+			Set(panel, "_trs_start_pos", Go("StartPos", pt).transform);
+			Set(panel, "_trs_end_pos_arr", Many("EndPos", pt, 9, (n, p) => Go(n, p).transform));
+			Set(panel, "_move_particle_arr", Many("Particle", pt, 9, Move));
+			Set(panel, "_ani_puzzle_get", Ani("PuzzleGet", pt));
+			Set(panel, "_ani_puzzle_get_change", Ani("PuzzleGetChange", pt));
+			Set(panel, "_imgf_get_puzzle_cnt", Font("GetPuzzleCnt", pt));
+			var all_prize = Go("AllPrize", pt, false);
+			Set(panel, "_go_bonus_all_prize", all_prize);
+			Set(panel, "_imgf_bonus_all_prize", Font("AllPrizeFont", all_prize.transform));
+			Set(panel, "_trs_complete_particle_start_pos_arr", Many("CompleteStart", pt, 9, (n, p) => Go(n, p).transform));
+			Set(panel, "_trs_complete_particle_end_pos", Go("CompleteEnd", pt).transform);
+			Set(panel, "_complete_particle_move_arr", Many("CompleteParticle", pt, 9, Move));
+			Set(panel, "_go_result_bg", Go("PanelResultBg", pt, false));
+			Set(panel, "_ani_success", Ani("Success", pt, false));
+			Set(panel, "_ani_fail", Ani("Fail", pt, false));
+			Set(panel, "_ani_spin_cnt", Ani("SpinCnt", pt));
+			Set(panel, "_go_puzzle_tip", Go("PuzzleTip", pt, false));
+			var mm = Add<BojphMoveManager>("MoveManager", root);
+			Set(mm, "_bonus_move_arr", Many("Piece", mm.transform, 15, Move));
+			Set(mm, "_trs_bonus_end_pos", Go("PieceEnd", mm.transform).transform);
+
+			// The bonus wheels.
+			var bonus = Add<BojphBonus>("Bonus", root);
+			var ps_go = Go("PuzzleSpin", bonus.transform, false);
+			var ps = ps_go.AddComponent<BojphPuzzleSpin>();
+			Set(ps, "_ani_this", ps_go.AddComponent<Animator>());
+			var wheel = Add<BojphWheel>("Wheel", ps_go.transform);
+			Set(ps, "_wheel_line", wheel);
+			Set(ps, "_go_btn_spin", Btn("BtnWheelSpin", ps_go.transform, ps.click_start_wheel).gameObject);
+			Set(ps, "_go_btn_collect", Btn("BtnWheelCollect", ps_go.transform, () => { wheel.click_set_collect(); bonus.click_collect(); }, false).gameObject);
+			Set(bonus, "_puzzle_spin", ps);
+			var mega_go = Go("MegaWheel", bonus.transform, false);
+			var mega = mega_go.AddComponent<BojphMegaWheel>();
+			Set(bonus, "_mega_wheel", mega);
+			Set(bonus, "_ani_mega", Ani("MegaAni", bonus.transform));
+			Set(bonus, "_go_btn_mega_collect", Btn("BtnMegaCollect", bonus.transform, bonus.click_collect, false).gameObject);
+		}
+	}
+}

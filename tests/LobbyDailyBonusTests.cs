@@ -1,0 +1,89 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+using core.foundation;
+using SimpleJSON;
+using BelraTia;
+using BelraTia.BaseScene;
+using BelraTia.Common;
+using BelraTia.LobbyCommon;
+using BelraTia.SlotsLobbyScene;
+using BelraTia.protocol.frontend.lobby;
+using static LobbyFixture;
+
+
+/// <summary>The daily bonus and lobby scenes and the lobby popups, through the running game.</summary>
+public class LobbyTests : IDisposable
+{
+	readonly LobbyFixture f = new LobbyFixture();
+	readonly global_data data = GlobalInstance.Instance.data;
+
+	public void Dispose() { f.Dispose(); }
+
+	void Notify(ulong modifyTime, byte streakDay)
+	{
+		data._free_bonus_info_notify = new free_bonus_info_notify();
+		data._free_bonus_info_notify._body._daily_diamond_bonus_modify_time = modifyTime;
+		data._free_bonus_info_notify._body._daily_diamond_bonus_days = streakDay;
+		data._free_bonus_info_notify._option = JSON.Parse("{\"daily_diamond_bonus\":{\"days_add_percent\":[0,10,20,30,40,50,100]}}");
+	}
+
+	[Fact]
+	public void DailyBonusDueOpensTheDayCellsThenGoesToTheLobby()
+	{
+		Notify(Now(), 2);
+		UnityEngine.SceneManagement.SceneManager.LoadScene(Example.Scenes.BOOT);
+		Assert.True(Until(() => Shown("DailyBonus2(Clone)")));
+		Assert.True(data.mine._is_show_daily_bonus_);
+
+		// Day 3 is today, days 1 and 2 are past, the rest wait; a 0 percent hides the labels.
+		Assert.True(Shown("Day3/Today") && !Shown("Day3/Default"));
+		Assert.True(Shown("Day2/Active") && !Shown("Day2/Default") && Shown("Day5/Default"));
+		Assert.Equal("+10%", Text("Day2/Active/Percent"));
+		Assert.Equal("+40%", Text("Day5/Default/Percent"));
+		Assert.False(Shown("Day1/Active/Percent"));
+
+		Assert.True(Host.Click("DailyBonus2(Clone)/BtnClose"));
+		Assert.True(Until(() => Shown("SlotsLobbyManager")));
+		Assert.Equal(SCENE_POSITION.LOBBY, BelraTia.BaseScene.SceneManager.Instance.GetScenePos);
+	}
+
+	[Fact]
+	public void DailyBonusNotDueDeliversASpinOfFortuneAndEntersTheLobby()
+	{
+		Notify(Now() + 3600, 0);
+		AndroidDevice.ApprovePurchase("spin_of_fortune_1");
+		CSingleton<core.Core>.Instance.Purchase("spin_of_fortune_1");
+		f.ToLobby();
+
+		Assert.False(data.mine._is_show_daily_bonus_);
+		Assert.False(Shown("DailyBonus2(Clone)"));
+		Assert.Contains(AndroidDevice.Calls, c => (string)c[0] == "_ConsumePurchased" && (string)c[1] == "spin_of_fortune_1");
+		Assert.IsType<SlotsLobbyManager>(BootStrap.Instance.currentManager);
+	}
+
+	[Fact]
+	public void LobbyThatFailsToLoadAlertsThenReturnsToTitle()
+	{
+		var scenes = (System.Collections.Generic.Dictionary<string, Action>)typeof(Host).GetField("s_scenes", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		Action lobby = scenes[Example.LobbyScenes.SLOTS_LOBBY];
+		scenes.Remove(Example.LobbyScenes.SLOTS_LOBBY);
+		try
+		{
+			UnityEngine.SceneManagement.SceneManager.LoadScene(Example.Scenes.BOOT);
+			Assert.True(Until(() => Shown("Alert(Clone)")));
+			Assert.Equal(string.Format(StringPack.Instance.STRING_SCENE_LOAD_FAIL, "SlotsLobby"), Text("Alert(Clone)/Message"));
+			Assert.Contains(AndroidDevice.Calls, c => (string)c[0] == "_TrackEvent" && (string)c[1] == "5" && (string)c[2] == "{\"usn\":\"7\",\"list\":[\"SlotsLobby\"]}");
+
+			Assert.True(Host.Click("Alert(Clone)/BtnOk"));
+			Assert.True(Until(() => Shown("Title")));
+			Assert.False(Shown("Alert(Clone)"));
+		}
+		finally { scenes[Example.LobbyScenes.SLOTS_LOBBY] = lobby; }
+	}
+}
+

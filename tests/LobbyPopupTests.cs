@@ -1,0 +1,171 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+using BelraTia;
+using BelraTia.BaseScene;
+using BelraTia.Common;
+using BelraTia.protocol.frontend.buddy;
+using BelraTia.protocol.frontend.lobby;
+using static LobbyFixture;
+
+/// <summary>The popups the lobby's buttons open, in the running lobby.</summary>
+public class LobbyPopupTests : IDisposable
+{
+	readonly LobbyFixture f = new LobbyFixture();
+	readonly global_data data = GlobalInstance.Instance.data;
+
+	public LobbyPopupTests()
+	{
+		data.get_vip_grade_data = Enumerable.Range(0, 7).Select(i => new vip_grade_data { _n_start_point = (ulong)i * 1000, _n_end_point = (ulong)(i + 1) * 1000 }).ToArray();
+		data.mine._vip = 3;
+	}
+
+	public void Dispose() { f.Dispose(); }
+
+	[Fact]
+	public void VipInfoShowsTheGradeCardTableAndTheServersGrades()
+	{
+		f.Image("tex/shop2/VIPCardGreen.png");
+		f.Image("tex/shop2/vip_info_table.png", 40, 20);
+		f.api.GradeStatus[77] = 40;
+		data.mine._vip_exp = 2500;
+		f.ToLobby();
+		Assert.True(Host.Click("BtnVip"));
+		Assert.True(Until(() => Shown("VIP(Clone)") && Text("VIP(Clone)/Gauge") != ""));
+
+		Assert.Equal("500 / 1000", Text("VIP(Clone)/Gauge"));
+		Assert.Equal(0.4f, Find("VIP(Clone)/GaugeFill").GetComponent<Image>().fillAmount, 3);
+		Assert.Equal("Black", Text("VIP(Clone)/Grade7/Name"));
+		Assert.False(Shown("VIP(Clone)/Grade2/Selected"));
+		Assert.True(Shown("VIP(Clone)/NowVip3") && Shown("VIP(Clone)/NextColor3") && !Shown("VIP(Clone)/NowVip2") && Shown("VIP(Clone)/GradeUp"));
+		Assert.NotNull(Find("VIP(Clone)/Card").GetComponent<RawImage>().texture);
+		Assert.Equal(new Vector2(40, 20), Find("VIP(Clone)/Benefit/Table").GetComponent<RectTransform>().sizeDelta);
+		Assert.False(Shown("SystemLoading"));
+
+		Assert.True(Host.Click("VIP(Clone)/BtnFaq"));
+		Assert.True(Shown("VIP(Clone)/Faq") && !Shown("VIP(Clone)/Benefit"));
+		Assert.Equal(f.api.Faq.Replace("|", "\n"), Text("VIP(Clone)/Faq/Text"));
+	}
+
+	[Fact]
+	public void VipInfoWithoutAnAnswerWaitsUnderTheLoaderUntilClosed()
+	{
+		f.ToLobby();
+		Assert.True(Host.Click("BtnVip"));
+		Assert.True(Until(() => Shown("VIP(Clone)") && Shown("SystemLoading")));
+		Host.RunSeconds(3f);
+		Assert.True(Shown("SystemLoading"));
+		Assert.Equal("", Text("VIP(Clone)/Gauge"));
+
+		Assert.True(Host.Click("VIP(Clone)/BtnClose"));
+		Assert.True(Until(() => !Shown("VIP(Clone)")));
+		Assert.False(Shown("SystemLoading"));
+	}
+
+	[Fact]
+	public void VipGradeUpStepsTheGaugeUpToTheNewGrade()
+	{
+		f.Image("tex/shop2/CongratulationsCardYellow.png");
+		f.Image("tex/shop2/CongratulationsCardGreen.png");
+		data.mine._prev_vip_exp = 1500;
+		data.mine._vip_exp = 2300;
+		f.ToLobby();
+		Assert.True(Host.Click("BtnVipGradeUp"));
+		Assert.True(Until(() => Shown("VIPGradeUp(Clone)")));
+		Assert.Equal(string.Format(StringPack.Instance.STRING_VIP_GRADE_UP_MESSAGE, "Yellow"), Text("VIPGradeUp(Clone)/Info"));
+		Assert.True(Shown("VIPGradeUp(Clone)/NowBadge2") && !Shown("VIPGradeUp(Clone)/BtnOk"));
+		Assert.NotNull(Find("VIPGradeUp(Clone)/NextCardShader").GetComponent<RawImage>().texture);
+
+		Assert.True(Until(() => Shown("VIPGradeUp(Clone)/BtnOk")));
+		Assert.Equal(string.Format(StringPack.Instance.STRING_VIP_GRADE_UP_MESSAGE, "Green"), Text("VIPGradeUp(Clone)/Info"));
+		Assert.True(Shown("VIPGradeUp(Clone)/NowBadge3") && !Shown("VIPGradeUp(Clone)/NowBadge2"));
+		Assert.Equal("300 / 1000", Text("VIPGradeUp(Clone)/Gauge"));
+		Assert.Equal(0.3f, Find("VIPGradeUp(Clone)/GaugeFill").GetComponent<Image>().fillAmount, 3);
+
+		Assert.True(Host.Click("VIPGradeUp(Clone)/BtnInfo"));
+		Assert.True(Until(() => Shown("VIP(Clone)")));
+	}
+
+	[Fact]
+	public void RecommendedFriendsComeFromThePoolAndATapOpensTheProfile()
+	{
+		var server = f.Serve();
+		f.ToLobby();
+		var scroll = Find("RecommendFriends").GetComponent<LoopHorizontalScrollRect>();
+		var friends = new RecommendFriendDataSource(120, 160);
+		friends.add(501, "Ann", "", 12);
+		friends.add(502, "Bob", "", 3);
+		friends.add(501, "Anna", "", 13);
+		scroll.set_data_source(friends);
+		scroll.RefillCellsFromEnd();
+
+		Assert.Equal(2, scroll.content.childCount);
+		Transform first = scroll.content.GetChild(0);
+		Assert.Equal("Anna", first.Find("Name").GetComponent<Text>().text);
+		Assert.Equal("13", first.Find("Level").GetComponent<Text>().text);
+		Assert.Equal(Vector3.one * 0.5f, first.localScale);
+		Assert.Equal(160f, first.GetComponent<LayoutElement>().preferredHeight);
+		Assert.NotNull(first.GetComponent<core.system.objectpool.PooledObject>());
+
+		// Refilling hands the entries back and binds them again: one tap, one request.
+		scroll.RefillCellsFromEnd();
+		Assert.True(Host.Click("RecommendFriends/Content/UserData(Clone)/BtnUser"));
+		Assert.True(Until(() => Shown("OtherUserProfile(Clone)")));
+		Assert.Single(server.Received<profile_request>());
+		Assert.Equal("Anna", Text("OtherUserProfile(Clone)/UserData/Name"));
+		Assert.Equal("501", Text("OtherUserProfile(Clone)/PlayerCode"));
+	}
+
+	[Fact]
+	public void StatsRowShowsTheCountsWithCommas()
+	{
+		f.ToLobby();
+		Find("Stats").GetComponent<StatsObject>().ResetData(new StatsData { _title = "Cleopatra", _total_spins = 1234, _spins_won = 56, _total_winnings = 7890000, _biggest_win = 1000000 });
+		Assert.Equal("Cleopatra", Text("Stats/stats_name_data"));
+		Assert.Equal("1,234", Text("Stats/total_spins_data"));
+		Assert.Equal("56", Text("Stats/spins_won_data"));
+		Assert.Equal("7,890,000", Text("Stats/total_winnings_data"));
+	}
+}
+
+/// <summary>The Vegas bingo popups.</summary>
+public partial class BingoTests : IDisposable
+{
+	readonly LobbyFixture f = new LobbyFixture();
+	readonly BingoManager bingo = BingoManager.Instance;
+
+	public BingoTests()
+	{
+		bingo.start_time = (ulong)new DateTimeOffset(2026, 3, 2, 12, 0, 0, TimeSpan.Zero).ToUnixTimeSeconds();
+		bingo.expire_time = (ulong)new DateTimeOffset(2026, 3, 9, 12, 0, 0, TimeSpan.Zero).ToUnixTimeSeconds();
+		bingo.tiers = Enumerable.Range(1, 5).Select(i => new bingo_tier_info { _tier_no = (byte)i, _use_bingo_ball_size = (byte)(i * 10), _prize_coin = (ulong)i * 1000 }).ToArray();
+		bingo.current_tier = 3;
+		bingo.ball_count = 12;
+		bingo.bingo_ball_pack_products.Add(new bingo_ball_pack_product { _product_id = "ball_10", _amount = "$0.99", _ball_count = 10 });
+		bingo.bingo_ball_pack_products.Add(new bingo_ball_pack_product { _product_id = "ball_30", _amount = "$1.99", _ball_count = 30 });
+		f.ToLobby();
+	}
+
+	public void Dispose() { f.Dispose(); }
+
+	[Fact]
+	public void NoMatchAndPaymentSuccessOpenAndClose()
+	{
+		Assert.True(Host.Click("BtnBingoNoMatch"));
+		Assert.True(Until(() => Shown("BingoNoMatch(Clone)")));
+		Assert.True(Host.Click("BingoNoMatch(Clone)/BtnClose"));
+		Assert.True(Until(() => !Shown("BingoNoMatch(Clone)")));
+
+		bingo.ball_count = 30;
+		Assert.True(Host.Click("BtnBingoPaymentSuccess"));
+		Assert.True(Until(() => Shown("BingoPaymentSuccess(Clone)")));
+		Assert.Equal(StringPack.Instance.STRING_BINGO_BALL_PACK_NAME[1], Text("BingoPaymentSuccess(Clone)/PackageName"));
+		var sprites = (Sprite[])typeof(BelraTia.VegasBingo.PopBingoPaymentSuccess).GetField("_spr_bingo_pack", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Find("BingoPaymentSuccess(Clone)").GetComponent<BelraTia.VegasBingo.PopBingoPaymentSuccess>());
+		Assert.Same(sprites[1], Find("BingoPaymentSuccess(Clone)/Pack").GetComponent<Image>().sprite);
+		Assert.True(Host.Click("BingoPaymentSuccess(Clone)/BtnCollect"));
+		Assert.True(Until(() => !Shown("BingoPaymentSuccess(Clone)")));
+	}
+}

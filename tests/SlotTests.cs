@@ -1,0 +1,85 @@
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using slot_machine;
+using slot_machine.machine;
+using slot_machine_net;
+using static SlotFixture;
+
+// The shared slot scripts: ImageFont, SoundPlayer and the wild_nightmare bridge.
+public class SlotTests
+{
+	[Fact]
+	public void ImageFont_draws_a_number_as_sprites_and_counts_up_to_a_value()
+	{
+		Reset();
+		var go = new GameObject("Font");
+		go.SetActive(false);
+		var font = go.AddComponent<ImageFont>();
+		var sprites = Enumerable.Range(0, 19).Select(i => Sprite.Create(null, new Rect(0, 0, 64, 84), Vector2.zero)).ToArray();
+		Example.BojphScene.Set(font, "arrSprImageNum", sprites);
+		go.SetActive(true);
+
+		font.SetString("1,234");
+		Transform chars = go.transform.Find("ImageFont");
+		var shown = Enumerable.Range(0, chars.childCount).Select(i => chars.GetChild(i).GetComponent<Image>()).Where(i => i.gameObject.activeSelf).OrderBy(i => i.transform.localPosition.x).ToArray();
+		Assert.Equal(new[] { 1, 10, 2, 3, 4 }, shown.Select(i => System.Array.IndexOf(sprites, i.sprite)));
+		Assert.Equal(new[] { -112f, -64f, -16f, 48f, 112f }, shown.Select(i => i.transform.localPosition.x));
+
+		font.set_text_tween_gold(1000);
+		Host.RunSeconds(1.2f);
+		Assert.Equal(1000UL, font.GetValue());
+		Assert.Equal("1,000", Shown("Font"));
+	}
+
+	[Fact]
+	public void SoundPlayer_plays_on_free_sources_and_plays_nothing_when_muted()
+	{
+		Reset();
+		var clip = AudioClip.Create("a", 44100, 1, 44100, false);
+		AudioSource a = SoundPlayer.Instance.play_sound(clip), b = SoundPlayer.Instance.play_sound(clip);
+		Host.RunFrames(1);
+		Assert.NotSame(a, b);
+		Assert.True(a.isPlaying && b.isPlaying);
+		Host.RunSeconds(1.2f);
+		Assert.Null(a.clip);
+		Assert.Same(a, SoundPlayer.Instance.play_sound(clip));
+		Assert.Null(SoundPlayer.Instance.play_sound((AudioClip)null));
+
+		SoundPlayer.Instance.mute = true;
+		AudioSource c = SoundPlayer.Instance.play_sound(clip);
+		Host.RunFrames(1);
+		Assert.False(c.isPlaying);
+		Assert.Null(c.clip);
+	}
+
+	[Fact]
+	public void Wild_nightmare_indicator_hands_a_spin_and_its_free_spin_batch_to_the_slot_manager()
+	{
+		Reset();
+		var slot = new GameObject("Cdwn").AddComponent<CdwnSlotManager>();
+		data_loader.read_bet_info(BET, out slot.liBetInfo);
+		data_loader.read_symbol(SYMBOL, out slot.liSymbol);
+		data_loader.read_strip(Strip(string.Join("|", Enumerable.Repeat("31 7 7", 5)), string.Join("|", Enumerable.Repeat("7 7 7", 5))), ref slot.liSymbol, out slot.liReelStrip, 3);
+		data_loader.read_reel_rate(RATE, ref slot.liBetInfo, out slot.liBaseDecision, out slot.liDecision);
+		data_loader.get_care_rule_manager_option(OPTION, out slot.care_rule_manager care);
+		var indicator = new wild_nightmare_indicator();
+		indicator._li_count_per_rate.Add(new wild_nightmare.count_per_rate(1, 100));
+		indicator.SetSlotManager(slot);
+		indicator.SetReelList(slot.liBetInfo, ref care);
+
+		Assert.True(indicator.run(1, slot.liBetInfo[0], 7, e_play_type._offline_));
+		Assert.True(slot._gain_coin > 0);
+		Assert.Equal(slot._gain_coin, slot.get_send_packet._win_coin);
+		Assert.True(slot._is_on_bonus);
+		Assert.False(slot._is_on_free_spin);
+
+		indicator.is_hit_free_spin();
+		Assert.True(indicator.run(1, slot.liBetInfo[0], 8, e_play_type._offline_));
+		Assert.Equal(10, slot._feature_spin_result.Count);
+		Assert.Equal(10, slot._free_spin_cnt);
+		Assert.Equal(slot._feature_spin_result.Aggregate(0UL, (t, r) => t + r.get_return_coin()), slot.get_send_packet._win_coin);
+	}
+}
