@@ -24,6 +24,11 @@ namespace Example
 		static partial void AddBingoLobbyButton(Transform menu)
 		{
 			Button(menu, "BtnBingo", () => Open<PopBingoLobby>(BINGO_LOBBY)?.setup_and_show());
+			Button(menu, "BtnBingoBallGet", () => {
+				var pop = Open<PopBingoBallGet>(BINGO_BALL_GET);
+				pop.setup();
+				pop.Show();
+			});
 		}
 
 		static void BingoLobby(PopBingoLobby pop, Transform t)

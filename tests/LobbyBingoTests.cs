@@ -84,4 +84,20 @@ public partial class BingoTests
 		CSingleton<core.Core>.Instance.SetServerTimeStamp(Now() + 5);
 		Assert.True(Until(() => !Shown("BingoBallGet(Clone)"), 3f));
 	}
+
+	[Fact]
+	public void BallGetPlayTakesTheSlotGameToTheLobbyAndKeepsTheToggle()
+	{
+		Host.RegisterScene("TestSlot", () => new GameObject("TopUI").AddComponent<slot_game_object.MachineTopUI>());
+		BelraTia.BaseScene.SceneManager.Instance.LoadScene("TestSlot", null);
+		var pop = (BelraTia.VegasBingo.PopBingoBallGet)GlobalInstance.Instance.popupManager.CreatePopup(Example.LobbyScenes.BINGO_BALL_GET);
+		pop.setup();
+		pop.Show();
+		Host.RunFrames(2);
+		Find("BingoBallGet(Clone)/DontShow").GetComponent<Toggle>().isOn = true;
+		Assert.True(Host.Click("BingoBallGet(Clone)/BtnPlay"));
+		Assert.True(bingo.is_move_to_lobby_for_play_bingo);
+		Assert.Equal(0, PlayerPrefs.GetInt("show_bingo_get_pop", 1));
+		Assert.True(Until(() => Shown("SlotsLobbyManager") && !Shown("BingoBallGet(Clone)")));
+	}
 }

@@ -51,7 +51,7 @@ namespace slot_game_object
 	{
 		public void OnClickBtnLobby()
 		{
-			BelraTia.BaseScene.SceneManager.Instance.LoadScene("Lobby", null);
+			BelraTia.BaseScene.SceneManager.Instance.LoadScene("SlotsLobby", null);
 		}
 	}
 }

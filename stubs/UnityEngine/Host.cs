@@ -125,8 +125,7 @@ namespace UnityEngine
 		public static void RunFrames(int n) { for (int i = 0; i < n; i++) Frame(); }
 		public static void RunSeconds(float s)
 		{
-			double end = s_time + s - 1e-6;
-			while (s_time < end) Frame();
+			RunUntil(() => false, s);
 		}
 		public static bool RunUntil(Func<bool> done, float maxSeconds)
 		{
