@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using core.system.objectpool;
 using BelraTia.UI.Text;
+using static Example.SceneKit;
 
 namespace Example
 {
@@ -41,58 +42,6 @@ namespace Example
 			Host.RegisterScene(MUMU, () => BuildSlot(MUMU));
 			Host.RegisterScene(CASH_AND_DIAMOND, BuildCashAndDiamond);
 			Host.RegisterScene(MUUR, BuildMuur);
-		}
-
-		// ---- helpers: what the editor and the Inspector do ----
-
-		public static GameObject Go(string name, Transform parent, bool active = true)
-		{
-			var go = new GameObject(name);
-			if (parent != null) go.transform.SetParent(parent, false);
-			go.SetActive(active);
-			return go;
-		}
-
-		public static T Add<T>(string name, Transform parent, bool active = true) where T : Component { return Go(name, parent, active).AddComponent<T>(); }
-
-		static FieldInfo Field(Type t, string name)
-		{
-			for (; t != null; t = t.BaseType)
-			{
-				FieldInfo f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-				if (f != null) return f;
-			}
-			throw new MissingFieldException(name);
-		}
-
-		public static void Set(object o, string name, object value) { Field(o.GetType(), name).SetValue(o, value); }
-		public static T Get<T>(object o, string name) { return (T)Field(o.GetType(), name).GetValue(o); }
-
-		static Button Btn(string name, Transform parent, Action click, bool active = true)
-		{
-			var b = Add<Button>(name, parent, active);
-			b.onClick.AddListener(() => click());
-			return b;
-		}
-
-		static ImageFont Font(string name, Transform parent, bool active = true)
-		{
-			var go = Go(name, parent, false);
-			var f = go.AddComponent<ImageFont>();
-			var sprites = new Sprite[19];
-			for (int i = 0; i < sprites.Length; i++) { sprites[i] = Sprite.Create(null, new Rect(0, 0, 64, 84), Vector2.zero); sprites[i].name = "font" + i; }
-			Set(f, "arrSprImageNum", sprites);
-			go.SetActive(active);
-			return f;
-		}
-
-		static Animator Ani(string name, Transform parent, bool active = true) { return Add<Animator>(name, parent, active); }
-
-		static T[] Many<T>(string name, Transform parent, int n, Func<string, Transform, T> make)
-		{
-			var a = new T[n];
-			for (int i = 0; i < n; i++) a[i] = make(name + i, parent);
-			return a;
 		}
 
 		static Array Nested(Type owner, string type, Func<int, object> make, int n)
@@ -249,17 +198,7 @@ namespace Example
 			var start = Go("FreeSpinStart", fs.transform, false);
 			Btn("BtnOk", start.transform, fs.click_btn_ok);
 			Set(fs, "_ani_reel_start", start);
-			var game_ui = Ani("FreeGameUI", fs.transform, false);
-			Set(fs, "_ani_free_game_ui", game_ui);
-			Set(fs, "_imgf_free_spin_cnt", Font("FreeSpinCnt", game_ui.transform));
-			Set(fs, "_f_free_spin_delay", 0.5f);
-			Set(fs, "_ani_free_game_bg", Ani("FreeGameBg", fs.transform, false));
-			var board = Go("ResultBoard", fs.transform, false);
-			Set(fs, "_go_result_board", board);
-			Set(fs, "_imgf_win_result_gold", Font("ResultGold", board.transform));
-			Btn("BtnResultOk", board.transform, fs.click_result_end_ok);
-			Set(fs, "_go_result_bg", Go("ResultBg", fs.transform, false));
-			Set(fs, "_go_free_spin_info", Go("FreeSpinInfo", fs.transform));
+			Btn("BtnResultOk", FreeSpinUi(fs).transform, fs.click_result_end_ok);
 			Set(fs, "_ani_gauge_move", Ani("GaugeMove", fs.transform));
 			Set(fs, "_lock_symbol_arr", Many("Lock", fs.transform, 15, (n, p) => Sym<RtpppSymbol>(Go(n, p, false))));
 
@@ -282,45 +221,7 @@ namespace Example
 
 		static void BuildUi(Transform root)
 		{
-			Transform ui = Go("UI", root).transform;
-			var obj = Add<MuurSlotObjManager>("SlotObjManager", root);
-			obj.aniSlotMachineFrameColor = Ani("FrameLightEFF", root);
-			Transform btns = Go("SpinButtons", ui).transform;
-			obj.RegisterGoSpinBtn = new[]
-			{
-				Btn("BtnSpin", btns, obj.ClickSpinBtn).gameObject,
-				Btn("BtnStop", btns, obj.ClickReelStopBtn, false).gameObject,
-				Btn("BtnSkip", btns, obj.ClickSkipBtn, false).gameObject,
-				Btn("BtnStopAuto", btns, obj.ClickAutoSpinOff, false).gameObject,
-			};
-			Btn("BtnAutoSpin", ui, obj.ClickLongSpinBtn);
-			Btn("BtnBetUp", ui, obj.ClickBetUp);
-			Btn("BtnBetDown", ui, obj.ClickBetDown);
-			obj.RegisterDarknessBtn = new[] { Add<Image>("BetUpImg", ui), Add<Image>("BetDownImg", ui) };
-			obj.RegisterGoDisableBetBtn = Go("DisableBetBtn", ui, false);
-			obj.RegisterTextMyCoin = Add<TextExt>("MyCoin", ui);
-			var total_credit = Go("TotalCredit", ui, false);
-			obj.RegistergoTotalCredit = total_credit;
-			obj.RegisterTxtTotalCredit = Add<TextExt>("TotalCreditText", total_credit.transform);
-			obj.RegisterTextTotalBet = Add<TextExt>("TotalBet", ui);
-			var win_gold = Go("WinGold", ui, false);
-			obj.RegisterGoWinGoldAni = win_gold;
-			obj.RegisterImgFWinAniGold = Font("WinGoldFont", win_gold.transform);
-			obj.RegisterGoBigWinBlackBg = Btn("BigWinBlackBg", ui, obj.ClickBigWinBlackBg, false).gameObject;
-			obj.RegisterAniBigWin = Ani("BigWin", ui, false);
-			obj.RegisterAniBigWinCoin = Ani("BigWinCoin", ui, false);
-			obj.RigsterImgFBigWinAniGold = Font("BigWinFont", ui, false);
-			Btn("BtnBigWinCollect", obj.transform, obj.ClickBigWinAniCollectBtn);
-			obj.RegisterAniJackpot = Ani("Jackpot", ui, false);
-			obj.RegisterAniJackpotCoin = Ani("JackpotCoin", ui, false);
-			obj.RegisterImgFJackPotAniGold = Font("JackpotFont", ui, false);
-			obj.RegisterGoFiveOfKind = Go("FiveOfKind", ui, false);
-			obj.register_machine_common_eff2 = Add<MachineCommonEFF2>("CommonEFF2", ui);
-			var total_win = Add<slot_machine.SlotTotalWin>("TotalWin", ui, false);
-			Set(total_win, "_imgf_total_win", Font("TotalWinFont", total_win.transform));
-			obj.register_slot_total_win = total_win;
-			obj.register_slot_middle_win = Add<slot_machine.SlotMiddleWinScore>("MiddleWin", ui);
-			Set(obj, "aniReelBlackBg", Ani("ReelBlackBg", ui));
+			SlotUi<MuurSlotObjManager>(root);
 		}
 
 		// ---- Cash and Diamond ----

@@ -32,7 +32,7 @@ public class GamesTests
 		Host.RunSeconds(2.1f);
 		int lit = 0;
 		for (int reel = 0; reel < 5; reel++)
-			for (int row = 0; row < 3; row++) lit += GameScenes.Get<GameObject>(Shown(reels, reel, row), "goWinEffect").activeSelf ? 1 : 0;
+			for (int row = 0; row < 3; row++) lit += SceneKit.Get<GameObject>(Shown(reels, reel, row), "goWinEffect").activeSelf ? 1 : 0;
 		Assert.Equal(5, lit);
 	}
 
@@ -85,10 +85,10 @@ public class GamesTests
 		Assert.Equal(500UL, slot.lGainFreeSpinTotalMoney);
 
 		Assert.True(Host.Click("BtnOk"));
-		var count = GameScenes.Get<ImageFont>(free, "_imgf_free_spin_cnt");
-		Assert.Equal("2", GameScenes.Get<string>(count, "_str_prev_value"));
+		var count = SceneKit.Get<ImageFont>(free, "_imgf_free_spin_cnt");
+		Assert.Equal("2", SceneKit.Get<string>(count, "_str_prev_value"));
 		Host.RunSeconds(1.05f);
-		Assert.Equal("1", GameScenes.Get<string>(count, "_str_prev_value"));
+		Assert.Equal("1", SceneKit.Get<string>(count, "_str_prev_value"));
 		Assert.Equal(1, slot._free_spin_cnt);
 
 		// Every reel shows one 22: its cell locks, and locks stay on through the round.
@@ -210,19 +210,19 @@ public class GamesTests
 		Assert.Equal(2, near.Count);
 		Assert.DoesNotContain(7, near);
 		Assert.NotEqual(near[0], near[1]);
-		Assert.True(GameScenes.Get<GameObject>(table.lastSymbol, "_go_symbol_win_eff").activeSelf);
+		Assert.True(SceneKit.Get<GameObject>(table.lastSymbol, "_go_symbol_win_eff").activeSelf);
 
 		// A 12 (a miss) stays dimmed and plays its own sound; a 3 without cash does not animate.
 		table.nNextResult = 12;
 		Assert.True(Host.Click("BtnSpin"));
 		Assert.True(Host.RunUntil(() => table.nEndCount == 2, 12f));
 		Assert.NotNull(Played(snd[5]));
-		Assert.True(GameScenes.Get<GameObject>(table.lastSymbol, "_go_symbol_disable").activeSelf);
+		Assert.True(SceneKit.Get<GameObject>(table.lastSymbol, "_go_symbol_disable").activeSelf);
 		table.nNextResult = 3;
 		Assert.True(Host.Click("BtnSpin"));
 		Assert.True(Host.RunUntil(() => table.nEndCount == 3, 12f));
-		Assert.True(GameScenes.Get<GameObject>(table.lastSymbol, "_go_symbol_img").activeSelf);
-		Assert.False(GameScenes.Get<GameObject>(table.lastSymbol, "_go_symbol_win_eff").activeSelf);
+		Assert.True(SceneKit.Get<GameObject>(table.lastSymbol, "_go_symbol_img").activeSelf);
+		Assert.False(SceneKit.Get<GameObject>(table.lastSymbol, "_go_symbol_win_eff").activeSelf);
 		Assert.Null(Played(snd[4]));
 	}
 
@@ -255,10 +255,10 @@ public class GamesTests
 
 		// The stop effect replaces the symbol image for the effect's length.
 		var shown = wheel.GetShowSymbol(1);
-		Assert.True(GameScenes.Get<Animator>(shown, "aniStopSymbolEffect").gameObject.activeSelf);
-		Assert.False(GameScenes.Get<GameObject>(shown, "goSymbolImg").activeSelf);
+		Assert.True(SceneKit.Get<Animator>(shown, "aniStopSymbolEffect").gameObject.activeSelf);
+		Assert.False(SceneKit.Get<GameObject>(shown, "goSymbolImg").activeSelf);
 		Host.RunSeconds(1.1f);
-		Assert.False(GameScenes.Get<Animator>(shown, "aniStopSymbolEffect").gameObject.activeSelf);
-		Assert.True(GameScenes.Get<GameObject>(shown, "goSymbolImg").activeSelf);
+		Assert.False(SceneKit.Get<Animator>(shown, "aniStopSymbolEffect").gameObject.activeSelf);
+		Assert.True(SceneKit.Get<GameObject>(shown, "goSymbolImg").activeSelf);
 	}
 }

@@ -67,7 +67,7 @@ static class SlotFixture
 		return UnityEngine.Object.FindObjectOfType<BojphSlotManager>();
 	}
 
-	public static T Field<T>(object o, string name) { return BojphScene.Get<T>(o, name); }
+	public static T Field<T>(object o, string name) { return SceneKit.Get<T>(o, name); }
 	public static bool Active(string name) { return GameObject.Find(name) != null; }
 	public static string Text(string name) { return GameObject.Find(name).GetComponent<UnityEngine.UI.Text>().text; }
 	/// <summary>The string an ImageFont shows.</summary>

@@ -19,7 +19,7 @@ public class SlotTests
 		go.SetActive(false);
 		var font = go.AddComponent<ImageFont>();
 		var sprites = Enumerable.Range(0, 19).Select(i => Sprite.Create(null, new Rect(0, 0, 64, 84), Vector2.zero)).ToArray();
-		Example.BojphScene.Set(font, "arrSprImageNum", sprites);
+		Example.SceneKit.Set(font, "arrSprImageNum", sprites);
 		go.SetActive(true);
 
 		font.SetString("1,234");
