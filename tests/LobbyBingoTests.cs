@@ -63,7 +63,7 @@ public partial class BingoTests
 		Assert.Equal(0f, popup.localScale.y, 2);
 		Assert.True(Until(() => !Shown("BingoHelp(Clone)"), 2f));
 		Assert.True(Until(() => content.localPosition.x == -400f, 5f));
-		Assert.NotEqual(x, -400f);
+		Assert.NotEqual(-400f, x);
 	}
 
 
