@@ -140,7 +140,6 @@ public abstract class SlotManager : MonoBehaviour
 	ulong[] _seeds;
 	int _seed_index;
 	ulong _last_seed;
-	readonly List<SlotSpinRequestParam> _spin_request_l = new List<SlotSpinRequestParam>();
 
 	protected void MustRegister()
 	{
@@ -200,7 +199,6 @@ public abstract class SlotManager : MonoBehaviour
 	/// </summary>
 	public void AddSlotSpinRequestParam(SlotSpinRequestParam _param)
 	{
-		_spin_request_l.Add(_param);
 		_send_packet._bet_coin = _param.eSpin == eSpinType.NORMAL || _param.eSpin == eSpinType.FEATURE_SPECIAL_REEL ? lSpinBetMoney : 0;
 		_send_packet._win_coin = _param.eSpin == eSpinType.FREE_SPIN ? _param._free_spin_total_coin : _param.lTotalCoin;
 		_is_end_result = true;
