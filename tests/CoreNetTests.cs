@@ -227,6 +227,22 @@ public class CoreNetTests
 	}
 
 	[Fact]
+	public void BundleManagerStartedWithNothingQueuedReportsDoneOnce()
+	{
+		string dir = CoreFixture.Fresh();
+		using CdnServer cdn = Cdn(dir);
+		BundleManager bm = new BundleManager(cdn.Url, "eng_", true, 7);
+		var progress = new List<float>();
+		int done = 0;
+		bm.DownloadStart(p => progress.Add(p), () => done++, f => Assert.Fail("failed"));
+		Host.RunSeconds(1);
+		Assert.Equal(new[] { 1f }, progress);
+		Assert.Equal(1, done);
+		Assert.Empty(requests);
+		bm.Dispose();
+	}
+
+	[Fact]
 	public void LoadFromCacheOrDownloadGivesEachKeyItsOwnTriesAndCompletesEmptyLists()
 	{
 		string dir = CoreFixture.Fresh();

@@ -26,7 +26,7 @@ public class CoreUnitTests
 	public void VersionParsesComparesAndPacks()
 	{
 		version v = new version("1.2.x.9");
-		Assert.Equal("1.2.0", v.ToString());
+		Assert.Equal("v1.2.0", string.Format("v{0}", v));
 		Assert.True(new version(1, 3) > v);
 		Assert.Equal((1ul << 48) | (2ul << 32), v.get_version());
 		Assert.Equal(v, new version(v.get_version_network_order()));

@@ -1,57 +1,14 @@
-// Stand-in for the QuickLZ compression library: an own LZ77 codec (not QuickLZ's byte format) with a length header.
+// Stand-in for the QuickLZ compression library: the decompressor of an own LZ77 format (not QuickLZ's byte format) with a length header.
 using System;
-using System.Collections.Generic;
 using System.IO;
 
 // Format: 4-byte little-endian original length, then tokens. A token byte t < 0x80 is followed by
 // t + 1 literal bytes; t >= 0x80 copies (t & 0x7F) + 3 bytes from a 2-byte little-endian back offset.
 public static class QuickLZ
 {
-	const int MIN_MATCH = 3, MAX_MATCH = 0x7F + MIN_MATCH, MAX_LITERALS = 0x80, WINDOW = 0xFFFF;
+	const int MIN_MATCH = 3, MAX_MATCH = 0x7F + MIN_MATCH;
 
-	public static byte[] compress(byte[] source, int level)
-	{
-		var o = new MemoryStream();
-		o.Write(BitConverter.GetBytes(source.Length), 0, 4);
-		var last = new Dictionary<int, int>();
-		int lit_start = 0, i = 0;
-		while (i < source.Length) {
-			int len = 0, off = 0;
-			if (i + MIN_MATCH <= source.Length) {
-				int key = source[i] | (source[i + 1] << 8) | (source[i + 2] << 16);
-				int prev;
-				if (last.TryGetValue(key, out prev) && i - prev <= WINDOW) {
-					while (len < MAX_MATCH && i + len < source.Length && source[prev + len] == source[i + len]) len++;
-					off = i - prev;
-				}
-				last[key] = i;
-			}
-			if (len < MIN_MATCH) {
-				i++;
-				continue;
-			}
-			flush_literals(o, source, lit_start, i);
-			o.WriteByte((byte)(0x80 | (len - MIN_MATCH)));
-			o.WriteByte((byte)off);
-			o.WriteByte((byte)(off >> 8));
-			i += len;
-			lit_start = i;
-		}
-		flush_literals(o, source, lit_start, source.Length);
-		return o.ToArray();
-	}
-
-	static void flush_literals(MemoryStream o, byte[] source, int from, int to)
-	{
-		while (from < to) {
-			int n = Math.Min(MAX_LITERALS, to - from);
-			o.WriteByte((byte)(n - 1));
-			o.Write(source, from, n);
-			from += n;
-		}
-	}
-
-	/// <summary>Throws InvalidDataException on data compress did not produce.</summary>
+	/// <summary>Throws InvalidDataException on data not of this format.</summary>
 	public static byte[] decompress(byte[] source)
 	{
 		if (source.Length < 4) throw new InvalidDataException("QuickLZ: no header");

@@ -124,7 +124,6 @@ namespace UnityEngine
 			return new AssetBundleCreateRequest(LoadFromFile(path), Host.s_frame + 1);
 		}
 
-		public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
 		public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
 		public Object LoadAsset(string name, Type type)
 		{
@@ -136,7 +135,6 @@ namespace UnityEngine
 			return null;
 		}
 		public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return new AssetBundleRequest(LoadAsset<T>(name), Host.s_frame + 1); }
-		public AssetBundleRequest LoadAssetAsync(string name, Type type) { return new AssetBundleRequest(LoadAsset(name, type), Host.s_frame + 1); }
 
 		public void Unload(bool unloadAllLoadedObjects) { Host.DestroyNow(this); }
 	}

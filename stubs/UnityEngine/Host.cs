@@ -16,7 +16,6 @@ namespace UnityEngine
 		static readonly ConcurrentQueue<Action> s_posts = new ConcurrentQueue<Action>();
 		static readonly Dictionary<string, Action> s_scenes = new Dictionary<string, Action>();
 		internal static readonly Dictionary<string, GameObject> s_prefabs = new Dictionary<string, GameObject>();
-		internal static readonly Dictionary<string, float> s_stateLengths = new Dictionary<string, float>();
 		static readonly Dictionary<(Type, string, int), MethodInfo> s_methods = new Dictionary<(Type, string, int), MethodInfo>();
 		static string s_pendingScene;
 		static int s_loading;
@@ -67,9 +66,6 @@ namespace UnityEngine
 			go.m_asset = true;
 			return go;
 		}
-		/// <summary>Length in seconds reported by Animator.GetCurrentAnimatorStateInfo for a state name (default 1).</summary>
-		public static void RegisterAnimatorState(string stateName, float length) { s_stateLengths[stateName] = length; }
-		public static void SetScreenSize(int width, int height) { s_screenWidth = width; s_screenHeight = height; }
 
 		internal static void LoadScene(string name)
 		{
@@ -350,10 +346,5 @@ namespace UnityEngine.SceneManagement
 	public static class SceneManager
 	{
 		public static void LoadScene(string sceneName) { Host.LoadScene(sceneName); }
-		public static AsyncOperation LoadSceneAsync(string sceneName)
-		{
-			Host.LoadScene(sceneName);
-			return new AsyncOperation(Host.s_frame + (Host.s_inFrame ? 1 : 0));
-		}
 	}
 }

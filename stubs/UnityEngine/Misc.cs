@@ -69,7 +69,7 @@ namespace UnityEngine
 		public bool IsName(string name) { return m_name == name; }
 	}
 
-	/// <summary>Plays named states; a state lasts the length registered with Host.RegisterAnimatorState (default 1 s).</summary>
+	/// <summary>Plays named states; every state lasts 1 s.</summary>
 	public class Animator : Behaviour
 	{
 		[NonSerialized] string m_state;
@@ -77,9 +77,7 @@ namespace UnityEngine
 		public void Play(string stateName, int layer, float normalizedTime) { m_state = stateName; }
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
-			float length = 1f;
-			if (m_state != null && Host.s_stateLengths.TryGetValue(m_state, out float l)) length = l;
-			return new AnimatorStateInfo(m_state, length);
+			return new AnimatorStateInfo(m_state, 1f);
 		}
 	}
 }

@@ -14,7 +14,6 @@ namespace UnityEngine.Events
 	{
 		[NonSerialized] List<UnityAction> m_calls = new List<UnityAction>();
 		public void AddListener(UnityAction call) { m_calls.Add(call); }
-		public void RemoveListener(UnityAction call) { m_calls.Remove(call); }
 		public void RemoveAllListeners() { m_calls.Clear(); }
 		public void Invoke()
 		{
@@ -45,7 +44,6 @@ namespace UnityEngine.UI
 		string m_Text = "";
 		int m_FontSize = 14;
 		public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
-		public int fontSize { get { return m_FontSize; } set { m_FontSize = value; } }
 		/// <summary>Width of the text laid out on one line, at half the font size per character.</summary>
 		public virtual float preferredWidth { get { return m_Text.Length * m_FontSize * 0.5f; } }
 	}
@@ -113,5 +111,4 @@ namespace UnityEngine.UI
 	}
 
 	public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
 }

@@ -67,11 +67,6 @@ namespace UnityEngine.Networking
 			return new UnityWebRequest(uri, new DownloadHandler());
 		}
 
-		public static UnityWebRequest GetAssetBundle(string uri)
-		{
-			return GetAssetBundle(uri, 0, 0);
-		}
-
 		public static UnityWebRequest GetAssetBundle(string uri, uint version, uint crc)
 		{
 			return new UnityWebRequest(uri, new DownloadHandlerAssetBundle());

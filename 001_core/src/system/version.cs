@@ -62,7 +62,7 @@ namespace core.system
       return (ushort)((version_ >> 32) & 0xFFFF);
     }
 
-    public string ToString()
+    public override string ToString()
     {
       return string.Format("{0}.{1}.{2}", _buf[0], _buf[1], _buf[2]);
     }

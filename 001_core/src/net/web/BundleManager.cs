@@ -100,11 +100,11 @@ public class
 	/// <summary>
 	/// The download queue.
 	/// </summary>
-	private Queue<Element> downloadQueue;
+	private Queue<Element> downloadQueue = new Queue<Element> ();
 	/// <summary>
 	/// The downloading list.
 	/// </summary>
-	private List<Element> downloadingList;
+	private List<Element> downloadingList = new List<Element> ();
 	/// <summary>
 	/// The maximum thread.
 	/// </summary>
