@@ -167,11 +167,6 @@ namespace Example
 		static void BuildUi(Transform root)
 		{
 			SlotUi<BojphSlotObjManager>(root);
-			// The bottom bar and its bet list, found by their paths.
-			Transform bottom = Go("MachineType01BottomUI", Go("MachineType01BottomUIPos", Go("BottomCanvas", root).transform).transform).transform;
-			bottom.gameObject.AddComponent<MachineBottomUI>();
-			Add<SlotBetTable>("BetUI", bottom);
-			Add<MachineBottomUIText>("MachineBottomUIText", Go("FontCanvas", root).transform);
 		}
 
 		static void BuildSpecials(Transform root)

@@ -161,7 +161,10 @@ namespace Example
 				Set(mumu, "_arr_go_wild_white_unicorn", Many("WhiteUnicorn", mumu.transform, 2, (n, p) => Go(n, p, false)));
 				Set(mumu, "_arr_go_wild_gold_unicorn", Many("GoldUnicorn", mumu.transform, 2, (n, p) => Go(n, p, false)));
 				Set(mumu, "_go_unicorn_bg", Go("UnicornBg", mumu.transform, false));
-				Add<TableFreeSpin>("FreeSpin", root);
+				var fs = Add<TableFreeSpin>("FreeSpin", root);
+				var board = Go("ResultBoard", fs.transform, false);
+				Set(fs, "_go_result_0_board", board);
+				Btn("BtnResultSkip", board.transform, fs.ClickResultSkip);
 			}
 			else
 			{
@@ -288,6 +291,7 @@ namespace Example
 			BuildUi(root);
 			// The wheel has its own spin buttons; the slot screen's are not in this scene.
 			root.Find("UI/SpinButtons").gameObject.SetActive(false);
+			root.Find("UI/BtnAutoSpin").gameObject.SetActive(false);
 			var table = Add<MuurTable>("Table", root);
 			table.wheel = wheel;
 			table.txtResult = Add<Text>("Result", root);
@@ -381,8 +385,6 @@ namespace Example
 		/// </summary>
 		public override void SpecialStartNextSpin(Action _acEnd)
 		{
-			if (_is_on_re_spin) eSpin = eSpinType.RE_SPIN;
-			else if (eSpin == eSpinType.RE_SPIN) eSpin = _free_spin_cnt > 0 ? eSpinType.FREE_SPIN : eSpinType.NORMAL;
 			var gauge = FindObjectOfType<RtpppGaugeManager>();
 			if (gauge == null)
 			{
@@ -403,7 +405,6 @@ namespace Example
 					uint id = sReelManager.get_reel_line(reel).get_result_symbol_id()[row];
 					if (liSymbol.Find(s => s.get_id() == id).is_bonus()) cells.Add(row * 5 + reel);
 				}
-			gauge.set_golden_normal_pay_out(liBetInfo[_bet_select_index].get_total_bet() * 10);
 			gauge.move_symbol(ref cells, is_golden, _acEnd);
 		}
 	}
@@ -420,9 +421,20 @@ namespace Example
 		void Awake() { MustRegister(); }
 	}
 
+	/// <summary>The table's free-spin round: its result board waits for a tap or the wait time.</summary>
 	public class TableFreeSpin : SlotFreeSpin
 	{
 		void Awake() { MustRegister(); }
+
+		public override IEnumerator start_result_animation()
+		{
+			_go_result_0_board.SetActive(true);
+			SetResultBg(true);
+			_f_end_result_current_wait_time = _f_end_result_wait_time;
+			while (_f_end_result_current_wait_time > 0f) yield return null;
+			SetResultBg(false);
+			_go_result_0_board.SetActive(false);
+		}
 	}
 
 	/// <summary>Reels with no game of their own (Rtppp's, and the Muur wheel's reel manager).</summary>
@@ -453,17 +465,6 @@ namespace Example
 			roll_end = false;
 			reel_end = false;
 			_slot_free_spin.EndRollPrev(_acRollEndEvent);
-		}
-
-		/// <summary>As the base, with the free-spin result board after the round's last spin.</summary>
-		protected override IEnumerator SpinEndInterval()
-		{
-			if (roll_end) yield break;
-			roll_end = true;
-			set_win_text_to_free_spin();
-			if (_slot_manager._gain_coin > 0) SetWinGold();
-			if (_slot_manager.isShowFreeSpinResult) yield return _slot_free_spin.start_result_animation();
-			_slot_manager.OnSpinEnd();
 		}
 	}
 

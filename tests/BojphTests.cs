@@ -161,7 +161,7 @@ public class BojphTests
 		Host.Click("BtnSpin");
 		Assert.True(Host.RunUntil(() => slot.GameStatus == eSLGameStatus.READY, 20f));
 		Assert.Single(Sent(1));
-		slot.eSpin = eSpinType.RE_SPIN;
+		slot._is_on_re_spin = true;
 		slot._re_spin_cnt = 1;
 		slot.lGainReSpinMoney = 700;
 		slot.NextSpin();

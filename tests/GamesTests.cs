@@ -178,6 +178,50 @@ public class GamesTests
 		Assert.False(Active("Wild2_4"));
 	}
 
+	[Fact]
+	public void Bet_up_and_down_on_a_5x3_screen_stop_at_the_ends_of_the_bet_list()
+	{
+		var slot = Slot(GameScenes.HARLIH, SEVENS);
+		for (int i = 0; i < 2; i++) Assert.True(Host.Click("BtnBetUp"));
+		Assert.Equal(1, slot._bet_select_index);
+		Assert.Equal(1000UL, SlotCommonResources.Instance.get_total_bet());
+		for (int i = 0; i < 2; i++) Assert.True(Host.Click("BtnBetDown"));
+		Assert.Equal(0, slot._bet_select_index);
+	}
+
+	[Fact]
+	public void Mumu_last_free_spin_shows_the_result_board_then_credits_the_round()
+	{
+		var slot = Slot(GameScenes.MUMU, SEVENS);
+		slot._is_on_free_spin = true;
+		slot._free_spin_cnt = 1;
+		Assert.True(Host.Click("BtnSpin"));
+		Assert.True(Host.RunUntil(() => slot.eSpin == eSpinType.FREE_SPIN, 15f));
+		Assert.True(Host.RunUntil(() => Active("ResultBoard"), 30f));
+		Assert.Equal(0, slot._free_spin_cnt);
+		ulong coin = slot._my_coin, total = slot.lGainFreeSpinTotalMoney;
+		Assert.Equal(4000UL, total);
+		Assert.True(Host.Click("BtnResultSkip"));
+		Assert.True(Host.RunUntil(() => slot.GameStatus == eSLGameStatus.READY, 10f));
+		Assert.False(Active("ResultBoard"));
+		Assert.Equal(coin + total, slot._my_coin);
+		Assert.Equal(eSpinType.NORMAL, slot.eSpin);
+	}
+
+	[Fact]
+	public void Slot_manager_enters_the_re_spins_owed_and_goes_back_to_normal_play_after_them()
+	{
+		var slot = Slot(GameScenes.MUMU, SEVENS);
+		slot._is_on_re_spin = true;
+		slot._re_spin_cnt = 2;
+		Assert.True(Host.Click("BtnSpin"));
+		// Both re-spins are played (the table counts them down) before the screen waits again.
+		Assert.True(Host.RunUntil(() => slot.GameStatus == eSLGameStatus.READY, 20f));
+		Assert.Equal(0, slot._re_spin_cnt);
+		Assert.False(slot._is_on_re_spin);
+		Assert.Equal(eSpinType.NORMAL, slot.eSpin);
+	}
+
 	static AudioSource Played(GameSoundManager.SND_PARM_TIME snd_)
 	{
 		return Object.FindObjectsOfType(typeof(AudioSource)).Cast<AudioSource>().FirstOrDefault(a => a.clip == snd_.Audio);
@@ -251,6 +295,7 @@ public class GamesTests
 				Assert.Equal(table.arrNStream[9 + i], s.get_symbol_id);
 				Assert.Equal(150f - 150f * i, s.transform.localPosition.x, 0);
 			}
+			Assert.False(wheel.ImmediatelyStopReel());
 		}
 
 		// The stop effect replaces the symbol image for the effect's length.

@@ -81,5 +81,15 @@ public class SlotTests
 		Assert.Equal(10, slot._feature_spin_result.Count);
 		Assert.Equal(10, slot._free_spin_cnt);
 		Assert.Equal(slot._feature_spin_result.Aggregate(0UL, (t, r) => t + r.get_return_coin()), slot.get_send_packet._win_coin);
+
+		// The queued batch stays as it was while later batches reuse the machine's pooled results.
+		string Batch() { return string.Join(";", slot._feature_spin_result.Take(10).Select(r => r.get_return_coin() + ":" + string.Join(",", r.get_stop_pos()) + ":" + string.Join(",", r.get_result_match_line().Select(m => m.get_line_no())))); }
+		string batch = Batch();
+		for (ulong seed = 9; seed < 21; seed++)
+		{
+			indicator.is_hit_free_spin();
+			Assert.True(indicator.run(1, slot.liBetInfo[0], seed, e_play_type._offline_));
+		}
+		Assert.Equal(batch, Batch());
 	}
 }

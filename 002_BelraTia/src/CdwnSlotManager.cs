@@ -28,7 +28,8 @@ public class CdwnSlotManager : SlotManager
 
 	public void SetSpinResult(ref List<wild_nightmare.special_spin_result> l_, SlotSpinRequestParam spin_request_param_)
 	{
-		_feature_spin_result.AddRange(l_);
+		// The machine takes the results back into its pools once this returns, so copies are kept.
+		_feature_spin_result.AddRange(l_.ConvertAll(r => r.clone()));
 		spin_request_param_.eSpin = eSpinType.FREE_SPIN;
 		AddSlotSpinRequestParam(spin_request_param_);
 	}

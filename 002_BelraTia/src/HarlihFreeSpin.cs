@@ -17,15 +17,7 @@ public class HarlihFreeSpin : SlotFreeSpin
     public override void ShowFreeSpinAnimation(Action _acEvent)
     {
         _is_free_spin_round = true;
-        _slot_manager._is_on_free_spin = false;
-
-        // The last free spin of the round shows the result board when it ends.
-        if (0 == _slot_manager._free_spin_cnt)
-        {
-            _slot_manager.isShowFreeSpinResult = true;
-        }
-
-        _acEvent();
+        base.ShowFreeSpinAnimation(_acEvent);
     }
 
     public override IEnumerator start_result_animation()

@@ -217,6 +217,7 @@ public abstract class ReelManager : MonoBehaviour
 		roll_end = true;
 		set_win_text_to_free_spin();
 		if (_slot_manager._gain_coin > 0) SetWinGold();
+		if (_slot_manager.isShowFreeSpinResult) yield return _slot_free_spin.start_result_animation();
 		_slot_manager.OnSpinEnd();
 	}
 

@@ -272,6 +272,8 @@ public abstract class SlotManager : MonoBehaviour
 		GameStatus = eSLGameStatus.SPIN_READY;
 		SpecialStartNextSpin(() =>
 		{
+			if (_is_on_re_spin) eSpin = eSpinType.RE_SPIN;
+			else if (eSpin == eSpinType.RE_SPIN) eSpin = _free_spin_cnt > 0 ? eSpinType.FREE_SPIN : eSpinType.NORMAL;
 			if (_is_on_free_spin && eSpin == eSpinType.NORMAL)
 			{
 				eSpin = eSpinType.FREE_SPIN;

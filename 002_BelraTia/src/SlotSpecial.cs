@@ -57,7 +57,16 @@ public abstract class SlotFreeSpin : SlotSpecial
 	}
 
 	public virtual bool[] CheckStopSymbolAnimation(int _nReelIndex) { return arrIsStopSymbolAnimation; }
-	public virtual void ShowFreeSpinAnimation(Action _acEvent) { _acEvent(); }
+	/// <summary>
+	/// A free spin starts: the round is under way, and its last spin shows the result board when
+	/// it ends.
+	/// </summary>
+	public virtual void ShowFreeSpinAnimation(Action _acEvent)
+	{
+		_slot_manager._is_on_free_spin = false;
+		if (_slot_manager._free_spin_cnt == 0) _slot_manager.isShowFreeSpinResult = true;
+		_acEvent();
+	}
 	public virtual IEnumerator start_result_animation() { yield break; }
 	public virtual void init_free_spin(Action _acEvent) { isNeedInitFreeSpin = false; _acEvent(); }
 	public virtual void RemainSkip(Action _acEvent) { _acEvent(); }

@@ -1056,6 +1056,7 @@ public class MuurWheelLine : MonoBehaviour
         // Waits 0.2 s past the tween. _ac_end_event must have been set by set_result_index or
         // set_result_symbol, or this call throws.
         yield return new WaitForSeconds(5.2f);
+        isRollEnd = true;
         _ac_end_event();
     }
     #endregion

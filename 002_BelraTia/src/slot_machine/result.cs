@@ -33,6 +33,11 @@ namespace slot_machine
 		public byte get_wild_count() { return _wild_count; }
 		public void set_symbol_buf( ref List<T> l_ ) { _symbol_buf = l_; }
 		public List<T> get_symbol_buf() { return _symbol_buf; }
+
+		/// <summary>
+		/// A copy that stays valid after this object goes back to the pool.
+		/// </summary>
+		public result<T> clone() { return (result<T>)MemberwiseClone(); }
 	}
 
 	public static class result_pool<T> where T : symbol

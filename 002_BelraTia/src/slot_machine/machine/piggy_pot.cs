@@ -17,8 +17,6 @@ namespace slot_machine.machine
 
 		byte _compleate_step;
 		ushort _progress_symbol_count;
-		ulong _step_total_bet;
-		ulong _acc_payout;
 
 		public piggy_pot( ref List<symbol> symbol_l_
 						, ref List<reel<symbol>> reel_l_
@@ -32,15 +30,13 @@ namespace slot_machine.machine
 		}
 
 		/// <summary>
-		/// Restores the pot (as the server keeps it): completed steps, symbols in the current step,
-		/// the step's total bet and its accumulated payout.
+		/// Restores the pot (as the server keeps it): completed steps and symbols in the current step.
+		/// The step's total bet and accumulated payout are the server's; the machine uses neither.
 		/// </summary>
 		public void set_progress_step( byte compleate_step_, ushort symbol_count_, ulong step_total_bet_, ulong acc_payout_ )
 		{
 			_compleate_step = compleate_step_;
 			_progress_symbol_count = symbol_count_;
-			_step_total_bet = step_total_bet_;
-			_acc_payout = acc_payout_;
 		}
 
 		public byte get_compleate_step() { return _compleate_step; }
@@ -55,14 +51,10 @@ namespace slot_machine.machine
 			}
 
 			int count = _progress_symbol_count + function.count( _symbols_buf, ( symbol s ) => s.is_bonus() );
-			_step_total_bet += bet_info_.get_total_bet();
-			_acc_payout += r.get_return_coin();
 			if( (int)e_size._step_symbol_size_ <= count )
 			{
 				count -= (int)e_size._step_symbol_size_;
 				_compleate_step ++;
-				_step_total_bet = 0;
-				_acc_payout = 0;
 				r.set_bonus();
 			}
 			_progress_symbol_count = (ushort)count;

@@ -675,6 +675,22 @@ namespace slot_machine.machine
 			{
 				return _wild_bit;
 			}
+
+			/// <summary>
+			/// A copy, lines included, that stays valid after this result and its lines go back to
+			/// the pools.
+			/// </summary>
+			public special_spin_result clone()
+			{
+				special_spin_result c = new special_spin_result();
+				c.set_reel_type( get_reel_type() );
+				c.set_reel_strength( get_reel_strength() );
+				c.set_return_coin( get_return_coin() );
+				c.set_stop_pos( get_stop_pos() );
+				c.set_result_match_line( get_result_match_line().ConvertAll( m => m.clone() ) );
+				c.set_wild_bit( _wild_bit );
+				return c;
+			}
 		}
 
 		public class special_spin_result_pool
