@@ -379,9 +379,8 @@ namespace Example
 		}
 
 		/// <summary>
-		/// Before the next spin: a re-spin owed is played next (then the free spins or normal play
-		/// go on), and the Rtppp gauge takes this
-		/// spin's bonus symbols (a completed step goes to the golden bonus).
+		/// Before the next spin, the Rtppp gauge takes this spin's bonus symbols (a completed step
+		/// goes to the golden bonus).
 		/// </summary>
 		public override void SpecialStartNextSpin(Action _acEnd)
 		{
