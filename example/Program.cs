@@ -22,7 +22,8 @@ namespace Example
 				LobbyScenes.Serve(cdn);
 				Scenes.Register();
 				SceneManager.LoadScene(Scenes.BOOT);
-				Host.RunFrames(2);
+				LobbyScenes.LogIn();
+				Wait(1f);
 				Console.WriteLine("CDN at " + cdn.Url + ", game server at 127.0.0.1:" + server.Port);
 				Console.WriteLine(Host.Screen());
 				Console.WriteLine("commands: click <object>, wait <seconds>, show, slot (sit at the Bojph machine), game <Harlih|Rtppp|Mumu|CashAndDiamond|Muur>, quit");
@@ -51,7 +52,7 @@ namespace Example
 						Console.WriteLine(Host.Screen());
 						break;
 					case "wait":
-						Host.RunSeconds(words.Length > 1 ? float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture) : 1f);
+						Wait(words.Length > 1 ? float.Parse(words[1], System.Globalization.CultureInfo.InvariantCulture) : 1f);
 						Console.WriteLine(Host.Screen());
 						break;
 					case "click":
@@ -67,6 +68,21 @@ namespace Example
 				}
 			}
 			return 0;
+		}
+
+		/// <summary>
+		/// Runs the frames of seconds_, paced to real time: the game's timestamps (Core.timestamp)
+		/// follow the real clock, so the virtual clock keeps step with it.
+		/// </summary>
+		static void Wait(float seconds_)
+		{
+			var clock = System.Diagnostics.Stopwatch.StartNew();
+			for (int n = 1; n * Host.frameTime <= seconds_ + 1e-4f; n++)
+			{
+				Host.Frame();
+				int ahead = (int)(n * Host.frameTime * 1000f - clock.ElapsedMilliseconds);
+				if (ahead > 0) System.Threading.Thread.Sleep(ahead);
+			}
 		}
 	}
 }

@@ -24,18 +24,30 @@ public class LobbyTests : IDisposable
 
 	public void Dispose() { f.Dispose(); }
 
-	void Notify(ulong modifyTime, byte streakDay)
+	/// <summary>The player on the server, with the daily bonus due at modifyTime on streakDay.</summary>
+	Stubs.GameServer.Player Player(ulong modifyTime, byte streakDay)
 	{
-		data._free_bonus_info_notify = new free_bonus_info_notify();
-		data._free_bonus_info_notify._body._daily_diamond_bonus_modify_time = modifyTime;
-		data._free_bonus_info_notify._body._daily_diamond_bonus_days = streakDay;
-		data._free_bonus_info_notify._option = JSON.Parse("{\"daily_diamond_bonus\":{\"days_add_percent\":[0,10,20,30,40,50,100]}}");
+		return f.Serve().Players[7] = new Stubs.GameServer.Player { bonus_time = modifyTime, bonus_day = streakDay };
+	}
+
+	[Fact]
+	public void FreeBonusNotifyBringsTheServersStateAndTheLobbyBadgeCountsIt()
+	{
+		var p = Player(Now() + 3600, 4);
+		p.shop_bonus_time = Now() - 1;
+		f.ToLobby();
+		var body = data._free_bonus_info_notify._body;
+		Assert.Equal((p.bonus_time, p.bonus_day, p.shop_bonus_time), (body._daily_diamond_bonus_modify_time, body._daily_diamond_bonus_days, body._shop_bonus_available_time));
+		var percents = data._free_bonus_info_notify._option["daily_diamond_bonus"]["days_add_percent"];
+		Assert.Equal(f.server.DailyBonusPercents, Enumerable.Range(0, percents.Count).Select(i => percents[i].AsInt));
+		// The shop bonus is ready, then the first login reward step once the ladder is in.
+		Assert.True(Until(() => Text("BottomUI/FreeBonus/Count") == "2"));
 	}
 
 	[Fact]
 	public void DailyBonusDueOpensTheDayCellsThenGoesToTheLobby()
 	{
-		Notify(Now(), 2);
+		Player(Now(), 2);
 		UnityEngine.SceneManagement.SceneManager.LoadScene(Example.Scenes.BOOT);
 		Assert.True(Until(() => Shown("DailyBonus2(Clone)")));
 		Assert.True(data.mine._is_show_daily_bonus_);
@@ -55,7 +67,7 @@ public class LobbyTests : IDisposable
 	[Fact]
 	public void DailyBonusNotDueDeliversASpinOfFortuneAndEntersTheLobby()
 	{
-		Notify(Now() + 3600, 0);
+		Player(Now() + 3600, 0);
 		AndroidDevice.ApprovePurchase("spin_of_fortune_1");
 		CSingleton<core.Core>.Instance.Purchase("spin_of_fortune_1");
 		f.ToLobby();
@@ -74,6 +86,7 @@ public class LobbyTests : IDisposable
 		scenes.Remove(Example.LobbyScenes.SLOTS_LOBBY);
 		try
 		{
+			f.Serve();
 			UnityEngine.SceneManagement.SceneManager.LoadScene(Example.Scenes.BOOT);
 			Assert.True(Until(() => Shown("Alert(Clone)")));
 			Assert.Equal(string.Format(StringPack.Instance.STRING_SCENE_LOAD_FAIL, "SlotsLobby"), Text("Alert(Clone)/Message"));

@@ -34,18 +34,23 @@ public class LobbyFixture : IDisposable
 		mine._playercode = 77;
 	}
 
-	/// <summary>Starts the game server stand-in and connects to it; the player starts at step of the login ladder.</summary>
+	/// <summary>
+	/// Starts the game server stand-in, logged in as the player who has had today's daily bonus, and
+	/// connects to it.
+	/// </summary>
 	public Stubs.GameServer Serve()
 	{
-		server = new Stubs.GameServer();
+		server = new Stubs.GameServer { LoginUser = 7 };
+		server.Players[7] = new Stubs.GameServer.Player { bonus_time = Now() + 3600 };
 		Networker.server_port = server.Port;
 		Assert.True(Networker.Instance.Connect());
 		return server;
 	}
 
-	/// <summary>Boots the game and runs until the daily bonus scene has moved on to the lobby.</summary>
+	/// <summary>Boots the game on the server and runs until the daily bonus scene has moved on to the lobby.</summary>
 	public void ToLobby()
 	{
+		if (server == null) Serve();
 		UnityEngine.SceneManagement.SceneManager.LoadScene(Example.Scenes.BOOT);
 		Assert.True(Until(() => GameObject.Find("SlotsLobbyManager") != null));
 		Host.RunFrames(2);

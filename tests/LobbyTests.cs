@@ -24,10 +24,8 @@ public class LoginRewardTests : IDisposable
 	public LoginRewardTests()
 	{
 		server = f.Serve();
+		server.Players[7].shop_bonus_time = Now() + 3725;
 		f.Image("tex/login_reward/LoginRewardBG.jpg");
-		data._free_bonus_info_notify = new free_bonus_info_notify();
-		data._free_bonus_info_notify._body._daily_diamond_bonus_modify_time = Now() + 3600;
-		data._free_bonus_info_notify._body._shop_bonus_available_time = Now() + 3725;
 		ContentsManager.Instance.unlocked_contents.Add(ContentsManager.contents_index._vegas_bingo_);
 		data.mine._cash = data.mine._show_cash = 1000000;
 	}
@@ -77,7 +75,7 @@ public class LoginRewardTests : IDisposable
 	[Fact]
 	public void StepWithItemsOpensTheLuckyBoxOfItsHalf()
 	{
-		server.Players[7] = new Stubs.GameServer.Player { login_step = 2 };
+		server.Players[7].login_step = 2;
 		Open();
 		var login = ContentsManager.Instance.login_reward;
 		login.last_process_time = Now() - 200;
@@ -93,7 +91,7 @@ public class LoginRewardTests : IDisposable
 	[Fact]
 	public void FinishedLadderWaitsForAVideoThatNeverLoads()
 	{
-		server.Players[7] = new Stubs.GameServer.Player { login_step = 6 };
+		server.Players[7].login_step = 6;
 		Open();
 		Assert.True(Shown("LoginReward(Clone)/Waiting") && !Shown("LoginReward(Clone)/Reset"));
 		ulong left = BelraTia.protocol.frontend.helper.get_today() + 86400 - Now();

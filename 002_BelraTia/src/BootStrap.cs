@@ -1,3 +1,4 @@
+using System.Collections;
 using UnityEngine;
 
 using core;
@@ -10,6 +11,7 @@ using core.foundation;
 public class BootStrap : CSingleton<BootStrap>
 {
 	Core m_core = null;
+	BelraTia.GlobalInstance m_global = null;
 
 	/// <summary>
 	/// The manager of the scene being played.
@@ -24,14 +26,21 @@ public class BootStrap : CSingleton<BootStrap>
 
 		// Creating Core builds the Android bridge at once.
 		m_core = CSingleton<Core>.Instance;
+		m_global = CSingleton<BelraTia.GlobalInstance>.Instance;
 		CSingleton<BelraTia.Networker>.Instance.Connect();
 	}
 
 	/// <summary>
 	/// The game starts at the daily bonus, which goes on to the lobby; failing that, at the title.
+	/// The daily bonus waits for the free bonus state the server sends once connected.
 	/// </summary>
-	void Start()
+	IEnumerator Start()
 	{
+		while (m_global.data._free_bonus_info_notify == null)
+		{
+			yield return null;
+		}
+
 		BelraTia.BaseScene.SceneManager.Instance.LoadScene("DailyBonus", delegate (string[] failed) {
 			BelraTia.BaseScene.SceneManager.Instance.LoadScene("Title", null);
 		});

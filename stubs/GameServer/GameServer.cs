@@ -25,7 +25,16 @@ namespace Stubs
 	/// </summary>
 	public class GameServer : IDisposable
 	{
-		public class Player { public ulong coin = 1000000, table_no, session_key, login_time; public byte login_step; public uint bingo_ball; }
+		public class Player { public ulong coin = 1000000, table_no, session_key, login_time; public byte login_step; public uint bingo_ball;
+			/// <summary>The daily bonus: the streak day reached and from when it is due; when the shop bonus comes.</summary>
+			public byte bonus_day; public ulong bonus_time, shop_bonus_time = Now() + 3600;
+		}
+
+		/// <summary>The player each new connection is logged in as (the login is not in the code); the notifies come from its state.</summary>
+		public ulong LoginUser;
+
+		/// <summary>The percent each streak day adds to the daily bonus.</summary>
+		public int[] DailyBonusPercents = { 0, 10, 20, 30, 40, 50, 100 };
 
 		/// <summary>The login reward ladder: the items and the cooldown after the previous collection of each step.</summary>
 		public login_reward_step_info[] LoginRewardSteps = {
@@ -89,11 +98,12 @@ namespace Stubs
 
 		void Serve(TcpClient c)
 		{
-			Player player = PlayerOf(0);
+			Player player = PlayerOf(LoginUser);
 			try
 			{
 				Stream s = c.GetStream();
 				Send(s, (ushort)system.e_segment._system, (ushort)system.e_offset._connect_success, null);
+				foreach (object notify in Notifies(player)) Send(s, notify);
 				var header = new packet_header();
 				byte[] head = new byte[6];
 				while (Read(s, head))
@@ -229,6 +239,26 @@ namespace Stubs
 				((profile_response)response_)._body._player_code = rq._player_code;
 				break;
 			}
+		}
+
+		/// <summary>What the server tells a player once connected: the free bonus state.</summary>
+		object[] Notifies(Player p)
+		{
+			lock (Players)
+			{
+				return new object[] {
+					new free_bonus_info_notify { _daily_diamond_bonus_modify_time = p.bonus_time, _daily_diamond_bonus_days = p.bonus_day, _shop_bonus_available_time = p.shop_bonus_time,
+						_option = "{\"daily_diamond_bonus\":{\"days_add_percent\":[" + string.Join(",", DailyBonusPercents) + "]}}" },
+				};
+			}
+		}
+
+		static ulong Now() { return (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
+
+		static void Send(Stream s_, object body_)
+		{
+			var id = body_.GetType().GetCustomAttribute<packet_id>();
+			Send(s_, id._segment, id._offset, body_);
 		}
 
 		static bool Read(Stream s_, byte[] buffer_)

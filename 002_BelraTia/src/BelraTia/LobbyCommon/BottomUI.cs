@@ -15,6 +15,11 @@ namespace BelraTia.LobbyCommon
         [SerializeField] private GameObject _go_free_bonus_badge;
         [SerializeField] private TextExt _txt_free_bonus_count;
 
+        void Start()
+        {
+            UpdateFreeBonusCount();
+        }
+
         public void UpdateFreeBonusCount()
         {
             ulong now = CSingleton<Core>.Instance.timestamp();

@@ -66,7 +66,8 @@ namespace BelraTia.LobbyCommon
         }
 
         /// <summary>
-        /// The server's ladder replaces the local one, and an open login reward popup is rebuilt.
+        /// The server's ladder replaces the local one, the lobby's badge counts it and an open
+        /// login reward popup is rebuilt.
         /// </summary>
         public void on_login_reward_info(login_reward_info_response pk_)
         {
@@ -85,6 +86,13 @@ namespace BelraTia.LobbyCommon
             }
 
             login_reward.is_loaded_data = true;
+
+            BottomUI bottom_ui = FindObjectOfType<BottomUI>();
+
+            if (bottom_ui != null)
+            {
+                bottom_ui.UpdateFreeBonusCount();
+            }
 
             PopLoginReward popup = FindObjectOfType<PopLoginReward>();
 

@@ -87,6 +87,20 @@ namespace BelraTia.protocol.frontend.lobby
     }
 
     /// <summary>
+    /// The free bonus state: from when the daily bonus is due, the streak day reached and when
+    /// the shop bonus comes, with the bonus options as JSON text.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1, CharSet = CharSet.Ansi), packet_id((int)lobby_worker_segment.seg, (int)e_offset._sc_free_bonus_info_notify_)]
+    public class free_bonus_info_notify
+    {
+        public ulong _daily_diamond_bonus_modify_time;
+        public byte _daily_diamond_bonus_days;
+        public ulong _shop_bonus_available_time;
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 256)]
+        public string _option;
+    }
+
+    /// <summary>
     /// Lobby requests. Answers come back in the order asked, so each kind keeps its callbacks in
     /// a queue; an error answer calls back with null.
     /// </summary>
@@ -154,17 +168,38 @@ namespace BelraTia.protocol.frontend.lobby
             case (int)e_offset._sc_user_rewarded_video_pay_set_response_error_:
                 _video_callbacks.Dequeue()(null);
                 break;
+            case (int)e_offset._sc_free_bonus_info_notify_:
+                receive<free_bonus_info_notify>(ref pk_, on_free_bonus_info);
+                break;
             }
             return true;
         }
 
         static void answer<T>(ref inbound pk_, Queue<Action<T>> callbacks_) where T : class, new()
         {
+            receive<T>(ref pk_, callbacks_.Dequeue());
+        }
+
+        static void receive<T>(ref inbound pk_, Action<T> handle_) where T : class, new()
+        {
             T pk = null;
             packet_factory.bring_object<T>(ref pk);
             converter.decode<T>(ref pk_.buffer()._buffer, ref pk, 0);
-            callbacks_.Dequeue()(pk);
+            handle_(pk);
             packet_factory.return_object<T>(ref pk);
+        }
+
+        /// <summary>
+        /// The free bonus state the daily bonus and the lobby read.
+        /// </summary>
+        static void on_free_bonus_info(free_bonus_info_notify pk_)
+        {
+            var info = new BelraTia.free_bonus_info_notify();
+            info._body._daily_diamond_bonus_modify_time = pk_._daily_diamond_bonus_modify_time;
+            info._body._daily_diamond_bonus_days = pk_._daily_diamond_bonus_days;
+            info._body._shop_bonus_available_time = pk_._shop_bonus_available_time;
+            info._option = SimpleJSON.JSON.Parse(pk_._option);
+            GlobalInstance.Instance.data._free_bonus_info_notify = info;
         }
     }
 }
