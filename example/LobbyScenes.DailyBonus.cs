@@ -28,7 +28,7 @@ namespace Example
 					.Set("_txt_continuously_login_bonus_active", Label(active.transform, "Percent"))
 					.Set("_ani_mine", day.gameObject.AddComponent<Animator>());
 			}
-			pop.Set("_arr_days", days);
+			pop.Set("_arr_days", days).Set("_btn_collect", Click(t, "BtnCollect", pop, "on_click_btn_collect"));
 		}
 
 		/// <summary>An ImageFont with its "ImageFont" row of digit slots and the 19 glyphs.</summary>

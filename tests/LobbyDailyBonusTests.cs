@@ -65,6 +65,31 @@ public class LobbyTests : IDisposable
 	}
 
 	[Fact]
+	public void DailyBonusCollectPaysTheServersBonusPlaysTodayAndGoesToTheLobby()
+	{
+		var p = Player(Now(), 2);
+		data.mine._cash = p.coin;
+		UnityEngine.SceneManagement.SceneManager.LoadScene(Example.Scenes.BOOT);
+		Assert.True(Until(() => Shown("DailyBonus2(Clone)")));
+
+		// A failed collect leaves the popup to collect again.
+		f.server.FailNext<daily_diamond_bonus_request>(1);
+		Assert.True(Host.Click("DailyBonus2(Clone)/BtnCollect"));
+		Assert.True(Until(() => f.server.Received<daily_diamond_bonus_request>().Length == 1 && Find("DailyBonus2(Clone)/BtnCollect").GetComponent<Button>().interactable));
+		Assert.True(Shown("Day3/Today"));
+
+		// Day 3 adds 20% to the 10000 of day 0.
+		Assert.True(Host.Click("DailyBonus2(Clone)/BtnCollect"));
+		Assert.True(Until(() => Shown("Day3/Active")));
+		Assert.True(Find("Day3").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("ActiveWin"));
+		Assert.Equal(1000000UL + 12000, data.mine._cash);
+		Assert.Equal((3, p.bonus_time), (data._free_bonus_info_notify._body._daily_diamond_bonus_days, data._free_bonus_info_notify._body._daily_diamond_bonus_modify_time));
+		Assert.True(p.bonus_time > Now());
+		Assert.True(Until(() => Shown("SlotsLobbyManager")));
+		Assert.Equal("1,012,000", Text("SlotsLobbyManager/TopCash"));
+	}
+
+	[Fact]
 	public void DailyBonusNotDueDeliversASpinOfFortuneAndEntersTheLobby()
 	{
 		Player(Now() + 3600, 0);

@@ -33,7 +33,8 @@ namespace Stubs
 		/// <summary>The player each new connection is logged in as (the login is not in the code); the notifies come from its state.</summary>
 		public ulong LoginUser;
 
-		/// <summary>The percent each streak day adds to the daily bonus.</summary>
+		/// <summary>The daily bonus: the coins of day 0, and the percent each streak day adds.</summary>
+		public ulong DailyBonusCoin = 10000;
 		public int[] DailyBonusPercents = { 0, 10, 20, 30, 40, 50, 100 };
 
 		/// <summary>The login reward ladder: the items and the cooldown after the previous collection of each step.</summary>
@@ -234,6 +235,16 @@ namespace Stubs
 				break;
 			case guest_to_facebook_transform_request rq:
 				((guest_to_facebook_transform_response)response_)._user_no = rq._user_no;
+				break;
+			case daily_diamond_bonus_request _:
+				// Due: the bonus of the streak day is paid, the streak goes on and the next is due tomorrow (UTC).
+				if (p.bonus_time <= Now()) {
+					p.coin += DailyBonusCoin * (ulong)(100 + DailyBonusPercents[p.bonus_day]) / 100;
+					p.bonus_day = (byte)((p.bonus_day + 1) % DailyBonusPercents.Length);
+					p.bonus_time = Now() - Now() % 86400 + 86400;
+				}
+				var daily = (daily_diamond_bonus_response)response_;
+				daily._current_coin = p.coin; daily._daily_diamond_bonus_days = p.bonus_day; daily._daily_diamond_bonus_modify_time = p.bonus_time;
 				break;
 			case profile_request rq:
 				((profile_response)response_)._body._player_code = rq._player_code;

@@ -100,6 +100,23 @@ namespace BelraTia.protocol.frontend.lobby
         public string _option;
     }
 
+    [StructLayout(LayoutKind.Sequential, Pack = 1), packet_id((int)lobby_worker_segment.seg, (int)e_offset._cs_daily_diamond_bonus_request_)]
+    public class daily_diamond_bonus_request
+    {
+        public ulong _user_no;
+    }
+
+    /// <summary>
+    /// The player's coins with the bonus, and the streak day and due time that follow.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1), packet_id((int)lobby_worker_segment.seg, (int)e_offset._sc_daily_diamond_bonus_response_)]
+    public class daily_diamond_bonus_response
+    {
+        public ulong _current_coin;
+        public byte _daily_diamond_bonus_days;
+        public ulong _daily_diamond_bonus_modify_time;
+    }
+
     /// <summary>
     /// Lobby requests. Answers come back in the order asked, so each kind keeps its callbacks in
     /// a queue; an error answer calls back with null.
@@ -108,6 +125,7 @@ namespace BelraTia.protocol.frontend.lobby
     {
         Queue<Action<login_reward_payout_response>> _payout_callbacks = new Queue<Action<login_reward_payout_response>>();
         Queue<Action<user_rewarded_video_pay_set_response>> _video_callbacks = new Queue<Action<user_rewarded_video_pay_set_response>>();
+        Queue<Action<daily_diamond_bonus_response>> _daily_bonus_callbacks = new Queue<Action<daily_diamond_bonus_response>>();
 
         public void login_reward_info_request()
         {
@@ -136,6 +154,15 @@ namespace BelraTia.protocol.frontend.lobby
             pk._json = json_;
             _video_callbacks.Enqueue(callback_);
             helper.send_formalization_packet<user_rewarded_video_pay_set_request>(ref pk);
+        }
+
+        public void daily_diamond_bonus_request(Action<daily_diamond_bonus_response> callback_)
+        {
+            daily_diamond_bonus_request pk = null;
+            packet_factory.bring_object<daily_diamond_bonus_request>(ref pk);
+            pk._user_no = GlobalInstance.Instance.data.mine._user_no;
+            _daily_bonus_callbacks.Enqueue(callback_);
+            helper.send_formalization_packet<daily_diamond_bonus_request>(ref pk);
         }
 
         public bool packet_process(ref inbound pk_)
@@ -170,6 +197,12 @@ namespace BelraTia.protocol.frontend.lobby
                 break;
             case (int)e_offset._sc_free_bonus_info_notify_:
                 receive<free_bonus_info_notify>(ref pk_, on_free_bonus_info);
+                break;
+            case (int)e_offset._sc_daily_diamond_bonus_response_:
+                answer(ref pk_, _daily_bonus_callbacks);
+                break;
+            case (int)e_offset._sc_daily_diamond_bonus_response_error_:
+                _daily_bonus_callbacks.Dequeue()(null);
                 break;
             }
             return true;
