@@ -9,7 +9,7 @@ using static LobbyFixture;
 
 public partial class BingoTests
 {
-	static string Dates() { return string.Format("{0:MMM.dd} ~ {1:MMM.dd}", new DateTime(2026, 3, 2, 12, 0, 0, DateTimeKind.Utc).ToLocalTime(), new DateTime(2026, 3, 9, 12, 0, 0, DateTimeKind.Utc).ToLocalTime()); }
+	static DateTime Local(ulong time) { return DateTimeOffset.FromUnixTimeSeconds((long)time).LocalDateTime; }
 
 	[Fact]
 	public void BingoLobbyListsTheTiersScrollsToTheCurrentOneAndSellsBalls()
@@ -19,7 +19,7 @@ public partial class BingoTests
 		var content = Find("BingoLobby(Clone)/Scroll/Content").transform;
 		Assert.Equal(5, content.childCount);
 		Assert.Equal("12/30", content.GetChild(2).Find("Balls").GetComponent<Text>().text);
-		Assert.Equal(Dates(), Text("BingoLobby(Clone)/Duration"));
+		Assert.Equal(string.Format("{0:MMM.dd} ~ {1:MMM.dd}", Local(f.server.BingoStart), Local(f.server.BingoExpire)), Text("BingoLobby(Clone)/Duration"));
 		Assert.Equal("BingoBGM", Find("SlotsLobbyManager").GetComponent<AudioSource>().clip.name);
 
 		// Tier 3 is cell 2, two 200-wide cells from the start.
@@ -51,7 +51,7 @@ public partial class BingoTests
 		Assert.Equal(0.05f, popup.localScale.y, 2);
 		Host.RunSeconds(0.5f);
 		Assert.Equal(1f, popup.localScale.y, 2);
-		string end = string.Format("{0:MMM.dd HH:mm}", new DateTime(2026, 3, 9, 12, 0, 0, DateTimeKind.Utc).ToLocalTime());
+		string end = string.Format("{0:MMM.dd HH:mm}", Local(f.server.BingoExpire));
 		Assert.EndsWith(" " + end, Text("BingoHelp(Clone)/LeftTime"));
 
 		Host.RunSeconds(1f);

@@ -139,14 +139,19 @@ public partial class BingoTests : IDisposable
 
 	public BingoTests()
 	{
-		bingo.start_time = (ulong)new DateTimeOffset(2026, 3, 2, 12, 0, 0, TimeSpan.Zero).ToUnixTimeSeconds();
-		bingo.expire_time = (ulong)new DateTimeOffset(2026, 3, 9, 12, 0, 0, TimeSpan.Zero).ToUnixTimeSeconds();
-		bingo.tiers = Enumerable.Range(1, 5).Select(i => new bingo_tier_info { _tier_no = (byte)i, _use_bingo_ball_size = (byte)(i * 10), _prize_coin = (ulong)i * 1000 }).ToArray();
-		bingo.current_tier = 3;
-		bingo.ball_count = 12;
-		bingo.bingo_ball_pack_products.Add(new bingo_ball_pack_product { _product_id = "ball_10", _amount = "$0.99", _ball_count = 10 });
-		bingo.bingo_ball_pack_products.Add(new bingo_ball_pack_product { _product_id = "ball_30", _amount = "$1.99", _ball_count = 30 });
+		var player = f.Serve().Players[7];
+		player.bingo_tier = 3;
+		player.bingo_ball = 12;
 		f.ToLobby();
+	}
+
+	[Fact]
+	public void BingoNotifiesBringTheServersEventAndThePlayersTierAndBalls()
+	{
+		Assert.Equal((f.server.BingoStart, f.server.BingoExpire, 3, 12u), (bingo.start_time, bingo.expire_time, bingo.current_tier, bingo.ball_count));
+		Assert.Equal(f.server.BingoTiers, bingo.tiers);
+		Assert.Equal(f.server.BingoPacks.Select(p => (p._product_id, p._amount, p._ball_count)), bingo.bingo_ball_pack_products.Select(p => (p._product_id, p._amount, p._ball_count)));
+		Assert.Equal("12", Text("SlotsLobbyManager/BingoBalls"));
 	}
 
 	public void Dispose() { f.Dispose(); }
@@ -159,12 +164,11 @@ public partial class BingoTests : IDisposable
 		Assert.True(Host.Click("BingoNoMatch(Clone)/BtnClose"));
 		Assert.True(Until(() => !Shown("BingoNoMatch(Clone)")));
 
-		bingo.ball_count = 30;
 		Assert.True(Host.Click("BtnBingoPaymentSuccess"));
 		Assert.True(Until(() => Shown("BingoPaymentSuccess(Clone)")));
-		Assert.Equal(StringPack.Instance.STRING_BINGO_BALL_PACK_NAME[1], Text("BingoPaymentSuccess(Clone)/PackageName"));
+		Assert.Equal(StringPack.Instance.STRING_BINGO_BALL_PACK_NAME[0], Text("BingoPaymentSuccess(Clone)/PackageName"));
 		var sprites = (Sprite[])typeof(BelraTia.VegasBingo.PopBingoPaymentSuccess).GetField("_spr_bingo_pack", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Find("BingoPaymentSuccess(Clone)").GetComponent<BelraTia.VegasBingo.PopBingoPaymentSuccess>());
-		Assert.Same(sprites[1], Find("BingoPaymentSuccess(Clone)/Pack").GetComponent<Image>().sprite);
+		Assert.Same(sprites[0], Find("BingoPaymentSuccess(Clone)/Pack").GetComponent<Image>().sprite);
 		Assert.True(Host.Click("BingoPaymentSuccess(Clone)/BtnCollect"));
 		Assert.True(Until(() => !Shown("BingoPaymentSuccess(Clone)")));
 	}

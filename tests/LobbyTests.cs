@@ -26,7 +26,6 @@ public class LoginRewardTests : IDisposable
 		server = f.Serve();
 		server.Players[7].shop_bonus_time = Now() + 3725;
 		f.Image("tex/login_reward/LoginRewardBG.jpg");
-		ContentsManager.Instance.unlocked_contents.Add(ContentsManager.contents_index._vegas_bingo_);
 		data.mine._cash = data.mine._show_cash = 1000000;
 	}
 

@@ -28,6 +28,7 @@ namespace Stubs
 		public class Player { public ulong coin = 1000000, table_no, session_key, login_time; public byte login_step; public uint bingo_ball;
 			/// <summary>The daily bonus: the streak day reached and from when it is due; when the shop bonus comes.</summary>
 			public byte bonus_day; public ulong bonus_time, shop_bonus_time = Now() + 3600;
+			public byte bingo_tier = 1;
 		}
 
 		/// <summary>The player each new connection is logged in as (the login is not in the code); the notifies come from its state.</summary>
@@ -36,6 +37,15 @@ namespace Stubs
 		/// <summary>The daily bonus: the coins of day 0, and the percent each streak day adds.</summary>
 		public ulong DailyBonusCoin = 10000;
 		public int[] DailyBonusPercents = { 0, 10, 20, 30, 40, 50, 100 };
+
+		/// <summary>The Vegas bingo event: its week, tiers and ball packs.</summary>
+		public ulong BingoStart = Now() - 86400, BingoExpire = Now() + 6 * 86400;
+		public bingo_tier_info[] BingoTiers = Enumerable.Range(1, 5).Select(i => new bingo_tier_info { _tier_no = (byte)i, _use_bingo_ball_size = (byte)(i * 10), _prize_coin = (ulong)i * 1000 }).ToArray();
+		public bingo_ball_pack_info[] BingoPacks = {
+			new bingo_ball_pack_info { _product_id = "ball_10", _amount = "$0.99", _ball_count = 10 },
+			new bingo_ball_pack_info { _product_id = "ball_30", _amount = "$1.99", _ball_count = 30 },
+			new bingo_ball_pack_info { _product_id = "ball_100", _amount = "$4.99", _ball_count = 100 },
+		};
 
 		/// <summary>The login reward ladder: the items and the cooldown after the previous collection of each step.</summary>
 		public login_reward_step_info[] LoginRewardSteps = {
@@ -252,14 +262,18 @@ namespace Stubs
 			}
 		}
 
-		/// <summary>What the server tells a player once connected: the free bonus state.</summary>
+		/// <summary>What the server tells a player once connected: the free bonus state and the bingo event.</summary>
 		object[] Notifies(Player p)
 		{
 			lock (Players)
 			{
+				var bingo = new bingo_info_notify { _start_time = BingoStart, _expire_time = BingoExpire, _tier_size = (byte)BingoTiers.Length, _pack_size = (byte)BingoPacks.Length };
+				Array.Copy(BingoTiers, bingo._tiers, BingoTiers.Length);
+				Array.Copy(BingoPacks, bingo._packs, BingoPacks.Length);
 				return new object[] {
 					new free_bonus_info_notify { _daily_diamond_bonus_modify_time = p.bonus_time, _daily_diamond_bonus_days = p.bonus_day, _shop_bonus_available_time = p.shop_bonus_time,
 						_option = "{\"daily_diamond_bonus\":{\"days_add_percent\":[" + string.Join(",", DailyBonusPercents) + "]}}" },
+					bingo, new bingo_user_info_notify { _tier_no = p.bingo_tier, _bingo_ball = p.bingo_ball },
 				};
 			}
 		}

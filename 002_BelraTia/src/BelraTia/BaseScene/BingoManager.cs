@@ -39,6 +39,34 @@ namespace BelraTia.BaseScene
         public bool is_move_to_lobby_for_play_bingo;
 
         /// <summary>
+        /// The event from the server: it opens the bingo content.
+        /// </summary>
+        public void on_bingo_info(bingo_info_notify pk_)
+        {
+            start_time = pk_._start_time;
+            expire_time = pk_._expire_time;
+            tiers = new bingo_tier_info[pk_._tier_size];
+            System.Array.Copy(pk_._tiers, tiers, tiers.Length);
+
+            bingo_ball_pack_products.Clear();
+            for (int i = 0; i < pk_._pack_size; i++)
+            {
+                bingo_ball_pack_products.Add(new bingo_ball_pack_product { _product_id = pk_._packs[i]._product_id, _amount = pk_._packs[i]._amount, _ball_count = pk_._packs[i]._ball_count });
+            }
+
+            if (!LobbyCommon.ContentsManager.Instance.is_contents_unlock(LobbyCommon.ContentsManager.contents_index._vegas_bingo_))
+            {
+                LobbyCommon.ContentsManager.Instance.unlocked_contents.Add(LobbyCommon.ContentsManager.contents_index._vegas_bingo_);
+            }
+        }
+
+        public void on_bingo_user_info(bingo_user_info_notify pk_)
+        {
+            current_tier = pk_._tier_no;
+            ball_count = pk_._bingo_ball;
+        }
+
+        /// <summary>
         /// Keeps the player's choice of seeing the ball-get popup.
         /// </summary>
         public void set_show_bingo_get_pop(bool show_)

@@ -118,6 +118,45 @@ namespace BelraTia.protocol.frontend.lobby
     }
 
     /// <summary>
+    /// A pack of bingo balls on sale: its store product, price and balls.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1, CharSet = CharSet.Ansi)]
+    public struct bingo_ball_pack_info
+    {
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)]
+        public string _product_id;
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 16)]
+        public string _amount;
+        public uint _ball_count;
+    }
+
+    /// <summary>
+    /// The bingo event: its dates, the first _tier_size tiers and the first _pack_size packs.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1), packet_id((int)lobby_worker_segment.seg, (int)e_offset._sc_bingo_info_notify_)]
+    public class bingo_info_notify
+    {
+        public ulong _start_time;
+        public ulong _expire_time;
+        public byte _tier_size;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 10)]
+        public bingo_tier_info[] _tiers = new bingo_tier_info[10];
+        public byte _pack_size;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
+        public bingo_ball_pack_info[] _packs = new bingo_ball_pack_info[3];
+    }
+
+    /// <summary>
+    /// The player's bingo tier, from 1, and balls.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1), packet_id((int)lobby_worker_segment.seg, (int)e_offset._sc_bingo_user_info_notify_)]
+    public class bingo_user_info_notify
+    {
+        public byte _tier_no;
+        public uint _bingo_ball;
+    }
+
+    /// <summary>
     /// Lobby requests. Answers come back in the order asked, so each kind keeps its callbacks in
     /// a queue; an error answer calls back with null.
     /// </summary>
@@ -203,6 +242,12 @@ namespace BelraTia.protocol.frontend.lobby
                 break;
             case (int)e_offset._sc_daily_diamond_bonus_response_error_:
                 _daily_bonus_callbacks.Dequeue()(null);
+                break;
+            case (int)e_offset._sc_bingo_info_notify_:
+                receive<bingo_info_notify>(ref pk_, BaseScene.BingoManager.Instance.on_bingo_info);
+                break;
+            case (int)e_offset._sc_bingo_user_info_notify_:
+                receive<bingo_user_info_notify>(ref pk_, BaseScene.BingoManager.Instance.on_bingo_user_info);
                 break;
             }
             return true;
