@@ -19,7 +19,7 @@ namespace Example
 			using (var server = new Stubs.GameServer())
 			{
 				BelraTia.Networker.server_port = server.Port;
-				LobbyScenes.Serve(cdn);
+				LobbyScenes.Serve(cdn, server);
 				Scenes.Register();
 				SceneManager.LoadScene(Scenes.BOOT);
 				LobbyScenes.LogIn();

@@ -36,12 +36,13 @@ public class LobbyFixture : IDisposable
 
 	/// <summary>
 	/// Starts the game server stand-in, logged in as the player who has had today's daily bonus, and
-	/// connects to it.
+	/// connects to it; the lobby lists its players.
 	/// </summary>
 	public Stubs.GameServer Serve()
 	{
 		server = new Stubs.GameServer { LoginUser = 7 };
 		server.Players[7] = new Stubs.GameServer.Player { bonus_time = Now() + 3600 };
+		Example.LobbyScenes.Server = server;
 		Networker.server_port = server.Port;
 		Assert.True(Networker.Instance.Connect());
 		return server;

@@ -90,31 +90,27 @@ public class LobbyPopupTests : IDisposable
 	}
 
 	[Fact]
-	public void RecommendedFriendsComeFromThePoolAndATapOpensTheProfile()
+	public void RecommendedFriendsAreTheServersPlayersWithTheTopRankersMarkedAndATapOpensTheProfile()
 	{
-		var server = f.Serve();
 		f.ToLobby();
 		var scroll = Find("RecommendFriends").GetComponent<LoopHorizontalScrollRect>();
-		var friends = new RecommendFriendDataSource(120, 160);
-		friends.add(501, "Ann", "", 12);
-		friends.add(502, "Bob", "", 3);
-		friends.add(501, "Anna", "", 13);
-		scroll.set_data_source(friends);
-		scroll.RefillCellsFromEnd();
-
-		Assert.Equal(2, scroll.content.childCount);
+		Assert.True(Until(() => scroll.content.childCount == 4));
 		Transform first = scroll.content.GetChild(0);
-		Assert.Equal("Anna", first.Find("Name").GetComponent<Text>().text);
-		Assert.Equal("13", first.Find("Level").GetComponent<Text>().text);
+		Assert.Equal("Ann", first.Find("Name").GetComponent<Text>().text);
+		Assert.Equal("5", first.Find("Level").GetComponent<Text>().text);
 		Assert.Equal(Vector3.one * 0.5f, first.localScale);
 		Assert.Equal(160f, first.GetComponent<LayoutElement>().preferredHeight);
 		Assert.NotNull(first.GetComponent<core.system.objectpool.PooledObject>());
+		// Dan (504) is third by coins on the server.
+		Assert.True(scroll.content.GetChild(3).Find("TopRanker").gameObject.activeSelf && !first.Find("TopRanker").gameObject.activeSelf);
 
-		// Refilling hands the entries back and binds them again: one tap, one request.
+		// A player added again keeps its place; refilling binds the entries again: one tap, one request.
+		((RecommendFriendDataSource)scroll.dataSource).add(501, "Anna", "", 13);
 		scroll.RefillCellsFromEnd();
+		Assert.Equal(4, scroll.content.childCount);
 		Assert.True(Host.Click("RecommendFriends/Content/UserData(Clone)/BtnUser"));
 		Assert.True(Until(() => Shown("OtherUserProfile(Clone)")));
-		Assert.Single(server.Received<profile_request>());
+		Assert.Single(f.server.Received<profile_request>());
 		Assert.Equal("Anna", Text("OtherUserProfile(Clone)/UserData/Name"));
 		Assert.Equal("501", Text("OtherUserProfile(Clone)/PlayerCode"));
 	}
@@ -122,12 +118,14 @@ public class LobbyPopupTests : IDisposable
 	[Fact]
 	public void StatsRowShowsTheCountsWithCommas()
 	{
-		f.ToLobby();
-		Find("Stats").GetComponent<StatsObject>().ResetData(new StatsData { _title = "Cleopatra", _total_spins = 1234, _spins_won = 56, _total_winnings = 7890000, _biggest_win = 1000000 });
-		Assert.Equal("Cleopatra", Text("Stats/stats_name_data"));
-		Assert.Equal("1,234", Text("Stats/total_spins_data"));
-		Assert.Equal("56", Text("Stats/spins_won_data"));
-		Assert.Equal("7,890,000", Text("Stats/total_winnings_data"));
+		var stats = new GameObject("Stats").AddComponent<StatsObject>();
+		foreach (string field in new[] { "_stats_name_data", "_total_spins_data", "_spins_won_data", "_total_winnings_data", "_biggest_win_data" })
+			Example.SceneKit.Set(stats, field, new GameObject(field.Trim('_')).AddComponent<BelraTia.UI.Scroll.TextUpdater>());
+		stats.ResetData(new StatsData { _title = "Cleopatra", _total_spins = 1234, _spins_won = 56, _total_winnings = 7890000, _biggest_win = 1000000 });
+		Assert.Equal("Cleopatra", Text("stats_name_data"));
+		Assert.Equal("1,234", Text("total_spins_data"));
+		Assert.Equal("56", Text("spins_won_data"));
+		Assert.Equal("7,890,000", Text("total_winnings_data"));
 	}
 }
 

@@ -82,6 +82,15 @@ public class NetTests : IDisposable
 	}
 
 	[Fact]
+	public void JoiningATableLooksUpTheTopPlayersTheServerRanksByCoins()
+	{
+		server.Players[1001].coin = 5000000;
+		dc.ring_game_join_request(2, 2, 555);
+		Assert.True(Until(() => BelraTia.BaseScene.TopPlayersManager.Instance.top_player_codes.Count > 0));
+		Assert.Equal(new ulong[] { 501, 506, 505 }, BelraTia.BaseScene.TopPlayersManager.Instance.top_player_codes);
+	}
+
+	[Fact]
 	public void PleaseTryAgainLaterReconnectsOnceThenUnjoins()
 	{
 		string flag = Key(StringPack.Instance.PREFS_KEY_TRY_AGAIN_LATER_COUNT);

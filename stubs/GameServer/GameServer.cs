@@ -12,6 +12,7 @@ using BelraTia.protocol.frontend;
 using BelraTia.protocol.frontend.buddy;
 using BelraTia.protocol.frontend.data_center;
 using BelraTia.protocol.frontend.lobby;
+using BelraTia.protocol.frontend.ranking;
 using BelraTia.protocol.frontend.ringgame;
 using system = core.net.protocol.system;
 
@@ -29,6 +30,8 @@ namespace Stubs
 			/// <summary>The daily bonus: the streak day reached and from when it is due; when the shop bonus comes.</summary>
 			public byte bonus_day; public ulong bonus_time, shop_bonus_time = Now() + 3600;
 			public byte bingo_tier = 1;
+			/// <summary>How other players see this one; players with a code are ranked.</summary>
+			public ulong player_code; public string nick; public uint level = 1;
 		}
 
 		/// <summary>The player each new connection is logged in as (the login is not in the code); the notifies come from its state.</summary>
@@ -46,6 +49,7 @@ namespace Stubs
 			new bingo_ball_pack_info { _product_id = "ball_30", _amount = "$1.99", _ball_count = 30 },
 			new bingo_ball_pack_info { _product_id = "ball_100", _amount = "$4.99", _ball_count = 100 },
 		};
+		const int TOP_PLAYERS = 3;
 
 		/// <summary>The login reward ladder: the items and the cooldown after the previous collection of each step.</summary>
 		public login_reward_step_info[] LoginRewardSteps = {
@@ -72,6 +76,9 @@ namespace Stubs
 				var id = t.GetCustomAttribute<packet_id>();
 				if (id != null) _types[(id._segment, id._offset)] = t;
 			}
+			string[] nicks = { "Ann", "Bob", "Cleo", "Dan", "Eve", "Finn" };
+			for (int i = 0; i < nicks.Length; i++)
+				Players[1001 + (ulong)i] = new Player { player_code = 501 + (ulong)i, nick = nicks[i], level = 5 + 3 * (uint)i, coin = 400000 * (ulong)(i + 1) };
 			_listener.Start();
 			Interlocked.Increment(ref Host.ioPending);
 			new Thread(Accept) { IsBackground = true }.Start();
@@ -255,6 +262,10 @@ namespace Stubs
 				}
 				var daily = (daily_diamond_bonus_response)response_;
 				daily._current_coin = p.coin; daily._daily_diamond_bonus_days = p.bonus_day; daily._daily_diamond_bonus_modify_time = p.bonus_time;
+				break;
+			case top_players_lookup_request _:
+				ulong[] top = Players.Values.Where(q => q.player_code != 0).OrderByDescending(q => q.coin).Take(TOP_PLAYERS).Select(q => q.player_code).ToArray();
+				Array.Copy(top, ((top_players_lookup_response)response_)._top_player_codes, top.Length);
 				break;
 			case profile_request rq:
 				((profile_response)response_)._body._player_code = rq._player_code;

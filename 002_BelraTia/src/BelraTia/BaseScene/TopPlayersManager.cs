@@ -18,5 +18,14 @@ namespace BelraTia.BaseScene {
             pk._user_no = CSingleton<GlobalInstance>.Instance.data.mine._user_no;
             helper.send_formalization_packet<top_players_lookup_request>(ref pk);
         }
+
+        public void on_top_players_lookup(top_players_lookup_response pk_) {
+            top_player_codes.Clear();
+            foreach (ulong code in pk_._top_player_codes) {
+                if (code != 0) {
+                    top_player_codes.Add(code);
+                }
+            }
+        }
     }
 }
