@@ -24,18 +24,30 @@ public class LobbyTests : IDisposable
 
 	public void Dispose() { f.Dispose(); }
 
-	void Notify(ulong modifyTime, byte streakDay)
+	/// <summary>The player on the server, with the daily bonus due at modifyTime on streakDay.</summary>
+	Stubs.GameServer.Player Player(ulong modifyTime, byte streakDay)
 	{
-		data._free_bonus_info_notify = new free_bonus_info_notify();
-		data._free_bonus_info_notify._body._daily_diamond_bonus_modify_time = modifyTime;
-		data._free_bonus_info_notify._body._daily_diamond_bonus_days = streakDay;
-		data._free_bonus_info_notify._option = JSON.Parse("{\"daily_diamond_bonus\":{\"days_add_percent\":[0,10,20,30,40,50,100]}}");
+		return f.Serve().Players[7] = new Stubs.GameServer.Player { bonus_time = modifyTime, bonus_day = streakDay };
+	}
+
+	[Fact]
+	public void FreeBonusNotifyBringsTheServersStateAndTheLobbyBadgeCountsIt()
+	{
+		var p = Player(Now() + 3600, 4);
+		p.shop_bonus_time = Now() - 1;
+		f.ToLobby();
+		var body = data._free_bonus_info_notify._body;
+		Assert.Equal((p.bonus_time, p.bonus_day, p.shop_bonus_time), (body._daily_diamond_bonus_modify_time, body._daily_diamond_bonus_days, body._shop_bonus_available_time));
+		var percents = data._free_bonus_info_notify._option["daily_diamond_bonus"]["days_add_percent"];
+		Assert.Equal(f.server.DailyBonusPercents, Enumerable.Range(0, percents.Count).Select(i => percents[i].AsInt));
+		// The shop bonus is ready, then the first login reward step once the ladder is in.
+		Assert.True(Until(() => Text("BottomUI/FreeBonus/Count") == "2"));
 	}
 
 	[Fact]
 	public void DailyBonusDueOpensTheDayCellsThenGoesToTheLobby()
 	{
-		Notify(Now(), 2);
+		Player(Now(), 2);
 		UnityEngine.SceneManagement.SceneManager.LoadScene(Example.Scenes.BOOT);
 		Assert.True(Until(() => Shown("DailyBonus2(Clone)")));
 		Assert.True(data.mine._is_show_daily_bonus_);
@@ -53,9 +65,34 @@ public class LobbyTests : IDisposable
 	}
 
 	[Fact]
+	public void DailyBonusCollectPaysTheServersBonusPlaysTodayAndGoesToTheLobby()
+	{
+		var p = Player(Now(), 2);
+		data.mine._cash = p.coin;
+		UnityEngine.SceneManagement.SceneManager.LoadScene(Example.Scenes.BOOT);
+		Assert.True(Until(() => Shown("DailyBonus2(Clone)")));
+
+		// A failed collect leaves the popup to collect again.
+		f.server.FailNext<daily_diamond_bonus_request>(1);
+		Assert.True(Host.Click("DailyBonus2(Clone)/BtnCollect"));
+		Assert.True(Until(() => f.server.Received<daily_diamond_bonus_request>().Length == 1 && Find("DailyBonus2(Clone)/BtnCollect").GetComponent<Button>().interactable));
+		Assert.True(Shown("Day3/Today"));
+
+		// Day 3 adds 20% to the 10000 of day 0.
+		Assert.True(Host.Click("DailyBonus2(Clone)/BtnCollect"));
+		Assert.True(Until(() => Shown("Day3/Active")));
+		Assert.True(Find("Day3").GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName("ActiveWin"));
+		Assert.Equal(1000000UL + 12000, data.mine._cash);
+		Assert.Equal((3, p.bonus_time), (data._free_bonus_info_notify._body._daily_diamond_bonus_days, data._free_bonus_info_notify._body._daily_diamond_bonus_modify_time));
+		Assert.True(p.bonus_time > Now());
+		Assert.True(Until(() => Shown("SlotsLobbyManager")));
+		Assert.Equal("1,012,000", Text("SlotsLobbyManager/TopCash"));
+	}
+
+	[Fact]
 	public void DailyBonusNotDueDeliversASpinOfFortuneAndEntersTheLobby()
 	{
-		Notify(Now() + 3600, 0);
+		Player(Now() + 3600, 0);
 		AndroidDevice.ApprovePurchase("spin_of_fortune_1");
 		CSingleton<core.Core>.Instance.Purchase("spin_of_fortune_1");
 		f.ToLobby();
@@ -74,6 +111,7 @@ public class LobbyTests : IDisposable
 		scenes.Remove(Example.LobbyScenes.SLOTS_LOBBY);
 		try
 		{
+			f.Serve();
 			UnityEngine.SceneManagement.SceneManager.LoadScene(Example.Scenes.BOOT);
 			Assert.True(Until(() => Shown("Alert(Clone)")));
 			Assert.Equal(string.Format(StringPack.Instance.STRING_SCENE_LOAD_FAIL, "SlotsLobby"), Text("Alert(Clone)/Message"));

@@ -90,31 +90,27 @@ public class LobbyPopupTests : IDisposable
 	}
 
 	[Fact]
-	public void RecommendedFriendsComeFromThePoolAndATapOpensTheProfile()
+	public void RecommendedFriendsAreTheServersPlayersWithTheTopRankersMarkedAndATapOpensTheProfile()
 	{
-		var server = f.Serve();
 		f.ToLobby();
 		var scroll = Find("RecommendFriends").GetComponent<LoopHorizontalScrollRect>();
-		var friends = new RecommendFriendDataSource(120, 160);
-		friends.add(501, "Ann", "", 12);
-		friends.add(502, "Bob", "", 3);
-		friends.add(501, "Anna", "", 13);
-		scroll.set_data_source(friends);
-		scroll.RefillCellsFromEnd();
-
-		Assert.Equal(2, scroll.content.childCount);
+		Assert.True(Until(() => scroll.content.childCount == 4));
 		Transform first = scroll.content.GetChild(0);
-		Assert.Equal("Anna", first.Find("Name").GetComponent<Text>().text);
-		Assert.Equal("13", first.Find("Level").GetComponent<Text>().text);
+		Assert.Equal("Ann", first.Find("Name").GetComponent<Text>().text);
+		Assert.Equal("5", first.Find("Level").GetComponent<Text>().text);
 		Assert.Equal(Vector3.one * 0.5f, first.localScale);
 		Assert.Equal(160f, first.GetComponent<LayoutElement>().preferredHeight);
 		Assert.NotNull(first.GetComponent<core.system.objectpool.PooledObject>());
+		// Dan (504) is third by coins on the server.
+		Assert.True(scroll.content.GetChild(3).Find("TopRanker").gameObject.activeSelf && !first.Find("TopRanker").gameObject.activeSelf);
 
-		// Refilling hands the entries back and binds them again: one tap, one request.
+		// A player added again keeps its place; refilling binds the entries again: one tap, one request.
+		((RecommendFriendDataSource)scroll.dataSource).add(501, "Anna", "", 13);
 		scroll.RefillCellsFromEnd();
+		Assert.Equal(4, scroll.content.childCount);
 		Assert.True(Host.Click("RecommendFriends/Content/UserData(Clone)/BtnUser"));
 		Assert.True(Until(() => Shown("OtherUserProfile(Clone)")));
-		Assert.Single(server.Received<profile_request>());
+		Assert.Single(f.server.Received<profile_request>());
 		Assert.Equal("Anna", Text("OtherUserProfile(Clone)/UserData/Name"));
 		Assert.Equal("501", Text("OtherUserProfile(Clone)/PlayerCode"));
 	}
@@ -122,12 +118,14 @@ public class LobbyPopupTests : IDisposable
 	[Fact]
 	public void StatsRowShowsTheCountsWithCommas()
 	{
-		f.ToLobby();
-		Find("Stats").GetComponent<StatsObject>().ResetData(new StatsData { _title = "Cleopatra", _total_spins = 1234, _spins_won = 56, _total_winnings = 7890000, _biggest_win = 1000000 });
-		Assert.Equal("Cleopatra", Text("Stats/stats_name_data"));
-		Assert.Equal("1,234", Text("Stats/total_spins_data"));
-		Assert.Equal("56", Text("Stats/spins_won_data"));
-		Assert.Equal("7,890,000", Text("Stats/total_winnings_data"));
+		var stats = new GameObject("Stats").AddComponent<StatsObject>();
+		foreach (string field in new[] { "_stats_name_data", "_total_spins_data", "_spins_won_data", "_total_winnings_data", "_biggest_win_data" })
+			Example.SceneKit.Set(stats, field, new GameObject(field.Trim('_')).AddComponent<BelraTia.UI.Scroll.TextUpdater>());
+		stats.ResetData(new StatsData { _title = "Cleopatra", _total_spins = 1234, _spins_won = 56, _total_winnings = 7890000, _biggest_win = 1000000 });
+		Assert.Equal("Cleopatra", Text("stats_name_data"));
+		Assert.Equal("1,234", Text("total_spins_data"));
+		Assert.Equal("56", Text("spins_won_data"));
+		Assert.Equal("7,890,000", Text("total_winnings_data"));
 	}
 }
 
@@ -139,14 +137,19 @@ public partial class BingoTests : IDisposable
 
 	public BingoTests()
 	{
-		bingo.start_time = (ulong)new DateTimeOffset(2026, 3, 2, 12, 0, 0, TimeSpan.Zero).ToUnixTimeSeconds();
-		bingo.expire_time = (ulong)new DateTimeOffset(2026, 3, 9, 12, 0, 0, TimeSpan.Zero).ToUnixTimeSeconds();
-		bingo.tiers = Enumerable.Range(1, 5).Select(i => new bingo_tier_info { _tier_no = (byte)i, _use_bingo_ball_size = (byte)(i * 10), _prize_coin = (ulong)i * 1000 }).ToArray();
-		bingo.current_tier = 3;
-		bingo.ball_count = 12;
-		bingo.bingo_ball_pack_products.Add(new bingo_ball_pack_product { _product_id = "ball_10", _amount = "$0.99", _ball_count = 10 });
-		bingo.bingo_ball_pack_products.Add(new bingo_ball_pack_product { _product_id = "ball_30", _amount = "$1.99", _ball_count = 30 });
+		var player = f.Serve().Players[7];
+		player.bingo_tier = 3;
+		player.bingo_ball = 12;
 		f.ToLobby();
+	}
+
+	[Fact]
+	public void BingoNotifiesBringTheServersEventAndThePlayersTierAndBalls()
+	{
+		Assert.Equal((f.server.BingoStart, f.server.BingoExpire, 3, 12u), (bingo.start_time, bingo.expire_time, bingo.current_tier, bingo.ball_count));
+		Assert.Equal(f.server.BingoTiers, bingo.tiers);
+		Assert.Equal(f.server.BingoPacks.Select(p => (p._product_id, p._amount, p._ball_count)), bingo.bingo_ball_pack_products.Select(p => (p._product_id, p._amount, p._ball_count)));
+		Assert.Equal("12", Text("SlotsLobbyManager/BingoBalls"));
 	}
 
 	public void Dispose() { f.Dispose(); }
@@ -159,12 +162,11 @@ public partial class BingoTests : IDisposable
 		Assert.True(Host.Click("BingoNoMatch(Clone)/BtnClose"));
 		Assert.True(Until(() => !Shown("BingoNoMatch(Clone)")));
 
-		bingo.ball_count = 30;
 		Assert.True(Host.Click("BtnBingoPaymentSuccess"));
 		Assert.True(Until(() => Shown("BingoPaymentSuccess(Clone)")));
-		Assert.Equal(StringPack.Instance.STRING_BINGO_BALL_PACK_NAME[1], Text("BingoPaymentSuccess(Clone)/PackageName"));
+		Assert.Equal(StringPack.Instance.STRING_BINGO_BALL_PACK_NAME[0], Text("BingoPaymentSuccess(Clone)/PackageName"));
 		var sprites = (Sprite[])typeof(BelraTia.VegasBingo.PopBingoPaymentSuccess).GetField("_spr_bingo_pack", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Find("BingoPaymentSuccess(Clone)").GetComponent<BelraTia.VegasBingo.PopBingoPaymentSuccess>());
-		Assert.Same(sprites[1], Find("BingoPaymentSuccess(Clone)/Pack").GetComponent<Image>().sprite);
+		Assert.Same(sprites[0], Find("BingoPaymentSuccess(Clone)/Pack").GetComponent<Image>().sprite);
 		Assert.True(Host.Click("BingoPaymentSuccess(Clone)/BtnCollect"));
 		Assert.True(Until(() => !Shown("BingoPaymentSuccess(Clone)")));
 	}

@@ -12,6 +12,7 @@ using BelraTia.protocol.frontend;
 using BelraTia.protocol.frontend.buddy;
 using BelraTia.protocol.frontend.data_center;
 using BelraTia.protocol.frontend.lobby;
+using BelraTia.protocol.frontend.ranking;
 using BelraTia.protocol.frontend.ringgame;
 using system = core.net.protocol.system;
 
@@ -25,7 +26,30 @@ namespace Stubs
 	/// </summary>
 	public class GameServer : IDisposable
 	{
-		public class Player { public ulong coin = 1000000, table_no, session_key, login_time; public byte login_step; public uint bingo_ball; }
+		public class Player { public ulong coin = 1000000, table_no, session_key, login_time; public byte login_step; public uint bingo_ball;
+			/// <summary>The daily bonus: the streak day reached and from when it is due; when the shop bonus comes.</summary>
+			public byte bonus_day; public ulong bonus_time, shop_bonus_time = Now() + 3600;
+			public byte bingo_tier = 1;
+			/// <summary>How other players see this one; players with a code are ranked.</summary>
+			public ulong player_code; public string nick; public uint level = 1;
+		}
+
+		/// <summary>The player each new connection is logged in as (the login is not in the code); the notifies come from its state.</summary>
+		public ulong LoginUser;
+
+		/// <summary>The daily bonus: the coins of day 0, and the percent each streak day adds.</summary>
+		public ulong DailyBonusCoin = 10000;
+		public int[] DailyBonusPercents = { 0, 10, 20, 30, 40, 50, 100 };
+
+		/// <summary>The Vegas bingo event: its week, tiers and ball packs.</summary>
+		public ulong BingoStart = Now() - 86400, BingoExpire = Now() + 6 * 86400;
+		public bingo_tier_info[] BingoTiers = Enumerable.Range(1, 5).Select(i => new bingo_tier_info { _tier_no = (byte)i, _use_bingo_ball_size = (byte)(i * 10), _prize_coin = (ulong)i * 1000 }).ToArray();
+		public bingo_ball_pack_info[] BingoPacks = {
+			new bingo_ball_pack_info { _product_id = "ball_10", _amount = "$0.99", _ball_count = 10 },
+			new bingo_ball_pack_info { _product_id = "ball_30", _amount = "$1.99", _ball_count = 30 },
+			new bingo_ball_pack_info { _product_id = "ball_100", _amount = "$4.99", _ball_count = 100 },
+		};
+		const int TOP_PLAYERS = 3;
 
 		/// <summary>The login reward ladder: the items and the cooldown after the previous collection of each step.</summary>
 		public login_reward_step_info[] LoginRewardSteps = {
@@ -52,6 +76,9 @@ namespace Stubs
 				var id = t.GetCustomAttribute<packet_id>();
 				if (id != null) _types[(id._segment, id._offset)] = t;
 			}
+			string[] nicks = { "Ann", "Bob", "Cleo", "Dan", "Eve", "Finn" };
+			for (int i = 0; i < nicks.Length; i++)
+				Players[1001 + (ulong)i] = new Player { player_code = 501 + (ulong)i, nick = nicks[i], level = 5 + 3 * (uint)i, coin = 400000 * (ulong)(i + 1) };
 			_listener.Start();
 			Interlocked.Increment(ref Host.ioPending);
 			new Thread(Accept) { IsBackground = true }.Start();
@@ -89,11 +116,12 @@ namespace Stubs
 
 		void Serve(TcpClient c)
 		{
-			Player player = PlayerOf(0);
+			Player player = PlayerOf(LoginUser);
 			try
 			{
 				Stream s = c.GetStream();
 				Send(s, (ushort)system.e_segment._system, (ushort)system.e_offset._connect_success, null);
+				foreach (object notify in Notifies(player)) Send(s, notify);
 				var header = new packet_header();
 				byte[] head = new byte[6];
 				while (Read(s, head))
@@ -225,10 +253,48 @@ namespace Stubs
 			case guest_to_facebook_transform_request rq:
 				((guest_to_facebook_transform_response)response_)._user_no = rq._user_no;
 				break;
+			case daily_diamond_bonus_request _:
+				// Due: the bonus of the streak day is paid, the streak goes on and the next is due tomorrow (UTC).
+				if (p.bonus_time <= Now()) {
+					p.coin += DailyBonusCoin * (ulong)(100 + DailyBonusPercents[p.bonus_day]) / 100;
+					p.bonus_day = (byte)((p.bonus_day + 1) % DailyBonusPercents.Length);
+					p.bonus_time = Now() - Now() % 86400 + 86400;
+				}
+				var daily = (daily_diamond_bonus_response)response_;
+				daily._current_coin = p.coin; daily._daily_diamond_bonus_days = p.bonus_day; daily._daily_diamond_bonus_modify_time = p.bonus_time;
+				break;
+			case top_players_lookup_request _:
+				ulong[] top = Players.Values.Where(q => q.player_code != 0).OrderByDescending(q => q.coin).Take(TOP_PLAYERS).Select(q => q.player_code).ToArray();
+				Array.Copy(top, ((top_players_lookup_response)response_)._top_player_codes, top.Length);
+				break;
 			case profile_request rq:
 				((profile_response)response_)._body._player_code = rq._player_code;
 				break;
 			}
+		}
+
+		/// <summary>What the server tells a player once connected: the free bonus state and the bingo event.</summary>
+		object[] Notifies(Player p)
+		{
+			lock (Players)
+			{
+				var bingo = new bingo_info_notify { _start_time = BingoStart, _expire_time = BingoExpire, _tier_size = (byte)BingoTiers.Length, _pack_size = (byte)BingoPacks.Length };
+				Array.Copy(BingoTiers, bingo._tiers, BingoTiers.Length);
+				Array.Copy(BingoPacks, bingo._packs, BingoPacks.Length);
+				return new object[] {
+					new free_bonus_info_notify { _daily_diamond_bonus_modify_time = p.bonus_time, _daily_diamond_bonus_days = p.bonus_day, _shop_bonus_available_time = p.shop_bonus_time,
+						_option = "{\"daily_diamond_bonus\":{\"days_add_percent\":[" + string.Join(",", DailyBonusPercents) + "]}}" },
+					bingo, new bingo_user_info_notify { _tier_no = p.bingo_tier, _bingo_ball = p.bingo_ball },
+				};
+			}
+		}
+
+		static ulong Now() { return (ulong)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
+
+		static void Send(Stream s_, object body_)
+		{
+			var id = body_.GetType().GetCustomAttribute<packet_id>();
+			Send(s_, id._segment, id._offset, body_);
 		}
 
 		static bool Read(Stream s_, byte[] buffer_)
