@@ -9,6 +9,9 @@ public class BojphTests
 {
 	static string Same(string ids) { return string.Join("|", Enumerable.Repeat(ids, 5)); }
 	static int Spins() { return Sent().Length; }
+	/// <summary>The pay lines shown, and the lines this spin won.</summary>
+	static int[] PayLines() { return Enumerable.Range(0, 50).Where(i => Active("PayLine" + i)).ToArray(); }
+	static int[] WinLines() { return UnityEngine.Object.FindObjectOfType<ReelManager>().get_win_line_param.Select(p => p.win_pay_line_index).Distinct().OrderBy(i => i).ToArray(); }
 
 	[Fact]
 	public void Normal_spin_charges_the_bet_rolls_to_the_result_shows_the_lines_and_credits_the_win()
@@ -116,6 +119,15 @@ public class BojphTests
 	}
 
 	[Fact]
+	public void Free_spin_win_shows_its_own_pay_lines()
+	{
+		var slot = FreeSpins(Same("1 1 1"));
+		Assert.True(Host.RunUntil(() => slot.GameStatus == eSLGameStatus.SPIN_WIN_SEQUENCE, 20f));
+		Assert.NotEmpty(WinLines());
+		Assert.Equal(WinLines(), PayLines());
+	}
+
+	[Fact]
 	public void Bonus_wilds_show_the_server_prizes_and_add_them_to_the_free_spin_total()
 	{
 		var slot = FreeSpins("42 1 1|1 1 1|1 1 1|1 1 1|1 1 1");
@@ -147,6 +159,7 @@ public class BojphTests
 		Assert.True(Host.RunUntil(() => slot.GameStatus == eSLGameStatus.SPIN_WIN_SEQUENCE, 20f));
 		Assert.False(slot.isFeatureAnimationDelay);
 		Assert.Contains(reels._win_symbol_l, s => s is CjpwSymbol);
+		Assert.Equal(WinLines(), PayLines());
 		Assert.True(Host.RunUntil(() => slot.GameStatus == eSLGameStatus.READY, 20f));
 		Assert.Equal(eSpinType.NORMAL, slot.eSpin);
 		Host.Click("BtnSpin");

@@ -271,11 +271,14 @@ public abstract class ReelManager : MonoBehaviour
 			}
 	}
 
+	/// <summary>
+	/// Shows the lines this spin won (_win_line_param_l, whichever spin type filled it).
+	/// </summary>
 	public void SetAllPayLine(bool _isOn)
 	{
 		if (arrGoPayLine == null) return;
 		for (int i = 0; i < arrGoPayLine.Length; i++)
-			if (arrGoPayLine[i] != null) arrGoPayLine[i].SetActive(_isOn && _index_win_line_l.Contains(i));
+			if (arrGoPayLine[i] != null) arrGoPayLine[i].SetActive(_isOn && _win_line_param_l.Exists(p => p.win_pay_line_index == i));
 	}
 
 	public void SetSpecialSymbolBackGround(bool _isOn)
