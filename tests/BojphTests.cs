@@ -128,6 +128,25 @@ public class BojphTests
 	}
 
 	[Fact]
+	public void Puzzle_won_on_the_last_free_spin_plays_its_wheel_once_and_the_next_spin_stops()
+	{
+		var slot = Start(Strip(Same("21 21 21") + "\nbase,reel_2," + Same("1 1 1"), "31 1 1|1 1 1|1 1 1|1 1 1|1 1 1"), 10000,
+			"base,1,reel_1:100\nbase,2,reel_2:100\nfeature,1,reel_1:100", OPTION.Replace("3:10 3:10", "10:30"));
+		Host.Click("BtnSpin");
+		Assert.True(Host.RunUntil(() => Host.Click("BtnOk"), 20f));
+		Assert.True(Host.RunUntil(() => Active("BtnWheelSpin"), 200f));
+		Host.RunSeconds(4f);
+		Assert.True(Host.Click("BtnWheelSpin"));
+		Assert.True(Host.RunUntil(() => Host.Click("BtnWheelCollect"), 30f));
+		Assert.True(Host.RunUntil(() => slot.GameStatus == eSLGameStatus.READY, 60f));
+		Assert.Equal(3, Sent(3).Length);
+		Assert.True(Host.Click("BtnBetUp"));
+		Assert.True(Host.Click("BtnSpin"));
+		Assert.True(Host.RunUntil(() => slot.GameStatus == eSLGameStatus.READY, 20f));
+		Assert.Equal("spin 1000 " + slot._base_spin_result.get_return_coin(), Sent(4)[3]);
+	}
+
+	[Fact]
 	public void Bonus_wilds_show_the_server_prizes_and_add_them_to_the_free_spin_total()
 	{
 		var slot = FreeSpins("42 1 1|1 1 1|1 1 1|1 1 1|1 1 1");

@@ -467,6 +467,8 @@ public class BojphReelManager : ReelManager
                 if (_slot_manager._is_on_bonus)
                 {
                     is_bonus = true;
+                    // Played here, so the flag is cleared and NextSpin does not start it again.
+                    _slot_manager._is_on_bonus = false;
                     // The play-type notice goes out before the bonus event starts. The callback
                     // clears is_bonus.
                     _slot_manager.get_send_packet.cs_PlayTypeNotify(0);
