@@ -128,6 +128,19 @@ public class BojphTests
 	}
 
 	[Fact]
+	public void After_a_free_spin_round_the_panel_counts_the_spins_the_machine_counts()
+	{
+		var slot = Start(Strip(Same("21 21 21"), Same("1 1 1")), 10000, RATE, OPTION.Replace("3:10 3:10", "3:30"));
+		Host.Click("BtnSpin");
+		Assert.True(Host.RunUntil(() => Host.Click("BtnOk"), 20f));
+		Assert.True(Host.RunUntil(() => slot.GameStatus == eSLGameStatus.READY, 200f));
+		ushort step = 0, progress = 0, pieces = 0;
+		slot.get_machine().get_progress_info(ref step, ref progress, ref pieces);
+		Assert.Equal(11, progress);
+		Assert.Equal("19", Shown("RemainSpin"));
+	}
+
+	[Fact]
 	public void Puzzle_won_on_the_last_free_spin_plays_its_wheel_once_and_the_next_spin_stops()
 	{
 		var slot = Start(Strip(Same("21 21 21") + "\nbase,reel_2," + Same("1 1 1"), "31 1 1|1 1 1|1 1 1|1 1 1|1 1 1"), 10000,

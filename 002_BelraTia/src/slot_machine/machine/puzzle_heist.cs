@@ -9,8 +9,8 @@ namespace slot_machine.machine
 	/// owes a puzzle spin: one of nine puzzles, not yet won, gets prize multiple × the step's average
 	/// total bet. Nine won puzzles owe the mega bonus: their sum × a drawn multiple, then step 1
 	/// again. Three scatters owe free spins, where each bonus wild (wild and bonus) carries a
-	/// drawn multiple × total bet, and pieces still count (a completed puzzle is played at once,
-	/// without raising the step).
+	/// drawn multiple × total bet, and each free spin counts toward the step as a base spin does
+	/// (a completed puzzle is played at once, without raising the step).
 	/// </summary>
 	public class puzzle_heist : base_3_5_machine
 	{
@@ -201,16 +201,7 @@ namespace slot_machine.machine
 				return false;
 			}
 
-			ushort collect = 0, limit = 0;
-			_bonus_manager.get_collect( _progress._step, ref collect, ref limit );
-			_progress._progress ++;
-			_progress._acc_total_bet += bet_info_.get_total_bet();
-			_progress._pieces = (ushort)Math.Min( collect, _progress._pieces + function.count( _symbols_buf, ( symbol s ) => s.is_bonus() && false == s.is_wild() ) );
-			if( _progress._pieces < collect && limit <= _progress._progress )
-			{
-				// The spin limit ran out: the step starts over.
-				_progress.set( _progress._step, 0, 0, 0, _progress._puzzle_data );
-			}
+			count_spin( bet_info_ );
 
 			if( (int)e_size._scatter_hit_ <= function.count( _symbols_buf, ( symbol s ) => s.is_scatter() ) )
 			{
@@ -306,13 +297,10 @@ namespace slot_machine.machine
 					}
 				}
 
-				ushort collect = 0, limit = 0;
-				_bonus_manager.get_collect( _progress._step, ref collect, ref limit );
-				_progress._pieces = (ushort)Math.Min( collect, _progress._pieces + function.count( _symbols_buf, ( symbol s ) => s.is_bonus() && false == s.is_wild() ) );
+				count_spin( bet_info_ );
 				if( is_next_puzzle_spin() )
 				{
-					// Pieces won after a failed step have no base bets to average: the spin's bet stands in.
-					r._puzzle_total_average = Math.Max( get_normal_total_bet(), 0 == _progress._progress ? bet_info_.get_total_bet() : 0 );
+					r._puzzle_total_average = get_normal_total_bet();
 					r._puzzle = play_puzzle( false, r._puzzle_total_average );
 					if( is_next_mega_bonus() )
 					{
@@ -325,6 +313,24 @@ namespace slot_machine.machine
 			_is_next_feature = false;
 			callback_( ref l );
 			return true;
+		}
+
+		/// <summary>
+		/// A base or free spin played at bet_info_ counts toward the step, as the slot screen's panel
+		/// counts it: the pieces on the board, within the step's spin limit.
+		/// </summary>
+		void count_spin( bet_info bet_info_ )
+		{
+			ushort collect = 0, limit = 0;
+			_bonus_manager.get_collect( _progress._step, ref collect, ref limit );
+			_progress._progress ++;
+			_progress._acc_total_bet += bet_info_.get_total_bet();
+			_progress._pieces = (ushort)Math.Min( collect, _progress._pieces + function.count( _symbols_buf, ( symbol s ) => s.is_bonus() && false == s.is_wild() ) );
+			if( _progress._pieces < collect && limit <= _progress._progress )
+			{
+				// The spin limit ran out: the step starts over.
+				_progress.set( _progress._step, 0, 0, 0, _progress._puzzle_data );
+			}
 		}
 
 		void reseed( ulong seed_ )
