@@ -25,26 +25,14 @@ namespace Example
 		}
 
 		/// <summary>
-		/// Sits the player at the machine: the server stand-in hands over the reel data (the data file
-		/// shipped with the game's code), and the scene loads and starts on it.
+		/// Sits the player at the machine: the scene loads and asks the table for its machine's data.
 		/// </summary>
-		public static void Play(Stubs.GameServer server_)
+		public static void Play()
 		{
 			var data = BelraTia.GlobalInstance.Instance.data;
 			// The lobby would have matched the player to a table; joining it tells the server whose spins follow.
 			BelraTia.Networker.Instance._ringgame_worker.table_join_request(data._ring_game_table_no, data.mine._user_no, data._ring_game_server_session_key);
-			SlotManager.reel_param = server_.ReelInfo(DataFile(), 0, 0, data.mine._user_no);
 			UnityEngine.SceneManagement.SceneManager.LoadScene(NAME);
-		}
-
-		static string DataFile()
-		{
-			for (var dir = new System.IO.DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-			{
-				string path = System.IO.Path.Combine(dir.FullName, "002_BelraTia", "data", "puzzle_heist.txt");
-				if (System.IO.File.Exists(path)) return path;
-			}
-			throw new System.IO.FileNotFoundException("002_BelraTia/data/puzzle_heist.txt");
 		}
 
 		static TextExt Text(string name, Transform parent)

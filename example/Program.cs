@@ -38,8 +38,8 @@ namespace Example
 					case "quit":
 						return 0;
 					case "slot":
-						BojphScene.Play(server);
-						Host.RunFrames(3);
+						BojphScene.Play();
+						Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<SlotManager>()?.GameStatus == eSLGameStatus.READY, 10f);
 						Console.WriteLine(Host.Screen());
 						break;
 					case "game":

@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using static SlotFixture;
+using BelraTia.protocol.frontend.ringgame;
 
 // The Bojph slot game through its running scene (002_BelraTia/src/Bojph*.cs on the slot framework).
 public class BojphTests
@@ -48,15 +49,17 @@ public class BojphTests
 	}
 
 	[Fact]
-	public void Scene_starts_on_the_reel_data_the_server_hands_over_and_settles_a_spin_with_it()
+	public void Scene_asks_the_table_for_its_machine_data_starts_on_the_answer_and_settles_a_spin_with_it()
 	{
 		Reset();
 		BelraTia.GlobalInstance.Instance.data.mine._user_no = 5;
-		Example.BojphScene.Play(Server);
-		SlotManager.reel_param.lSeeds = new ulong[] { 3, 4 };
-		Host.RunFrames(3);
+		BelraTia.GlobalInstance.Instance.data._ring_game_table_no = 100;
+		int asked = Server.Received<machine_data_request>().Length;
+		Example.BojphScene.Play();
 		var slot = UnityEngine.Object.FindObjectOfType<BojphSlotManager>();
-		Assert.Equal(eSLGameStatus.READY, slot.GameStatus);
+		Assert.True(Host.RunUntil(() => slot.GameStatus == eSLGameStatus.READY, 5f));
+		Assert.Equal(100UL, Server.Received<machine_data_request>().Skip(asked).Single()._table_no);
+		Assert.Null(SlotManager.reel_param);
 		Assert.Equal(1000000UL, slot._my_coin);
 		Assert.Equal(6, slot.liBetInfo.Count);
 		Assert.Equal("500", Text("TotalBet"));

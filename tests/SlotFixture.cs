@@ -46,25 +46,34 @@ static class SlotFixture
 		return feature_ == null ? s : s + "\nfeature,reel_1," + feature_;
 	}
 
-	public static void Reset()
+	static readonly string s_game_data = Server.DataFile;
+
+	/// <summary>Returns the test's data folder.</summary>
+	public static string Reset()
 	{
-		CoreFixture.Fresh();
+		string dir = CoreFixture.Fresh();
 		SlotManager.reel_param = null;
+		Server.DataFile = s_game_data;
+		Server.Seeds = null;
 		if (!s_registered) { s_registered = true; BojphScene.Register(); }
 		BelraTia.Networker.server_port = Server.Port;
 		BelraTia.Networker.Instance.Connect();
 		s_spin_base = Server.Received<spin_request>().Length;
 		s_big_base = Server.Received<win_message_type_notify>().Length;
+		return dir;
 	}
 
-	/// <summary>The scene on reel data whose strips are given; it runs until the spin button waits.</summary>
+	/// <summary>The scene on the server's machine data, whose strips are given; it runs until the spin button waits.</summary>
 	public static BojphSlotManager Start(string strip_, ulong coin_ = 10000, string rate_ = RATE, string option_ = OPTION)
 	{
-		Reset();
-		SlotManager.reel_param = new SlotManager.ReelParam { nThemaId = 3, bGameId = 1, lSeeds = new ulong[] { 11, 22, 33, 44, 55 }, strBetInfo = BET, strSymbolSize = SYMBOL, strStrip = strip_, strRate = rate_, strOption = option_, lCoin = coin_ };
+		Server.DataFile = Path.Combine(Reset(), "machine.txt");
+		File.WriteAllText(Server.DataFile, string.Join("\n", "[bet_info]", BET, "[symbol]", SYMBOL, "[strip]", strip_, "[rate]", rate_, "[option]", option_));
+		Server.Seeds = new ulong[] { 11, 22, 33, 44, 55 };
+		Server.PlayerOf(0).coin = coin_;
 		UnityEngine.SceneManagement.SceneManager.LoadScene(BojphScene.NAME);
-		Host.RunFrames(3);
-		return UnityEngine.Object.FindObjectOfType<BojphSlotManager>();
+		var slot = UnityEngine.Object.FindObjectOfType<BojphSlotManager>();
+		Host.RunUntil(() => slot.GameStatus == eSLGameStatus.READY, 2f);
+		return slot;
 	}
 
 	public static T Field<T>(object o, string name) { return SceneKit.Get<T>(o, name); }

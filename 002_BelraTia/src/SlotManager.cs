@@ -95,7 +95,8 @@ public abstract class SlotManager : MonoBehaviour
 	protected SlotMachine sSlotMachine;
 
 	/// <summary>
-	/// The reel data the machine is built from (SetReelParam's arguments), as the table sends it.
+	/// The reel data the machine is built from (SetReelParam's arguments), as the table's machine
+	/// data answer brings it; a scene that holds its own sets it before Start.
 	/// </summary>
 	[Serializable]
 	public class ReelParam
@@ -155,13 +156,16 @@ public abstract class SlotManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The scene starts when the table's reel data is in: the machine is built, the credit shown
-	/// and the spin button waits.
+	/// The scene asks the table for its machine's data and starts when it is in: the machine is
+	/// built, the credit shown and the spin button waits. The data is used once; the next scene asks
+	/// again.
 	/// </summary>
 	IEnumerator Start()
 	{
+		if (reel_param == null) BelraTia.Networker.Instance._ringgame_worker.machine_data_request(BelraTia.GlobalInstance.Instance.data._ring_game_table_no);
 		while (reel_param == null) yield return null;
 		ReelParam p = reel_param;
+		reel_param = null;
 		foreach (core.system.objectpool.ObjectPoolingData d in arrPoolingData) BelraTia.GlobalInstance.Instance.poolManager.CreatePool(d);
 		_seeds = p.lSeeds;
 		_my_coin = p.lCoin;

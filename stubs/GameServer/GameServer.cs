@@ -43,6 +43,9 @@ namespace Stubs
 		ulong _next_table = 100, _next_key = 0x5EED;
 
 		public readonly Dictionary<ulong, Player> Players = new Dictionary<ulong, Player>();
+		/// <summary>The slot machine's data file (its [bet_info], [symbol], [strip], [rate] and [option]) and the seeds it hands out; null seeds are drawn.</summary>
+		public string DataFile = GameDataFile();
+		public ulong[] Seeds;
 		public int Port { get { return ((IPEndPoint)_listener.LocalEndpoint).Port; } }
 
 		public GameServer()
@@ -133,29 +136,36 @@ namespace Stubs
 		}
 
 		/// <summary>
-		/// A slot machine's reel data, which is the server's: the [sections] of its data file as SlotManager.SetReelParam
-		/// takes them, the seeds for the player's spins and the player's coins.
+		/// The slot machine's data, which is the server's: the [sections] of DataFile as SlotManager.SetReelParam takes
+		/// them, the seeds for the player's spins (Seeds in turn when set, else drawn) and the player's coins.
 		/// </summary>
-		public SlotManager.ReelParam ReelInfo(string data_file_, uint theme_id_, byte game_id_, ulong user_no_)
+		void MachineData(Player p_, machine_data_response md_)
 		{
 			var sections = new Dictionary<string, string>();
 			string name = null;
-			foreach (string line in File.ReadAllLines(data_file_))
+			foreach (string line in File.ReadAllLines(DataFile))
 			{
 				if (line.StartsWith("[")) sections[name = line.Trim('[', ']')] = "";
 				else if (name != null) sections[name] += line + "\n";
 			}
 			var rng = new System.Random();
-			var seeds = new ulong[64];
-			for (int i = 0; i < seeds.Length; i++) seeds[i] = (ulong)rng.NextInt64(1, long.MaxValue);
-			return new SlotManager.ReelParam
-			{
-				nThemaId = theme_id_, bGameId = game_id_, lSeeds = seeds, strBetInfo = sections["bet_info"], strSymbolSize = sections["symbol"],
-				strStrip = sections["strip"], strRate = sections["rate"], strOption = sections["option"], lCoin = PlayerOf(user_no_).coin,
-			};
+			for (int i = 0; i < md_._seeds.Length; i++) md_._seeds[i] = Seeds != null ? Seeds[i % Seeds.Length] : (ulong)rng.NextInt64(1, long.MaxValue);
+			md_._bet_info = sections["bet_info"]; md_._symbol_size = sections["symbol"]; md_._strip = sections["strip"];
+			md_._rate = sections["rate"]; md_._option = sections["option"]; md_._coin = p_.coin;
 		}
 
-		Player PlayerOf(ulong user_no_)
+		/// <summary>The machine data file shipped with the game's code, 002_BelraTia/data/puzzle_heist.txt above the program.</summary>
+		static string GameDataFile()
+		{
+			for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+			{
+				string path = Path.Combine(dir.FullName, "002_BelraTia", "data", "puzzle_heist.txt");
+				if (File.Exists(path)) return path;
+			}
+			return null;
+		}
+
+		public Player PlayerOf(ulong user_no_)
 		{
 			lock (Players) { Player p; if (!Players.TryGetValue(user_no_, out p)) Players[user_no_] = p = new Player(); return p; }
 		}
@@ -189,6 +199,9 @@ namespace Stubs
 			case table_unjoin_request rq:
 				((table_unjoin_response)response_)._table_no = rq._table_no;
 				p.table_no = 0;
+				break;
+			case machine_data_request _:
+				MachineData(p, (machine_data_response)response_);
 				break;
 			case spin_request rq:
 				p.coin = p.coin - rq._bet_coin + rq._win_coin;

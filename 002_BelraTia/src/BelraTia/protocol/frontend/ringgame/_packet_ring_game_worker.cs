@@ -37,6 +37,34 @@ namespace BelraTia.protocol.frontend.ringgame
         public ulong _table_no;
     }
 
+    [StructLayout(LayoutKind.Sequential, Pack = 1), packet_id((int)ring_game_worker_segment.seg, (int)e_offset._cs_machine_data_request_)]
+    public class machine_data_request
+    {
+        public ulong _table_no;
+    }
+
+    /// <summary>
+    /// The table's machine: the player's coins, the seeds of the player's spins and the reel data
+    /// strings SlotManager.SetReelParam takes.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1, CharSet = CharSet.Ansi), packet_id((int)ring_game_worker_segment.seg, (int)e_offset._sc_machine_data_response_)]
+    public class machine_data_response
+    {
+        public ulong _coin;
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst = 64)]
+        public ulong[] _seeds = new ulong[64];
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 256)]
+        public string _bet_info;
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
+        public string _symbol_size;
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 2048)]
+        public string _strip;
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 2048)]
+        public string _rate;
+        [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 512)]
+        public string _option;
+    }
+
     /// <summary>
     /// The client plays the spin; the server books its bet and win.
     /// </summary>

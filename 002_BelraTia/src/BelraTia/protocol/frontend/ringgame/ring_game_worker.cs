@@ -31,6 +31,18 @@ namespace BelraTia.protocol.frontend.ringgame
             helper.send_formalization_packet<table_join_request>(ref pk);
         }
 
+        /// <summary>
+        /// Asks for the table's machine data; the answer becomes SlotManager.reel_param.
+        /// </summary>
+        public void machine_data_request(ulong table_no_)
+        {
+            machine_data_request pk = null;
+            packet_factory.bring_object<machine_data_request>(ref pk);
+
+            pk._table_no = table_no_;
+            helper.send_formalization_packet<machine_data_request>(ref pk);
+        }
+
         public bool packet_process(ref inbound pk_)
         {
             if (pk_.segment() == (int)data_center_worker_segment.seg)
@@ -55,6 +67,17 @@ namespace BelraTia.protocol.frontend.ringgame
                 break;
             case (int)e_offset._sc_table_unjoin_response_:
                 _joined_table_no = 0;
+                break;
+            case (int)e_offset._sc_machine_data_response_:
+                {
+                    machine_data_response pk = null;
+                    packet_factory.bring_object<machine_data_response>(ref pk);
+                    converter.decode<machine_data_response>(ref pk_.buffer()._buffer, ref pk, 0);
+                    global_data data = CSingleton<GlobalInstance>.Instance.data;
+                    SlotManager.reel_param = new SlotManager.ReelParam { nThemaId = data._ring_game_theme_id, bGameId = data._ring_game_id, lSeeds = pk._seeds, strBetInfo = pk._bet_info,
+                        strSymbolSize = pk._symbol_size, strStrip = pk._strip, strRate = pk._rate, strOption = pk._option, lCoin = pk._coin };
+                    packet_factory.return_object<machine_data_response>(ref pk);
+                }
                 break;
             case (int)e_offset._sc_spin_response_:
                 {
