@@ -38,6 +38,9 @@ namespace Example
 					case "quit":
 						return 0;
 					case "slot":
+						// The lobby load the daily bonus started would replace the machine: it sits down once the lobby is in.
+						Host.RunUntil(() => BelraTia.BaseScene.SceneManager.Instance.GetScenePos == BelraTia.SCENE_POSITION.LOBBY, 30f);
+						Host.RunFrames(1);
 						BojphScene.Play();
 						Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<SlotManager>()?.GameStatus == eSLGameStatus.READY, 10f);
 						Console.WriteLine(Host.Screen());
