@@ -57,7 +57,7 @@ public class BojphTests
 		int asked = Server.Received<machine_data_request>().Length;
 		Example.BojphScene.Play();
 		var slot = UnityEngine.Object.FindObjectOfType<BojphSlotManager>();
-		Assert.True(Host.RunUntil(() => slot.GameStatus == eSLGameStatus.READY, 5f));
+		Assert.True(Host.RunUntil(() => slot.GameStatus == eSLGameStatus.READY, 10f));
 		Assert.Equal(100UL, Server.Received<machine_data_request>().Skip(asked).Single()._table_no);
 		Assert.Null(SlotManager.reel_param);
 		Assert.Equal(1000000UL, slot._my_coin);

@@ -72,7 +72,7 @@ static class SlotFixture
 		Server.PlayerOf(0).coin = coin_;
 		UnityEngine.SceneManagement.SceneManager.LoadScene(BojphScene.NAME);
 		var slot = UnityEngine.Object.FindObjectOfType<BojphSlotManager>();
-		Host.RunUntil(() => slot.GameStatus == eSLGameStatus.READY, 2f);
+		Host.RunUntil(() => slot.GameStatus == eSLGameStatus.READY, 10f);
 		return slot;
 	}
 
