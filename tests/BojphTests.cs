@@ -55,6 +55,7 @@ public class BojphTests
 		BelraTia.GlobalInstance.Instance.data.mine._user_no = 5;
 		BelraTia.GlobalInstance.Instance.data._ring_game_table_no = 100;
 		int asked = Server.Received<machine_data_request>().Length;
+		Server.Seeds = new ulong[] { 3, 4 };
 		Example.BojphScene.Play();
 		var slot = UnityEngine.Object.FindObjectOfType<BojphSlotManager>();
 		Assert.True(Host.RunUntil(() => slot.GameStatus == eSLGameStatus.READY, 10f));
