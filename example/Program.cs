@@ -39,8 +39,11 @@ namespace Example
 					case "quit":
 						return 0;
 					case "slot":
-						BojphScene.Play(server);
-						Host.RunFrames(3);
+						// The lobby load the daily bonus started would replace the machine: it sits down once the lobby is in.
+						Host.RunUntil(() => BelraTia.BaseScene.SceneManager.Instance.GetScenePos == BelraTia.SCENE_POSITION.LOBBY, 30f);
+						Host.RunFrames(1);
+						BojphScene.Play();
+						Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<SlotManager>()?.GameStatus == eSLGameStatus.READY, 10f);
 						Console.WriteLine(Host.Screen());
 						break;
 					case "game":

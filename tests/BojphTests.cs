@@ -3,12 +3,16 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using static SlotFixture;
+using BelraTia.protocol.frontend.ringgame;
 
 // The Bojph slot game through its running scene (002_BelraTia/src/Bojph*.cs on the slot framework).
 public class BojphTests
 {
 	static string Same(string ids) { return string.Join("|", Enumerable.Repeat(ids, 5)); }
 	static int Spins() { return Sent().Length; }
+	/// <summary>The pay lines shown, and the lines this spin won.</summary>
+	static int[] PayLines() { return Enumerable.Range(0, 50).Where(i => Active("PayLine" + i)).ToArray(); }
+	static int[] WinLines() { return UnityEngine.Object.FindObjectOfType<ReelManager>().get_win_line_param.Select(p => p.win_pay_line_index).Distinct().OrderBy(i => i).ToArray(); }
 
 	[Fact]
 	public void Normal_spin_charges_the_bet_rolls_to_the_result_shows_the_lines_and_credits_the_win()
@@ -45,15 +49,18 @@ public class BojphTests
 	}
 
 	[Fact]
-	public void Scene_starts_on_the_reel_data_the_server_hands_over_and_settles_a_spin_with_it()
+	public void Scene_asks_the_table_for_its_machine_data_starts_on_the_answer_and_settles_a_spin_with_it()
 	{
 		Reset();
 		BelraTia.GlobalInstance.Instance.data.mine._user_no = 5;
-		Example.BojphScene.Play(Server);
-		SlotManager.reel_param.lSeeds = new ulong[] { 3, 4 };
-		Host.RunFrames(3);
+		BelraTia.GlobalInstance.Instance.data._ring_game_table_no = 100;
+		int asked = Server.Received<machine_data_request>().Length;
+		Server.Seeds = new ulong[] { 3, 4 };
+		Example.BojphScene.Play();
 		var slot = UnityEngine.Object.FindObjectOfType<BojphSlotManager>();
-		Assert.Equal(eSLGameStatus.READY, slot.GameStatus);
+		Assert.True(Host.RunUntil(() => slot.GameStatus == eSLGameStatus.READY, 10f));
+		Assert.Equal(100UL, Server.Received<machine_data_request>().Skip(asked).Single()._table_no);
+		Assert.Null(SlotManager.reel_param);
 		Assert.Equal(1000000UL, slot._my_coin);
 		Assert.Equal(6, slot.liBetInfo.Count);
 		Assert.Equal("500", Text("TotalBet"));
@@ -116,6 +123,47 @@ public class BojphTests
 	}
 
 	[Fact]
+	public void Free_spin_win_shows_its_own_pay_lines()
+	{
+		var slot = FreeSpins(Same("1 1 1"));
+		Assert.True(Host.RunUntil(() => slot.GameStatus == eSLGameStatus.SPIN_WIN_SEQUENCE, 20f));
+		Assert.NotEmpty(WinLines());
+		Assert.Equal(WinLines(), PayLines());
+	}
+
+	[Fact]
+	public void After_a_free_spin_round_the_panel_counts_the_spins_the_machine_counts()
+	{
+		var slot = Start(Strip(Same("21 21 21"), Same("1 1 1")), 10000, RATE, OPTION.Replace("3:10 3:10", "3:30"));
+		Host.Click("BtnSpin");
+		Assert.True(Host.RunUntil(() => Host.Click("BtnOk"), 20f));
+		Assert.True(Host.RunUntil(() => slot.GameStatus == eSLGameStatus.READY, 200f));
+		ushort step = 0, progress = 0, pieces = 0;
+		slot.get_machine().get_progress_info(ref step, ref progress, ref pieces);
+		Assert.Equal(11, progress);
+		Assert.Equal("19", Shown("RemainSpin"));
+	}
+
+	[Fact]
+	public void Puzzle_won_on_the_last_free_spin_plays_its_wheel_once_and_the_next_spin_stops()
+	{
+		var slot = Start(Strip(Same("21 21 21") + "\nbase,reel_2," + Same("1 1 1"), "31 1 1|1 1 1|1 1 1|1 1 1|1 1 1"), 10000,
+			"base,1,reel_1:100\nbase,2,reel_2:100\nfeature,1,reel_1:100", OPTION.Replace("3:10 3:10", "10:30"));
+		Host.Click("BtnSpin");
+		Assert.True(Host.RunUntil(() => Host.Click("BtnOk"), 20f));
+		Assert.True(Host.RunUntil(() => Active("BtnWheelSpin"), 200f));
+		Host.RunSeconds(4f);
+		Assert.True(Host.Click("BtnWheelSpin"));
+		Assert.True(Host.RunUntil(() => Host.Click("BtnWheelCollect"), 30f));
+		Assert.True(Host.RunUntil(() => slot.GameStatus == eSLGameStatus.READY, 60f));
+		Assert.Equal(3, Sent(3).Length);
+		Assert.True(Host.Click("BtnBetUp"));
+		Assert.True(Host.Click("BtnSpin"));
+		Assert.True(Host.RunUntil(() => slot.GameStatus == eSLGameStatus.READY, 20f));
+		Assert.Equal("spin 1000 " + slot._base_spin_result.get_return_coin(), Sent(4)[3]);
+	}
+
+	[Fact]
 	public void Bonus_wilds_show_the_server_prizes_and_add_them_to_the_free_spin_total()
 	{
 		var slot = FreeSpins("42 1 1|1 1 1|1 1 1|1 1 1|1 1 1");
@@ -147,6 +195,7 @@ public class BojphTests
 		Assert.True(Host.RunUntil(() => slot.GameStatus == eSLGameStatus.SPIN_WIN_SEQUENCE, 20f));
 		Assert.False(slot.isFeatureAnimationDelay);
 		Assert.Contains(reels._win_symbol_l, s => s is CjpwSymbol);
+		Assert.Equal(WinLines(), PayLines());
 		Assert.True(Host.RunUntil(() => slot.GameStatus == eSLGameStatus.READY, 20f));
 		Assert.Equal(eSpinType.NORMAL, slot.eSpin);
 		Host.Click("BtnSpin");
