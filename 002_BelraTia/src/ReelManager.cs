@@ -244,7 +244,6 @@ public abstract class ReelManager : MonoBehaviour
 		{
 			byte[] data = get_pay_line_data(_win_line_param_l[i].win_pay_line_index, _win_line_param_l[i].nWinPayLineCount);
 			_pay_line_data_l.Add(data);
-			_index_win_line_l.Add(_win_line_param_l[i].win_pay_line_index);
 			for (int j = 0; j < _reel_lines_arr.Length; j++)
 			{
 				if (data[j] == byte.MaxValue) continue;
