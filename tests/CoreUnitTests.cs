@@ -50,6 +50,14 @@ public class CoreUnitTests
 		Assert.False(ring.GetData(buf, 1));
 		ring.PutData(new byte[9], 9);
 		Assert.Equal(0, ring.Count);
+		// A write that would fill all 8 bytes would read as empty; it is refused and the 7 stay.
+		ring.PutData(new byte[] { 1, 2, 3, 4, 5, 6, 7 }, 7);
+		ring.PutData(new byte[] { 8 }, 1);
+		Assert.Equal(7, ring.Count);
+		IntPtr one = System.Runtime.InteropServices.Marshal.AllocHGlobal(1);
+		ring.PutData(one, 1);
+		System.Runtime.InteropServices.Marshal.FreeHGlobal(one);
+		Assert.Equal(7, ring.Count);
 	}
 
 	[Fact]

@@ -126,11 +126,12 @@ namespace core.net.web.socket
 
         /// <summary>
         /// Appends size bytes. The write is dropped without any signal when size is not positive or
-        /// the bytes would not fit, so callers cannot tell a rejected write from a stored one.
+        /// the bytes would not fit in the Length - 1 bytes the buffer holds, so callers cannot tell
+        /// a rejected write from a stored one.
         /// </summary>
         public void PutData(byte[] data, int size)
         {
-            if ((size > 0) && ((this.Count + size) <= this.m_buffer.Length))
+            if ((size > 0) && ((this.Count + size) < this.m_buffer.Length))
             {
                 // As in reads, a write ending exactly at Length takes the split path and leaves
                 // end at 0 rather than Length.
@@ -156,7 +157,7 @@ namespace core.net.web.socket
         /// </summary>
         public void PutData(IntPtr data, int size)
         {
-            if ((size > 0) && ((this.Count + size) <= this.m_buffer.Length))
+            if ((size > 0) && ((this.Count + size) < this.m_buffer.Length))
             {
                 if ((this.m_endIndex + size) < this.m_buffer.Length)
                 {
