@@ -32,6 +32,10 @@ public class CoreUnitTests
 		Assert.Equal(v, new version(v.get_version_network_order()));
 		Assert.True(v.is_client_confirm(new version(1, 2, 7).get_version_network_order()));
 		Assert.Equal("0.0.10", Core.CoreVersion.ToString());
+		Assert.False(v.Equals("1.2.0"));
+		Assert.True(version.TryParse("1.2.7", out version parsed) && parsed == new version(1, 2, 7));
+		Assert.False(version.TryParse("1.x.7", out parsed));
+		Assert.False(version.TryParse(null, out parsed));
 	}
 
 	[Fact]

@@ -74,6 +74,22 @@ namespace core.system
 
     public static bool TryParse(string versionString_, out version version_)
     {
+      version_ = null;
+      if (versionString_ == null)
+      {
+        return false;
+      }
+
+      var sbuf = versionString_.Split('.');
+      ushort field;
+      for (var loop = 0; loop < 3 && loop < sbuf.Length; loop++)
+      {
+        if (ushort.TryParse(sbuf[loop], out field) == false)
+        {
+          return false;
+        }
+      }
+
       version_ = new version(versionString_);
       return true;
     }
@@ -145,7 +161,7 @@ namespace core.system
       }
       else
       {
-        throw new ArgumentException("Object is not a version");
+        return false;
       }
     }
 
