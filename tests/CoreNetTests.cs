@@ -46,6 +46,7 @@ public class CoreNetTests
 		};
 		MGAS mgas = new MGAS();
 		mgas.SetApiURL(cdn.Url + "api/");
+		Assert.False(mgas.SetApiURL(cdn.Url + "api/"));
 		var results = new List<string>();
 		mgas.Enq(MGAS.Element.Create().SetController("user").AddGetParam("1/").AddGetParam("/2").SetCallback((e, t) => results.Add(e + ": " + t)));
 		mgas.Enq(MGAS.Element.Create().SetController("login").AddPostParam("id", "x").SetCallback((e, t) => results.Add(e + ": " + t)));
@@ -82,6 +83,25 @@ public class CoreNetTests
 		Assert.True(Host.RunUntil(() => result != null, 1));
 		Assert.Equal("TIME_OUT: |time out| slow", result);
 		release.Set();
+		mgas.Dispose();
+	}
+
+	[Fact]
+	public void MgasRunnersOutliveThrowingCallbacksAndAnotherClientsDispose()
+	{
+		string dir = CoreFixture.Fresh();
+		using CdnServer cdn = Cdn(dir);
+		cdn.Route = ctx => { Respond(ctx, "ok"); return true; };
+		MGAS mgas = new MGAS();
+		mgas.SetApiURL(cdn.Url);
+		string result = null;
+		for (int i = 0; i < 4; i++)
+			mgas.Enq(MGAS.Element.Create().SetController("a").SetCallback((e, t) => throw new InvalidOperationException(t)));
+		mgas.Enq(MGAS.Element.Create().SetController("b").SetCallback((e, t) => result = e + ": " + t));
+		// Disposing another client clears the element pool the four running requests return to.
+		new MGAS().Dispose();
+		Assert.True(Host.RunUntil(() => result != null, 30));
+		Assert.Equal("SUCCESS: ok", result);
 		mgas.Dispose();
 	}
 

@@ -213,6 +213,8 @@ namespace core.net.web
 				.SetTimeout(20)
 				.ResetDisableHMAC()
 				;
+				// After Clear (MGAS disposed) a request still running has no pool to go back to.
+				if(_pool==null)return;
 				_pool.Enqueue(element);
 			}
 			public static void Clear()
@@ -240,9 +242,9 @@ namespace core.net.web
 		public MGAS():base(){
 		}
 		public bool SetApiURL(string apiURL){
-			// Comparison trims trailing slashes from the argument only, but the stored URL keeps
-			// them.
-			if(_apiURL==apiURL.TrimEnd(new char[]{'/'})){
+			// The URL is stored as given, trailing slash included, since controllers are appended
+			// to it as they are.
+			if(_apiURL==apiURL){
 				return false;
 			}
 			_apiURL=apiURL;
@@ -328,7 +330,11 @@ namespace core.net.web
 							continue; 
 						}else{
 							if(element.Callback!=null){
-								element.Callback(Core.ERROR.TIME_OUT," |time out| "+element.Controller+element.GetParams);
+								try{
+									element.Callback(Core.ERROR.TIME_OUT," |time out| "+element.Controller+element.GetParams);
+								}catch(System.Exception e){
+									Debug.LogException(e);
+								}
 							}						
 						}
 					}else{
@@ -344,7 +350,11 @@ namespace core.net.web
 						www=null;
 						if(string.IsNullOrEmpty(error)){							
 							if(element.Callback!=null){
-								element.Callback(Core.ERROR.SUCCESS,text);
+								try{
+									element.Callback(Core.ERROR.SUCCESS,text);
+								}catch(System.Exception e){
+									Debug.LogException(e);
+								}
 							}
 							text=string.Empty;
 						}else{
@@ -356,7 +366,11 @@ namespace core.net.web
 								}
 							}
 							if(element.Callback!=null){
-								element.Callback(Core.ERROR.GENERAL_FAIL,error);
+								try{
+									element.Callback(Core.ERROR.GENERAL_FAIL,error);
+								}catch(System.Exception e){
+									Debug.LogException(e);
+								}
 							}						
 							error=string.Empty;
 						}
