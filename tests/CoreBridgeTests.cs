@@ -7,6 +7,7 @@ using core;
 using core.foundation;
 using core.system;
 using core.system.crypto;
+using core.system.io;
 using UnityEngine;
 using Xunit;
 
@@ -142,6 +143,11 @@ public class CoreBridgeTests : Core.IPaymentHandler, Core.IAdvertisementHandler
 		core.SetServerTimeStamp(1011);
 		Assert.Equal(-2, exp.cached_state("a"));
 		Assert.Null(exp.load("a"));
+		// A file on disk without an info entry is taken when no version is asked for.
+		File.WriteAllBytes(exp.get_path("o"), new byte[] { 5 });
+		Assert.Equal(new byte[] { 5 }, exp.load("o"));
+		Assert.True(new Cache("n", Cache.CACHE_TYPE.EXPIRABLE).cache("a", new byte[] { 1 }));
+		Assert.True(File.Exists(FileKit.documentPath + "/n"));
 
 		Cache ver = new Cache("/v", Cache.CACHE_TYPE.VERSION_CONTROL);
 		Assert.True(ver.cacheText("t", "one", 1));
@@ -168,5 +174,7 @@ public class CoreBridgeTests : Core.IPaymentHandler, Core.IAdvertisementHandler
 		Assert.True(exp.cache("txt", new byte[] { 1, 2, 3, 4 }));
 		Assert.False(exp.is_cached_texture("txt"));
 		Assert.Null(exp.loadTexture("txt"));
+		exp.Dispose();
+		exp.remove("txt");
 	}
 }

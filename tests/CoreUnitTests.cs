@@ -99,5 +99,6 @@ public class CoreUnitTests
 		CryptoCache shortKey = new CryptoCache("/cc", "short");
 		Assert.False(shortKey.cache("k", data, 1));
 		Assert.Null(shortKey.load("k", 1));
+		shortKey.remove("k");
 	}
 }

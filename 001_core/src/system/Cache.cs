@@ -52,8 +52,8 @@ namespace core.system
             }
 
             // The info file lives under the documents path while the data files live under the
-            // library path. Both derive from the same directory name.
-            this.infopath = FileKit.documentPath + aCachingDir;
+            // library path. Both derive from the same directory name, joined with one slash.
+            this.infopath = FileKit.documentPath + (aCachingDir.StartsWith("/") ? "" : "/") + aCachingDir;
             if (aCachingDir.StartsWith("/"))
             {
                 this.CachedPath = FileKit.libraryPath + aCachingDir;
@@ -375,6 +375,7 @@ namespace core.system
                 {
                     return -1;
                 }
+                flag2 = false;
             }
             if (!flag2 && hash > 0u && seed > 0u)
             {
@@ -427,9 +428,13 @@ namespace core.system
             {
                 File.Delete(this.CachedPath + "/" + hashKeyByUniqueValue);
             }
+            if (this.info == null)
+            {
+                return;
+            }
             lock (this.info)
             {
-                if (this.info != null && this.info.ContainsKey(hashKeyByUniqueValue))
+                if (this.info.ContainsKey(hashKeyByUniqueValue))
                 {
                     this.info.Remove(hashKeyByUniqueValue);
                     FileKit.save<Dictionary<string, long>>(this.infopath, this.info);

@@ -36,7 +36,7 @@ namespace core.system
                 return;
             }
             this._crypto_key = aCryptoKey;
-            this.infopath = FileKit.documentPath + aCachingDir;
+            this.infopath = FileKit.documentPath + (aCachingDir.StartsWith("/") ? "" : "/") + aCachingDir;
             // A leading slash selects the caches path. Otherwise the library path is used.
             if (aCachingDir.StartsWith("/"))
             {
@@ -207,9 +207,13 @@ namespace core.system
             {
                 File.Delete(this.CachedPath + "/" + hashKeyByUniqueValue);
             }
+            if (this.info == null)
+            {
+                return;
+            }
             lock (this.info)
             {
-                if (this.info != null && this.info.ContainsKey(hashKeyByUniqueValue))
+                if (this.info.ContainsKey(hashKeyByUniqueValue))
                 {
                     this.info.Remove(hashKeyByUniqueValue);
                     FileKit.save<Dictionary<string, ulong>>(this.infopath, this.info);
