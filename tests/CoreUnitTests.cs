@@ -32,6 +32,10 @@ public class CoreUnitTests
 		Assert.Equal(v, new version(v.get_version_network_order()));
 		Assert.True(v.is_client_confirm(new version(1, 2, 7).get_version_network_order()));
 		Assert.Equal("0.0.10", Core.CoreVersion.ToString());
+		Assert.False(v.Equals("1.2.0"));
+		Assert.True(version.TryParse("1.2.7", out version parsed) && parsed == new version(1, 2, 7));
+		Assert.False(version.TryParse("1.x.7", out parsed));
+		Assert.False(version.TryParse(null, out parsed));
 	}
 
 	[Fact]
@@ -50,6 +54,14 @@ public class CoreUnitTests
 		Assert.False(ring.GetData(buf, 1));
 		ring.PutData(new byte[9], 9);
 		Assert.Equal(0, ring.Count);
+		// A write that would fill all 8 bytes would read as empty; it is refused and the 7 stay.
+		ring.PutData(new byte[] { 1, 2, 3, 4, 5, 6, 7 }, 7);
+		ring.PutData(new byte[] { 8 }, 1);
+		Assert.Equal(7, ring.Count);
+		IntPtr one = System.Runtime.InteropServices.Marshal.AllocHGlobal(1);
+		ring.PutData(one, 1);
+		System.Runtime.InteropServices.Marshal.FreeHGlobal(one);
+		Assert.Equal(7, ring.Count);
 	}
 
 	[Fact]
@@ -87,5 +99,6 @@ public class CoreUnitTests
 		CryptoCache shortKey = new CryptoCache("/cc", "short");
 		Assert.False(shortKey.cache("k", data, 1));
 		Assert.Null(shortKey.load("k", 1));
+		shortKey.remove("k");
 	}
 }
