@@ -48,14 +48,14 @@ public class CoreNetTests
 		mgas.SetApiURL(cdn.Url + "api/");
 		Assert.False(mgas.SetApiURL(cdn.Url + "api/"));
 		var results = new List<string>();
-		mgas.Enq(MGAS.Element.Create().SetController("user").AddGetParam("1/").AddGetParam("/2").SetCallback((e, t) => results.Add(e + ": " + t)));
-		mgas.Enq(MGAS.Element.Create().SetController("login").AddPostParam("id", "x").SetCallback((e, t) => results.Add(e + ": " + t)));
+		mgas.Enq(MGAS.Element.Create().SetController("/user").AddGetParam("1/").AddGetParam("/2").SetCallback((e, t) => results.Add(e + ": " + t)));
+		mgas.Enq(MGAS.Element.Create().SetController("/login").AddPostParam("id", "x").SetCallback((e, t) => results.Add(e + ": " + t)));
 		Assert.True(Host.RunUntil(() => results.Count == 2, 30));
 		Assert.Contains("SUCCESS: GET /api/user/1/2  ", results);
 		Assert.Contains("SUCCESS: POST /api/login application/json {\"id\":\"x\"}", results);
 
 		mgas.SetApiURL(cdn.Url);
-		mgas.Enq(MGAS.Element.Create().SetController("missing").SetCallback((e, t) => results.Add(e + ": " + t)));
+		mgas.Enq(MGAS.Element.Create().SetController("/missing").SetCallback((e, t) => results.Add(e + ": " + t)));
 		Assert.True(Host.RunUntil(() => results.Count == 3, 30));
 		Assert.StartsWith("GENERAL_FAIL: 404", results[2]);
 		mgas.Dispose();
@@ -73,7 +73,7 @@ public class CoreNetTests
 		MGAS mgas = new MGAS();
 		mgas.SetApiURL(cdn.Url);
 		string result = null;
-		mgas.Enq(MGAS.Element.Create().SetController("slow").SetTimeout(5).SetRetryCount(1).SetCallback((e, t) => result = e + ":" + t));
+		mgas.Enq(MGAS.Element.Create().SetController("/slow").SetTimeout(5).SetRetryCount(1).SetCallback((e, t) => result = e + ":" + t));
 		for (int i = 1; i <= 2; i++) {
 			Assert.True(Host.RunUntil(() => Volatile.Read(ref hits) == i, 60));
 			Assert.Null(result);
@@ -81,7 +81,7 @@ public class CoreNetTests
 			core.SetServerTimeStamp(core.timestamp() + 10);
 		}
 		Assert.True(Host.RunUntil(() => result != null, 1));
-		Assert.Equal("TIME_OUT: |time out| slow", result);
+		Assert.Equal("TIME_OUT: |time out| /slow", result);
 		release.Set();
 		mgas.Dispose();
 	}
@@ -96,8 +96,8 @@ public class CoreNetTests
 		mgas.SetApiURL(cdn.Url);
 		string result = null;
 		for (int i = 0; i < 4; i++)
-			mgas.Enq(MGAS.Element.Create().SetController("a").SetCallback((e, t) => throw new InvalidOperationException(t)));
-		mgas.Enq(MGAS.Element.Create().SetController("b").SetCallback((e, t) => result = e + ": " + t));
+			mgas.Enq(MGAS.Element.Create().SetController("/a").SetCallback((e, t) => throw new InvalidOperationException(t)));
+		mgas.Enq(MGAS.Element.Create().SetController("/b").SetCallback((e, t) => result = e + ": " + t));
 		// Disposing another client clears the element pool the four running requests return to.
 		new MGAS().Dispose();
 		Assert.True(Host.RunUntil(() => result != null, 30));

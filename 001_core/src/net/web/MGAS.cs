@@ -242,8 +242,8 @@ namespace core.net.web
 		public MGAS():base(){
 		}
 		public bool SetApiURL(string apiURL){
-			// The URL is stored as given, trailing slash included, since controllers are appended
-			// to it as they are.
+			// Stored without trailing slashes: controllers start with one.
+			apiURL=apiURL.TrimEnd(new char[]{'/'});
 			if(_apiURL==apiURL){
 				return false;
 			}
