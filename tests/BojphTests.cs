@@ -279,6 +279,25 @@ public class BojphTests
 	}
 
 	[Fact]
+	public void Landed_puzzle_and_mega_wheels_refuse_a_stop_and_dim_their_result_cell()
+	{
+		Start(Strip(Same("1 1 1")));
+		UnityEngine.Object.FindObjectOfType<BojphBonusPanel>().set_puzzle_heist_bonus_accumulate_notify(1, 2, 3, 1000, new ulong[] { 500, 1000, 1500, 2000, 2500, 3000, 3500, 4000, 0 });
+		SpinWheel();
+		Assert.True(Host.RunUntil(() => Active("BtnWheelCollect"), 30f));
+		var wheel = UnityEngine.Object.FindObjectOfType<BojphWheel>();
+		Assert.False(wheel.ImmediatelyStopReel());
+		wheel.SetAllSymbolDisable(false);
+		Assert.False(wheel.GetShowSymbol(0).transform.Find("Dim").gameObject.activeSelf);
+		Assert.True(Host.Click("BtnWheelCollect"));
+		Assert.True(Host.RunUntil(() => Active("BtnMegaCollect"), 60f));
+		var mega = UnityEngine.Object.FindObjectOfType<BojphMegaWheel>();
+		Assert.False(mega.ImmediatelyStopReel());
+		mega.SetAllSymbolDisable(true);
+		Assert.True(mega.GetShowSymbol(0).transform.Find("Dim").gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void Big_win_plays_its_tier_until_collected_then_credits()
 	{
 		var slot = Start(Strip(Same("7 7 7")));

@@ -793,7 +793,7 @@ public class BojphMegaWheel : MonoBehaviour
 	{
 		if (!_isAllSymbolOff)
 		{
-			for (int nIndex = 0; nIndex < sReelManager.bShowOneReelSymbolCnt; nIndex++)
+			for (int nIndex = 0; nIndex < liNCurrentSymbolIndex.Count; nIndex++)
 			{
 				GetShowSymbol(nIndex).set_show_disable_img(_isOn);
 			}
@@ -896,6 +896,7 @@ public class BojphMegaWheel : MonoBehaviour
 		_ani_mega.Play("MegaBonusSpinStartSpinEnd");
 
 		yield return new WaitForSeconds(1.5f);
+		isRollEnd = true;
 
 		if(null != _as_turn_wheel)
 		{

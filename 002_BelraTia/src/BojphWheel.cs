@@ -872,7 +872,7 @@ public class BojphWheel : MonoBehaviour
     {
         if (_isAllSymbolOff == false)
         {
-            for (int i = 0; i < sReelManager.bShowOneReelSymbolCnt; i++)
+            for (int i = 0; i < liNCurrentSymbolIndex.Count; i++)
             {
                 GetShowSymbol(i).set_show_disable_img(_isOn);
             }
@@ -1003,6 +1003,7 @@ public class BojphWheel : MonoBehaviour
         _ani_wheel.Play("PuzzleSpiningEnd");
 
         yield return new WaitForSeconds(1.5f);
+        isRollEnd = true;
         for (int i = 0; i < arrSymbol.Length; i++)
         {
             arrSymbol[i].set_show_disable_img(true);
