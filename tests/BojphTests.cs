@@ -86,6 +86,19 @@ public class BojphTests
 	}
 
 	[Fact]
+	public void A_spin_the_machine_refuses_charges_nothing_sends_nothing_and_leaves_the_spin_button_ready()
+	{
+		// The base rate picks a reel the strips do not hold.
+		var slot = Start(Strip(Same("7 7 7 1 1 1")), 10000, "base,1,reel_2:100\nfeature,1,reel_1:100");
+		Assert.True(Host.Click("BtnSpin"));
+		Host.RunFrames(2);
+		Assert.Equal(10000UL, slot._my_coin);
+		Assert.Equal("10,000", Text("MyCoin"));
+		Assert.Equal(0, Spins());
+		Assert.Equal(eSLGameStatus.READY, slot.GameStatus);
+	}
+
+	[Fact]
 	public void Free_spin_round_plays_the_queued_results_counting_down_and_credits_the_total()
 	{
 		var slot = Start(Strip(Same("21 21 21"), Same("1 1 1")));

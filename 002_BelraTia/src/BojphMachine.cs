@@ -75,7 +75,6 @@ public class BojphMachine : SlotMachine
             find_colleague_manager();
         }
         _slot_manager.spin_player_count = (byte)_colleague_manager.GetUserCnt();
-        _Indicator.run(BelraTia.GlobalInstance.Instance.data.mine._level, _BetInfo, _lSeed, (slot_machine.e_play_type)_slot_manager.spin_player_count);
-        return true;
+        return _Indicator.run(BelraTia.GlobalInstance.Instance.data.mine._level, _BetInfo, _lSeed, (slot_machine.e_play_type)_slot_manager.spin_player_count);
     }
 }

@@ -140,7 +140,13 @@ public class BojphSlotManager : SlotManager {
     /// request, and the reels roll last.
     /// </summary>
     void StartNormalSpin() {
-        sSlotMachine.RunSpinMachine(liBetInfo[_bet_select_index], GetSeedKeyUse());
+        // A spin the machine refuses gives the bet back, and the screen waits for a spin again.
+        if (!sSlotMachine.RunSpinMachine(liBetInfo[_bet_select_index], GetSeedKeyUse())) {
+            _my_coin += lSpinBetMoney;
+            sSlotObjManager.set_my_credit(_my_coin, false);
+            ShortageSpinMoney();
+            return;
+        }
         sReelManager.register_symbol();
         check_win_pay_line_param(eSpin);
         get_send_packet.cs_spin_request();
