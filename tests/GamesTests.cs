@@ -306,4 +306,23 @@ public class GamesTests
 		Assert.False(SceneKit.Get<Animator>(shown, "aniStopSymbolEffect").gameObject.activeSelf);
 		Assert.True(SceneKit.Get<GameObject>(shown, "goSymbolImg").activeSelf);
 	}
+
+	[Fact]
+	public void Muur_wheel_stop_asked_before_the_result_is_in_skips_the_slow_down()
+	{
+		Reset();
+		UnityEngine.SceneManagement.SceneManager.LoadScene(GameScenes.MUUR);
+		var table = Find<MuurTable>();
+		var wheel = Find<MuurWheelLine>();
+		var slot = Find<SlotManager>();
+		Host.RunFrames(5);
+		Assert.True(Host.Click("BtnWheelSpin"));
+		// The result flag goes down as a spin's seed is taken, and up again once its result is in.
+		slot.GetSeedKeyUse();
+		Assert.True(wheel.ImmediatelyStopReel());
+		Host.RunSeconds(1f);
+		slot.AddSlotSpinRequestParam(new SlotSpinRequestParam { eSpin = eSpinType.NORMAL });
+		// The 1 to 3 s hold and the 5.2 s stop, without the 3 to 5 s slow-down.
+		Assert.True(Host.RunUntil(() => table.nEndCount == 1, 8.5f));
+	}
 }

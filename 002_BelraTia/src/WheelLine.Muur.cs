@@ -370,8 +370,8 @@ public class MuurWheelLine : MonoBehaviour
 
     /// <summary>
     /// Waits for the result flag, restores full speed and holds it for 1 to 3 whole seconds. It
-    /// then decelerates for 3 to 5 seconds before the final stop; int Random.Range excludes the
-    /// upper bound.
+    /// then decelerates for 3 to 5 seconds (not after an immediate stop) before the final stop;
+    /// int Random.Range excludes the upper bound.
     /// </summary>
     private IEnumerator CheckCurrentSpinTimer()
     {
@@ -382,7 +382,11 @@ public class MuurWheelLine : MonoBehaviour
         }
         float f_max_time_speed_time = 3f;
         float f_current_time_speed = f_max_time_speed_time;
-        fCurrentSpinTimer = Random.Range(3, 6);
+        // A stop asked for while the result was awaited keeps its zeroed timer.
+        if (fCurrentSpinTimer > 0f)
+        {
+            fCurrentSpinTimer = Random.Range(3, 6);
+        }
         fSpinCurrentSpeed = _f_spin_save_max_speed;
 
         yield return new WaitForSeconds(Random.Range(1,4));
