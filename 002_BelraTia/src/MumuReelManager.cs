@@ -66,7 +66,7 @@ public class MumuReelManager : ReelManager
 
         if (_slot_manager.eSpin == eSpinType.RE_SPIN)
         {
-            for (int i = 1; i < _reel_lines_arr.Length; i++)
+            for (int i = 0; i < _reel_lines_arr.Length; i++)
             {
                 _slot_re_spin.save_respin_type_symbol(i, _reel_lines_arr[i].get_result_symbol_id(), SpinParam.arrNFeatureId, acEndEvent);
             }
