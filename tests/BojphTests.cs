@@ -86,6 +86,19 @@ public class BojphTests
 	}
 
 	[Fact]
+	public void A_spin_the_machine_refuses_charges_nothing_sends_nothing_and_leaves_the_spin_button_ready()
+	{
+		// The base rate picks a reel the strips do not hold.
+		var slot = Start(Strip(Same("7 7 7 1 1 1")), 10000, "base,1,reel_2:100\nfeature,1,reel_1:100");
+		Assert.True(Host.Click("BtnSpin"));
+		Host.RunFrames(2);
+		Assert.Equal(10000UL, slot._my_coin);
+		Assert.Equal("10,000", Text("MyCoin"));
+		Assert.Equal(0, Spins());
+		Assert.Equal(eSLGameStatus.READY, slot.GameStatus);
+	}
+
+	[Fact]
 	public void Free_spin_round_plays_the_queued_results_counting_down_and_credits_the_total()
 	{
 		var slot = Start(Strip(Same("21 21 21"), Same("1 1 1")));
@@ -276,6 +289,25 @@ public class BojphTests
 		Assert.Equal(new[] { "spin 0 4500", "spin 0 " + (22500 * 2) }, Sent(2));
 		Assert.Equal(10000UL + 4500 + 45000, slot._my_coin);
 		Assert.Equal("3", Shown("Required"));
+	}
+
+	[Fact]
+	public void Landed_puzzle_and_mega_wheels_refuse_a_stop_and_dim_their_result_cell()
+	{
+		Start(Strip(Same("1 1 1")));
+		UnityEngine.Object.FindObjectOfType<BojphBonusPanel>().set_puzzle_heist_bonus_accumulate_notify(1, 2, 3, 1000, new ulong[] { 500, 1000, 1500, 2000, 2500, 3000, 3500, 4000, 0 });
+		SpinWheel();
+		Assert.True(Host.RunUntil(() => Active("BtnWheelCollect"), 30f));
+		var wheel = UnityEngine.Object.FindObjectOfType<BojphWheel>();
+		Assert.False(wheel.ImmediatelyStopReel());
+		wheel.SetAllSymbolDisable(false);
+		Assert.False(wheel.GetShowSymbol(0).transform.Find("Dim").gameObject.activeSelf);
+		Assert.True(Host.Click("BtnWheelCollect"));
+		Assert.True(Host.RunUntil(() => Active("BtnMegaCollect"), 60f));
+		var mega = UnityEngine.Object.FindObjectOfType<BojphMegaWheel>();
+		Assert.False(mega.ImmediatelyStopReel());
+		mega.SetAllSymbolDisable(true);
+		Assert.True(mega.GetShowSymbol(0).transform.Find("Dim").gameObject.activeSelf);
 	}
 
 	[Fact]
