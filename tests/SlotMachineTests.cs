@@ -304,10 +304,10 @@ public class SlotMachineTests
         }, 5));
         Assert.NotNull(got);
 
-        // The care rule maps bet 1 to 2 for level 1; the special decision is read by the bet id.
+        // The care rule maps bet 1 to 2 for level 1; the special decision is the care bet's, as the base one is.
         var care = new slot.care_rule_manager(10, new Dictionary<uint, uint> { [1] = 2 });
         var bases = Wn.bases(1, e_reel_strength._reel_1_).Concat(Wn.bases(2, e_reel_strength._special_)).ToList();
-        m = new pending(bases, Wn.decisions(1), care, 0, (0, 100));
+        m = new pending(bases, Wn.decisions(2), care, 0, (0, 100));
         bool special = false;
         Assert.True(m.spin(1, ref bet, e_play_type._offline_, null, (ref wild_nightmare.special_spin_result r) => special = true, 5));
         Assert.True(special);

@@ -191,7 +191,7 @@ namespace slot_machine.machine
 
 			//! 取得參考使用賠率。
 			uint bet_index = 0;
-			// bet_index comes from level and bet id and picks the base and feature decisions.
+			// bet_index comes from level and bet id and picks the base, special and feature decisions.
 			get_care_rule_manager().is_type_1( level_, bet_info_.get_id(), out bet_index );
 			//!
 
@@ -230,14 +230,14 @@ namespace slot_machine.machine
 						type = e_reel_type._special_;
 			
 						//! 特調轉輪決策組沒有此倍率決策
-						if( false == ( get_special_decisions().ContainsKey( bet_info_.get_id() ) ) )
+						if( false == ( get_special_decisions().ContainsKey( bet_index ) ) )
 						{
 							StackFrame frame = new StackFrame( true );
 							log_tool.log( "{0} ( {1}:{2} )", (uint)bet_info_.get_id(), frame.GetFileName(), frame.GetFileLineNumber().ToString() );
 							return( false );
 						}
 			
-						reel_decision deci = get_special_decisions()[ bet_info_.get_id() ];
+						reel_decision deci = get_special_decisions()[ bet_index ];
 			
 						// Second draw: the special decision replaces strength with the index of a
 						// special reel.
