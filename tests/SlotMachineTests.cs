@@ -287,6 +287,18 @@ public class SlotMachineTests
     }
 
     [Fact]
+    public void Wild_nightmare_base_spins_hand_their_results_back_to_the_pool()
+    {
+        // The pool holds 100: 300 spins that give their results back reuse them.
+        var m = new pending(Wn.bases(1, e_reel_strength._reel_1_), Wn.decisions(1), Wn.none, 0, (0, 100));
+        var bet = new bet_info(1, 10, 500);
+        var seen = new HashSet<base_spin_result_5_row<symbol>>();
+        for (int k = 0; k < 300; k++)
+            Assert.True(m.spin(1, ref bet, e_play_type._offline_, (ref base_spin_result_5_row<symbol> r) => seen.Add(r), null));
+        Assert.InRange(seen.Count, 1, 200);
+    }
+
+    [Fact]
     public void Wild_nightmare_special_spin_adds_wilds_around_the_middle_column()
     {
         // Base draws special; 12 extra wilds turn the whole board wild: every line pays W x5.

@@ -425,6 +425,18 @@ namespace slot_machine.machine
 			//! 回傳盤面
 			base_callback_( ref r );
 
+			//! 回收撞線
+			result< symbol > m = null;
+			for( int li = 0 ; li < _match_line_buf_l.Count ; li ++ )
+			{
+				m = _match_line_buf_l[ li ];
+				result_pool< symbol >.return_object( ref m );
+			}
+
+			_match_line_buf_l.Clear();
+
+			base_spin_result_5_rows_pool< symbol >.return_object( ref r );
+
 			return( true );
 			}
 		}
