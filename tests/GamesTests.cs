@@ -271,6 +271,22 @@ public class GamesTests
 	}
 
 	[Fact]
+	public void Cash_and_diamond_win_effect_goes_off_two_seconds_after_the_landing()
+	{
+		Reset();
+		UnityEngine.SceneManagement.SceneManager.LoadScene(GameScenes.CASH_AND_DIAMOND);
+		Host.RunFrames(2);
+		var table = Find<CashAndDiamondTable>();
+		table.nNextResult = 7;
+		Assert.True(Host.Click("BtnSpin"));
+		Assert.True(Host.RunUntil(() => table.nEndCount == 1, 12f));
+		Assert.True(SceneKit.Get<GameObject>(table.lastSymbol, "_go_symbol_win_eff").activeSelf);
+		Host.RunSeconds(2.1f);
+		Assert.False(SceneKit.Get<GameObject>(table.lastSymbol, "_go_symbol_win_eff").activeSelf);
+		Assert.True(SceneKit.Get<GameObject>(table.lastSymbol, "_go_symbol_img").activeSelf);
+	}
+
+	[Fact]
 	public void Muur_wheel_slows_and_stops_on_the_result_in_the_frame_colour_of_the_spin_type()
 	{
 		Reset();

@@ -740,6 +740,6 @@ public class CashAndDiamondReel : MonoBehaviour
     {
         win_symbol_.set_win_eff(true);
         yield return new WaitForSeconds(2f);
-        win_symbol_.set_win_eff(true);
+        win_symbol_.set_win_eff(false);
     }
 }
