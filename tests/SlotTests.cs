@@ -8,7 +8,7 @@ using slot_machine.machine;
 using slot_machine_net;
 using static SlotFixture;
 
-// The shared slot scripts: ImageFont, SoundPlayer and the wild_nightmare bridge.
+// The shared slot scripts: ImageFont, SoundPlayer, the wild_nightmare bridge and SlotObjManager.
 public class SlotTests
 {
 	[Fact]
@@ -91,5 +91,36 @@ public class SlotTests
 			Assert.True(indicator.run(1, slot.liBetInfo[0], seed, e_play_type._offline_));
 		}
 		Assert.Equal(batch, Batch());
+	}
+
+	[Fact]
+	public void Slot_screen_without_an_xp_booster_takes_its_start_positions()
+	{
+		Start(Strip(string.Join("|", Enumerable.Repeat("7 7 7 1 1 1", 5))));
+		var obj = Object.FindObjectOfType<SlotObjManager>();
+		// An unset serialized array is an empty one, not null.
+		Example.SceneKit.Set(obj, "goGameInfo", new GameObject[0]);
+		obj.InsGameOk();
+		Assert.Null(GameObject.Find("XPBooster"));
+	}
+
+	[Fact]
+	public void Slot_screen_zooms_the_three_animated_cameras_and_then_stops_them()
+	{
+		Start(Strip(string.Join("|", Enumerable.Repeat("7 7 7 1 1 1", 5))));
+		var obj = Object.FindObjectOfType<SlotObjManager>();
+		Transform cameras = new GameObject("Cameras").transform;
+		cameras.SetParent(new GameObject("ImmutableObject").transform);
+		var anis = new[] { "MachineCamera01", "MachineCamera02", "EffectCamera01", "MachineCamera03" }.Select(n =>
+		{
+			var go = new GameObject(n);
+			go.transform.SetParent(cameras);
+			return go.AddComponent<Animator>();
+		}).ToArray();
+		obj.InitCameraShow(true);
+		obj.SetEnlargeCamera(1);
+		Assert.All(anis.Take(3), a => Assert.True(a.enabled && a.GetCurrentAnimatorStateInfo(0).IsName("FeatureCameraMoveDefault")));
+		Host.RunSeconds(1.2f);
+		Assert.All(anis.Take(3), a => Assert.False(a.enabled));
 	}
 }

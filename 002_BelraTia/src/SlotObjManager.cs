@@ -180,11 +180,11 @@ public abstract class SlotObjManager : MonoBehaviour
 		if (null != GameObject.Find ("BottomCanvas/MachineType01BottomUIPos/MachineType01BottomUI/XPBoosterPos/XPBooster")) {
 			_go_exp_booster = GameObject.Find ("BottomCanvas/MachineType01BottomUIPos/MachineType01BottomUI/XPBoosterPos/XPBooster").gameObject;
 			_txt_exp_booster_time = _go_exp_booster.transform.Find ("XPBoosterTime/TimeText").GetComponent<TextExt> ();
+
+			_go_exp_booster.transform.localPosition = Vector3.zero; 
+
+			set_exp_booster ();
 		}
-
-		_go_exp_booster.transform.localPosition = Vector3.zero; 
-
-		set_exp_booster ();
 	}
 
 
@@ -1063,7 +1063,7 @@ public abstract class SlotObjManager : MonoBehaviour
 	public void InitCameraShow(bool _isSmall)
 	{
 		if (arrAniCamera == null)
-			arrAniCamera = new Animator[4];                                 
+			arrAniCamera = new Animator[3];                                 
 
 		if (GameObject.Find ("ImmutableObject") == null)
 			return;
