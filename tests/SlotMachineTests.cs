@@ -287,6 +287,18 @@ public class SlotMachineTests
     }
 
     [Fact]
+    public void Wild_nightmare_base_spins_hand_their_results_back_to_the_pool()
+    {
+        // The pool holds 100: 300 spins that give their results back reuse them.
+        var m = new pending(Wn.bases(1, e_reel_strength._reel_1_), Wn.decisions(1), Wn.none, 0, (0, 100));
+        var bet = new bet_info(1, 10, 500);
+        var seen = new HashSet<base_spin_result_5_row<symbol>>();
+        for (int k = 0; k < 300; k++)
+            Assert.True(m.spin(1, ref bet, e_play_type._offline_, (ref base_spin_result_5_row<symbol> r) => seen.Add(r), null));
+        Assert.InRange(seen.Count, 1, 200);
+    }
+
+    [Fact]
     public void Wild_nightmare_special_spin_adds_wilds_around_the_middle_column()
     {
         // Base draws special; 12 extra wilds turn the whole board wild: every line pays W x5.
@@ -304,10 +316,10 @@ public class SlotMachineTests
         }, 5));
         Assert.NotNull(got);
 
-        // The care rule maps bet 1 to 2 for level 1; the special decision is read by the bet id.
+        // The care rule maps bet 1 to 2 for level 1; the special decision is the care bet's, as the base one is.
         var care = new slot.care_rule_manager(10, new Dictionary<uint, uint> { [1] = 2 });
         var bases = Wn.bases(1, e_reel_strength._reel_1_).Concat(Wn.bases(2, e_reel_strength._special_)).ToList();
-        m = new pending(bases, Wn.decisions(1), care, 0, (0, 100));
+        m = new pending(bases, Wn.decisions(2), care, 0, (0, 100));
         bool special = false;
         Assert.True(m.spin(1, ref bet, e_play_type._offline_, null, (ref wild_nightmare.special_spin_result r) => special = true, 5));
         Assert.True(special);
