@@ -90,6 +90,18 @@ public class LobbyPopupTests : IDisposable
 	}
 
 	[Fact]
+	public void VipGradeUpEndingJustBelowATierEndStaysInThatTier()
+	{
+		data.mine._prev_vip_exp = 1500;
+		data.mine._vip_exp = 2990;
+		f.ToLobby();
+		Assert.True(Host.Click("BtnVipGradeUp"));
+		Assert.True(Until(() => Shown("VIPGradeUp(Clone)/BtnOk")));
+		Assert.Equal(string.Format(StringPack.Instance.STRING_VIP_GRADE_UP_MESSAGE, "Green"), Text("VIPGradeUp(Clone)/Info"));
+		Assert.Equal("990 / 1000", Text("VIPGradeUp(Clone)/Gauge"));
+	}
+
+	[Fact]
 	public void RecommendedFriendsAreTheServersPlayersWithTheTopRankersMarkedAndATapOpensTheProfile()
 	{
 		f.ToLobby();

@@ -160,7 +160,7 @@ namespace BelraTia.Common
 
         /// <summary>
         /// Enables the card animator, waits 0.5 s, then runs the gauge for about 2.1 s of frame
-        /// time. f_time_percent stays at 2 once it has reached 2, and the 0.5 factor turns that
+        /// time. f_time_percent is f_time held at 2 at most, and the 0.5 factor turns that
         /// into a share of the exp gain. Example: prev 1000, current 3000, f_time 1.0 shows 1000 +
         /// 2000 * 1 * 0.5 = 2000.
         /// </summary>
@@ -179,7 +179,7 @@ namespace BelraTia.Common
 
             while (f_time <= 2.1f) 
             {
-                if (f_time_percent >= 2f) 
+                if (f_time >= 2f) 
                 {
                     f_time_percent = 2f;
                 }
