@@ -31,6 +31,7 @@ public class LobbyPopupTests : IDisposable
 		f.Image("tex/shop2/VIPCardGreen.png");
 		f.Image("tex/shop2/vip_info_table.png", 40, 20);
 		f.api.GradeStatus[77] = 40;
+		f.api.Faq = "How do I level up my VIP grade?|Tap \"Shop\" and buy any item.";
 		data.mine._vip_exp = 2500;
 		f.ToLobby();
 		Assert.True(Host.Click("BtnVip"));

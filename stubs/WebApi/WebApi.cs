@@ -8,7 +8,7 @@ namespace Stubs
 {
 	/// <summary>
 	/// The players' VIP grade progress and the grade names and FAQ the API hands out. The answer
-	/// is a quoted JSON string, with its inner quotes escaped; an unknown player gets 404.
+	/// is a quoted JSON string, with its inner quotes and backslashes escaped; an unknown player gets 404.
 	/// </summary>
 	public class WebApi
 	{
@@ -41,16 +41,19 @@ namespace Stubs
 					return true;
 				}
 
-			// The grade list travels as a string holding the list with unquoted names.
+			// The grade list travels as a JSON string holding the list.
 			var list = new StringBuilder("[");
 			for (int i = 0; i < GradeNames.Length; i++)
-				list.Append(i > 0 ? "," : "").Append("{typeName:").Append(GradeNames[i]).Append('}');
+				list.Append(i > 0 ? "," : "").Append("{\"typeName\":").Append(Quote(GradeNames[i])).Append('}');
 			list.Append(']');
-			string json = "{\"userGradeStatus\":" + status + ",\"userGradeList\":\"" + list + "\",\"faq\":\"" + Faq + "\"}";
-			byte[] body = Encoding.UTF8.GetBytes("\"" + json.Replace("\"", "\\\"") + "\"");
+			string json = "{\"userGradeStatus\":" + status + ",\"userGradeList\":" + Quote(list.ToString()) + ",\"faq\":" + Quote(Faq) + "}";
+			byte[] body = Encoding.UTF8.GetBytes(Quote(json));
 			ctx.Response.ContentType = "application/json";
 			ctx.Response.OutputStream.Write(body, 0, body.Length);
 			return true;
 		}
+
+		/// <summary>s as a JSON string.</summary>
+		static string Quote(string s) { return "\"" + s.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\""; }
 	}
 }

@@ -103,8 +103,8 @@ namespace BelraTia.Common
                         if (error == Core.ERROR.SUCCESS)
                         {
                             // The body arrives as a quoted JSON string. The outer quotes are
-                            // trimmed and every backslash is removed, including any inside values,
-                            // before parsing.
+                            // trimmed and its escapes undone, one level, before parsing, so values
+                            // that hold escaped quotes keep them.
                             if (res.StartsWith("\""))
                             {
                                 res = res.TrimStart(new char[]{'"'});
@@ -113,7 +113,7 @@ namespace BelraTia.Common
                             {
                                 res = res.TrimEnd(new char[]{'"'});
                             }
-                            res = res.Replace("\\", string.Empty);
+                            res = System.Text.RegularExpressions.Regex.Unescape(res);
 
                             _user_grade_info = JSON.Parse(res);
                         }
