@@ -52,14 +52,15 @@ public class LobbyPopupTests : IDisposable
 	}
 
 	[Fact]
-	public void VipInfoWithoutAnAnswerWaitsUnderTheLoaderUntilClosed()
+	public void VipInfoWhoseRequestFailsDropsTheLoaderAndSaysSo()
 	{
 		f.ToLobby();
 		Assert.True(Host.Click("BtnVip"));
-		Assert.True(Until(() => Shown("VIP(Clone)") && Shown("SystemLoading")));
-		Host.RunSeconds(3f);
-		Assert.True(Shown("SystemLoading"));
+		Assert.True(Until(() => Shown("VIP(Clone)") && Shown("Alert(Clone)")));
+		Assert.Equal(string.Format(StringPack.Instance.STRING_SCENE_LOAD_FAIL, "VIP"), Text("Alert(Clone)/Message"));
+		Assert.False(Shown("SystemLoading"));
 		Assert.Equal("", Text("VIP(Clone)/Gauge"));
+		Assert.True(Host.Click("Alert(Clone)/BtnOk"));
 
 		Assert.True(Host.Click("VIP(Clone)/BtnClose"));
 		Assert.True(Until(() => !Shown("VIP(Clone)")));

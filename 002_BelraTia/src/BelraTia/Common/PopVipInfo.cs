@@ -58,6 +58,7 @@ namespace BelraTia.Common
         [SerializeField] private Toggle _faq_btn;
 
         private JSONNode _user_grade_info = null;
+        private bool _is_request_failed = false;
 
         private Coroutine _wait_api_response;
 
@@ -92,8 +93,7 @@ namespace BelraTia.Common
             click_benefit();
 
             // The player code is sent as a GET parameter and the request is retried twice. On
-            // error nothing is stored, so the polling coroutine keeps waiting until the popup
-            // closes.
+            // error only the failure is stored, and the polling coroutine ends on it.
             CSingleton<GlobalInstance>.Instance.mgas.Enq(
                 MGAS.Element.Create()
                     .SetController("/GetUserGradeInfo")
@@ -116,6 +116,10 @@ namespace BelraTia.Common
                             res = System.Text.RegularExpressions.Regex.Unescape(res);
 
                             _user_grade_info = JSON.Parse(res);
+                        }
+                        else
+                        {
+                            _is_request_failed = true;
                         }
                     })
             );
@@ -160,7 +164,7 @@ namespace BelraTia.Common
 
         /// <summary>
         /// The loader is hidden here only while polling is still running. The coroutine hides it
-        /// itself and clears the handle once data arrives.
+        /// itself and clears the handle once data arrives or the request has failed.
         /// </summary>
         protected override void onClose()
         {
@@ -185,6 +189,13 @@ namespace BelraTia.Common
                 {
                     set_init(_user_grade_info);
                     CSingleton<GlobalInstance>.Instance.popupManager.HideSystemLoading();
+                    break;
+                }
+                // No data will come: the loader goes and the player is told.
+                if (_is_request_failed)
+                {
+                    CSingleton<GlobalInstance>.Instance.popupManager.HideSystemLoading();
+                    CSingleton<GlobalInstance>.Instance.popupManager.Alert(string.Format(CSingleton<StringPack>.Instance.STRING_SCENE_LOAD_FAIL, "VIP"), null, null);
                     break;
                 }
                 yield return wait_0_5_sec;
