@@ -47,6 +47,12 @@ public class SlotTests
 		Assert.Null(a.clip);
 		Assert.Same(a, SoundPlayer.Instance.play_sound(clip));
 		Assert.Null(SoundPlayer.Instance.play_sound((AudioClip)null));
+		// Stopped early and played again on the same source: the first play's wait leaves the second alone.
+		Host.RunSeconds(0.5f);
+		SoundPlayer.Instance.stop_all_sound();
+		Assert.Same(a, SoundPlayer.Instance.play_sound(clip));
+		Host.RunSeconds(0.8f);
+		Assert.True(a.isPlaying);
 
 		SoundPlayer.Instance.mute = true;
 		AudioSource c = SoundPlayer.Instance.play_sound(clip);

@@ -14,6 +14,8 @@ public class SoundPlayer : CSingleton<SoundPlayer>
 	AudioSource asBgm = null;
 
 	System.Collections.Generic.List<AudioSource> liAudioSource = new System.Collections.Generic.List<AudioSource>();
+	// Plays started per source, so a wait left from an earlier play on a reused source leaves it alone.
+	System.Collections.Generic.List<int> liPlayCount = new System.Collections.Generic.List<int>();
 
 	void Awake()
 	{
@@ -139,7 +141,11 @@ public class SoundPlayer : CSingleton<SoundPlayer>
 
 	System.Collections.IEnumerator EventSetSound(int _nIndex, float _fSndDelay, float _fEndTime = 0.0f, bool is_loop_ = false )
 	{
+		int nPlayCount = liPlayCount[_nIndex];
 		yield return new WaitForSeconds(_fSndDelay);
+
+		if (liPlayCount[_nIndex] != nPlayCount)
+			yield break;
 
 		// When muted or with sound off, the clip is cleared to free the source without playing.
 		if (CSingleton<GlobalInstance>.Instance.data.option._sound == false || _mute)
@@ -161,13 +167,14 @@ public class SoundPlayer : CSingleton<SoundPlayer>
 			if (liAudioSource[_nIndex].clip != null)
 				yield return new WaitForSeconds(liAudioSource[_nIndex].clip.length + 0.1f);
 
-			liAudioSource[_nIndex].clip = null;
+			if (liPlayCount[_nIndex] == nPlayCount)
+				liAudioSource[_nIndex].clip = null;
 		}	
 		else
 		{
 			yield return new WaitForSeconds(_fEndTime);
 			
-			if (liAudioSource[_nIndex].clip != null)
+			if (liPlayCount[_nIndex] == nPlayCount && liAudioSource[_nIndex].clip != null)
 			{
 				liAudioSource[_nIndex].Stop();
 				liAudioSource[_nIndex].clip = null;
@@ -259,8 +266,11 @@ public class SoundPlayer : CSingleton<SoundPlayer>
 		{
 			// The pool only grows; no source is ever removed.
 			liAudioSource.Add(gameObject.AddComponent<AudioSource>());
+			liPlayCount.Add(0);
 			_nPlayNumber = liAudioSource.Count - 1;
 		}
+
+		liPlayCount[_nPlayNumber]++;
 
 		return _nPlayNumber;
 	}
