@@ -141,7 +141,12 @@ namespace UnityEngine
 			{
 				if (!PathMatches(go, nameOrPath)) continue;
 				var b = go.GetComponent<UI.Button>();
-				if (b != null && b.enabled && b.interactable) { b.onClick.Invoke(); return true; }
+				if (b == null || !b.enabled || !b.interactable) continue;
+				// The event system handles a click inside a frame, so a scene it loads comes in at the next frame.
+				bool inFrame = s_inFrame;
+				s_inFrame = true;
+				try { b.onClick.Invoke(); } finally { s_inFrame = inFrame; }
+				return true;
 			}
 			return false;
 		}

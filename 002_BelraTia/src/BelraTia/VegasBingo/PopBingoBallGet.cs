@@ -34,7 +34,8 @@ namespace BelraTia.VegasBingo
 
 			GameObject.FindObjectOfType<slot_game_object.MachineTopUI>().OnClickBtnLobby();
 
-			BaseScene.BingoManager.Instance.set_show_bingo_get_pop( ! _dont_show_toggle.isOn );
+			if ( null != _dont_show_toggle )
+				BaseScene.BingoManager.Instance.set_show_bingo_get_pop( ! _dont_show_toggle.isOn );
 
 			// The popup closes itself here only once the scene has already left the slot game.
 			if ( BaseScene.SceneManager.Instance.GetScenePos != SCENE_POSITION.SLOT_GAME )
