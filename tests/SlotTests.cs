@@ -27,11 +27,53 @@ public class SlotTests
 		var shown = Enumerable.Range(0, chars.childCount).Select(i => chars.GetChild(i).GetComponent<Image>()).Where(i => i.gameObject.activeSelf).OrderBy(i => i.transform.localPosition.x).ToArray();
 		Assert.Equal(new[] { 1, 10, 2, 3, 4 }, shown.Select(i => System.Array.IndexOf(sprites, i.sprite)));
 		Assert.Equal(new[] { -112f, -64f, -16f, 48f, 112f }, shown.Select(i => i.transform.localPosition.x));
+		// A space takes a slot of its own and shows nothing there.
+		font.SetString("12 3");
+		Assert.Equal(new[] { 1, 2, 3 }, Enumerable.Range(0, chars.childCount).Select(i => chars.GetChild(i).GetComponent<Image>()).Where(i => i.gameObject.activeSelf).OrderBy(i => i.transform.localPosition.x).Select(i => System.Array.IndexOf(sprites, i.sprite)));
 
 		font.set_text_tween_gold(1000);
 		Host.RunSeconds(1.2f);
 		Assert.Equal(1000UL, font.GetValue());
 		Assert.Equal("1,000", Shown("Font"));
+	}
+
+	[Fact]
+	public void ImageFont_count_left_by_a_disable_or_asked_for_while_hidden_ends_on_its_own_value()
+	{
+		Reset();
+		var panel = new GameObject("Panel");
+		var go = new GameObject("Font");
+		go.transform.SetParent(panel.transform, false);
+		go.SetActive(false);
+		var font = go.AddComponent<ImageFont>();
+		Example.SceneKit.Set(font, "arrSprImageNum", Enumerable.Range(0, 19).Select(i => Sprite.Create(null, new Rect(0, 0, 64, 84), Vector2.zero)).ToArray());
+		go.SetActive(true);
+		font.set_text_tween_gold(1000);
+		Host.RunSeconds(1.2f);
+
+		// Disabled during the start delay: the count resumes to the new value.
+		font.set_text_tween_gold(500, 0.5f);
+		go.SetActive(false);
+		go.SetActive(true);
+		Host.RunSeconds(2f);
+		Assert.Equal("500", Shown("Font"));
+
+		// Asked for while the panel is hidden: the count runs once it shows.
+		panel.SetActive(false);
+		font.set_text_tween_gold(700);
+		panel.SetActive(true);
+		Host.RunSeconds(1.2f);
+		Assert.Equal("700", Shown("Font"));
+
+		// Cleared mid-count: the count is over and stays over.
+		font.set_text_tween_gold(900);
+		Host.RunSeconds(0.5f);
+		font.Init();
+		go.SetActive(false);
+		go.SetActive(true);
+		Host.RunSeconds(1.2f);
+		Assert.False(font.is_event_tweening());
+		Assert.Equal("", Shown("Font"));
 	}
 
 	[Fact]

@@ -101,6 +101,8 @@ public class ImageFont : MonoBehaviour
 		quNSlotImage.Clear();
 
 		StopAllCoroutines();
+		isEventTweening = false;
+		isTweenOnEnable = false;
 
 		_str_prev_value = string.Empty;
 
@@ -200,6 +202,7 @@ public class ImageFont : MonoBehaviour
 		if (_type != StringKit.MONEY_VIEW_TYPE.none)
 			_strVale = _lValue.numberToString(( int )_type);
 
+		_str_prev_value = _strVale;
 		arrCValue = _strVale.ToCharArray();
 		int nStringValueIndex = -1;
 
@@ -231,6 +234,7 @@ public class ImageFont : MonoBehaviour
 		if (_type != 0 )
 			_strVale = _lValue.numberToString(_type, _max_count);
 
+		_str_prev_value = _strVale;
 		arrCValue = _strVale.ToCharArray();
 		int nStringValueIndex = -1;
 
@@ -265,8 +269,8 @@ public class ImageFont : MonoBehaviour
 			return;
 		}
 
-		// The tween calls this every step, so an unchanged string skips the layout. Only this
-		// overload stores _str_prev_value.
+		// The tween calls this every step, so an unchanged string skips the layout. The numeric
+		// overloads store _str_prev_value too.
 		if (_str_prev_value.CompareTo(_strValue) == 0)
 			return;
 
@@ -355,6 +359,8 @@ public class ImageFont : MonoBehaviour
 				arrTrsFont[i].localPosition = v3ImagePos;
 				arrImgFont[i].sprite = arrSprImageNum[nSpriteIndex];
 			}
+			else
+				arrImgFont[i].gameObject.SetActive(false);
 
 			SetNextPos(nSpriteIndex, nNextSpriteIndex);
 		}
@@ -502,9 +508,10 @@ public class ImageFont : MonoBehaviour
 		_kmbt_start = kmbt_start_;
 		_kmbt_max_cnt = kmbt_max_cnt_;
 
-		// On an inactive object nothing starts, and since isEventTweening is false, OnEnable will
-		// not start this tween either.
-		if ( gameObject.activeSelf )
+		// A coroutine starts only on an object active in the hierarchy; on any other, OnEnable
+		// starts this tween.
+		isTweenOnEnable = !gameObject.activeInHierarchy;
+		if ( gameObject.activeInHierarchy )
 			StartCoroutine(_event_set_label_tween, false);
 	}
 
@@ -518,11 +525,12 @@ public class ImageFont : MonoBehaviour
 
 		// Disabling the object stops its coroutines but leaves isEventTweening true. The retry
 		// keeps lBaseValue and lSubValue and replays the full duration from the base value,
-		// including the delay.
-		if (isEventTweening == false)
+		// including the delay. A tween asked for while inactive starts here from the beginning.
+		if (isEventTweening == false && isTweenOnEnable == false)
 			return;
 
-		StartCoroutine(_event_set_label_tween, true);
+		StartCoroutine(_event_set_label_tween, !isTweenOnEnable);
+		isTweenOnEnable = false;
 	}
 
 	public bool is_event_tweening()
@@ -602,10 +610,6 @@ public class ImageFont : MonoBehaviour
 
 		fdurationTime = 0;
 
-		//트위닝 지연 시간이 있으면 해당 시간 만큼 대기
-		if (fDelayTime != 0)
-			yield return new WaitForSeconds(fDelayTime);
-
 		if (_isRetry == false)
 		{
 			// The count never goes down. A smaller target counts up from 0 instead, which also
@@ -622,6 +626,10 @@ public class ImageFont : MonoBehaviour
 				lBaseValue = lOriginalValue; //기존값 저장
 			}
 		}
+
+		//트위닝 지연 시간이 있으면 해당 시간 만큼 대기
+		if (fDelayTime != 0)
+			yield return new WaitForSeconds(fDelayTime);
 
 		while (fdurationTime < fDuration)
 		{
@@ -699,6 +707,7 @@ public class ImageFont : MonoBehaviour
 	ulong lBaseValue; //float를 곱한 값 넣어줄 곳
 
 	bool isEventTweening;
+	bool isTweenOnEnable;
 
 	[HideInInspector]
 	public float fdurationTime;
