@@ -31,6 +31,7 @@ public class LobbyPopupTests : IDisposable
 		f.Image("tex/shop2/VIPCardGreen.png");
 		f.Image("tex/shop2/vip_info_table.png", 40, 20);
 		f.api.GradeStatus[77] = 40;
+		f.api.Faq = "How do I level up my VIP grade?|Tap \"Shop\" and buy any item.";
 		data.mine._vip_exp = 2500;
 		f.ToLobby();
 		Assert.True(Host.Click("BtnVip"));
@@ -51,14 +52,15 @@ public class LobbyPopupTests : IDisposable
 	}
 
 	[Fact]
-	public void VipInfoWithoutAnAnswerWaitsUnderTheLoaderUntilClosed()
+	public void VipInfoWhoseRequestFailsDropsTheLoaderAndSaysSo()
 	{
 		f.ToLobby();
 		Assert.True(Host.Click("BtnVip"));
-		Assert.True(Until(() => Shown("VIP(Clone)") && Shown("SystemLoading")));
-		Host.RunSeconds(3f);
-		Assert.True(Shown("SystemLoading"));
+		Assert.True(Until(() => Shown("VIP(Clone)") && Shown("Alert(Clone)")));
+		Assert.Equal(string.Format(StringPack.Instance.STRING_SCENE_LOAD_FAIL, "VIP"), Text("Alert(Clone)/Message"));
+		Assert.False(Shown("SystemLoading"));
 		Assert.Equal("", Text("VIP(Clone)/Gauge"));
+		Assert.True(Host.Click("Alert(Clone)/BtnOk"));
 
 		Assert.True(Host.Click("VIP(Clone)/BtnClose"));
 		Assert.True(Until(() => !Shown("VIP(Clone)")));
@@ -87,6 +89,18 @@ public class LobbyPopupTests : IDisposable
 
 		Assert.True(Host.Click("VIPGradeUp(Clone)/BtnInfo"));
 		Assert.True(Until(() => Shown("VIP(Clone)")));
+	}
+
+	[Fact]
+	public void VipGradeUpEndingJustBelowATierEndStaysInThatTier()
+	{
+		data.mine._prev_vip_exp = 1500;
+		data.mine._vip_exp = 2990;
+		f.ToLobby();
+		Assert.True(Host.Click("BtnVipGradeUp"));
+		Assert.True(Until(() => Shown("VIPGradeUp(Clone)/BtnOk")));
+		Assert.Equal(string.Format(StringPack.Instance.STRING_VIP_GRADE_UP_MESSAGE, "Green"), Text("VIPGradeUp(Clone)/Info"));
+		Assert.Equal("990 / 1000", Text("VIPGradeUp(Clone)/Gauge"));
 	}
 
 	[Fact]
