@@ -227,6 +227,37 @@ public class CoreNetTests
 	}
 
 	[Fact]
+	public void BundleManagerKeepsFramesRunningWhileADownloadReportsNoLength()
+	{
+		string dir = CoreFixture.Fresh();
+		using CdnServer cdn = Cdn(dir);
+		var sent = new ManualResetEventSlim();
+		var release = new ManualResetEventSlim();
+		bool held = false;
+		cdn.Route = ctx => {
+			ctx.Response.SendChunked = true;
+			Respond(ctx, "STUB-ASSETBUNDLE\n");
+			ctx.Response.OutputStream.Flush();
+			sent.Set();
+			held = release.Wait(5000);
+			Respond(ctx, "Hero\n");
+			return true;
+		};
+		BundleManager bm = new BundleManager(cdn.Url, "eng_", true, 7);
+		bm.DownloadEnq(new BundleManager.Element("b4", 1));
+		bool done = false;
+		bm.DownloadStart(p => { }, () => done = true, f => Assert.Fail("failed"));
+		// Frames must go on while the answer is held; the answer is let go a second after it began.
+		Assert.True(Host.RunUntil(() => sent.IsSet, 30));
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		Host.RunUntil(() => clock.ElapsedMilliseconds > 1000, 600);
+		release.Set();
+		Assert.True(Host.RunUntil(() => done, 30));
+		Assert.True(held);
+		bm.Dispose();
+	}
+
+	[Fact]
 	public void BundleManagerStartedWithNothingQueuedReportsDoneOnce()
 	{
 		string dir = CoreFixture.Fresh();

@@ -1379,9 +1379,9 @@ public class
 					is_done = wwwList [thread_no].IsDone;
 					if (wwwList [thread_no].Response != null) {
 						if (wwwList [thread_no].Response.IsProgressAvailable == false) {
-							// Inside this while loop, continue skips the yield and re-checks at
-							// once in the same frame. So a response that is not yet reporting
-							// progress spins here without yielding.
+							// A response that is not reporting progress (no content length) waits
+							// for the next frame without touching the bar.
+							yield return null;
 							continue;
 						}
 						duration = wwwList [thread_no].Response.Progress;
