@@ -274,18 +274,23 @@ public class CoreNetTests
 	}
 
 	[Fact]
-	public void LoadFromCacheOrDownloadGivesEachKeyItsOwnTriesAndCompletesEmptyLists()
+	public void LoadFromCacheOrDownloadGivesEachKeyItsOwnTriesReplacesABrokenCacheAndCompletesEmptyLists()
 	{
 		string dir = CoreFixture.Fresh();
 		using CdnServer cdn = Cdn(dir);
 		File.WriteAllText(dir + "/cdn/eng_b1.unity3d", "STUB-ASSETBUNDLE\nHero\n");
+		File.WriteAllText(dir + "/cdn/eng_b6.unity3d", "STUB-ASSETBUNDLE\nHero\n");
 		BundleManager bm = new BundleManager(cdn.Url, "eng_", true, 7);
+		// b6 is cached at its version, but its file is not a bundle.
+		File.WriteAllText(BundlePath("b6"), "broken");
+		bm.download_done("b6", 1, 0);
 		string[] failed = null;
 		bool done = false;
-		bm.LoadFromCacheOrDownload(new[] { "gone", "b1" }, new[] { 1, 1 }, new uint[] { 0, 0 }, p => { }, () => done = true, f => failed = f);
+		bm.LoadFromCacheOrDownload(new[] { "gone", "b1", "b6" }, new[] { 1, 1, 1 }, new uint[] { 0, 0, 0 }, p => { }, () => done = true, f => failed = f);
 		Assert.True(Host.RunUntil(() => failed != null || done, 30));
 		Assert.Equal(new[] { "gone" }, failed);
 		Assert.True(bm.isBundleLoaded("b1"));
+		Assert.True(bm.isBundleLoaded("b6"));
 
 		bm.LoadFromCacheOrDownload(new string[0], new int[0], new uint[0], p => { }, () => done = true, f => { });
 		Assert.True(Host.RunUntil(() => done, 1));

@@ -833,8 +833,8 @@ public class
 					if(req.assetBundle != null)
 					{
 						dicBundle[asset_bundle_keys[i]].bundle = req.assetBundle;
-						dicBundle[asset_bundle_keys[i]].bundle_create_request = null;
 					}
+					dicBundle[asset_bundle_keys[i]].bundle_create_request = null;
 
 					if(isBundleLoaded(asset_bundle_keys[i])) // loaded
 					{
@@ -853,8 +853,9 @@ public class
 				}
 
 				progress = 0;
-				// If loading from cache fails, the same index is tried again with no limit on the
-				// number of tries.
+				// If loading from cache fails, the cached file is dropped, so the same index is tried
+				// again as a download, within its retries.
+				libCache.remove( asset_bundle_keys[i] );
 				i --; // retry
 			}
 			else if( retry > 0 ) // download
