@@ -167,6 +167,24 @@ public class CoreNetTests
 		dl.Dispose();
 	}
 
+	[Fact]
+	public void DownloaderKeepsWorkingAfterAnotherDownloaderIsDisposed()
+	{
+		string dir = CoreFixture.Fresh();
+		using CdnServer cdn = Cdn(dir);
+		File.WriteAllText(dir + "/cdn/a.txt", "hello");
+		Downloader dl = new Downloader();
+		int done = 0;
+		void enq() { dl.Enq(Downloader.Element.Create().SetURL(cdn.Url + "a.txt").SetCallback((r, res) => done++)); }
+		for (int i = 0; i < 4; i++) enq();
+		// Another Downloader goes away while these four downloads run.
+		new Downloader().Dispose();
+		Assert.True(Host.RunUntil(() => done == 4, 30));
+		enq();
+		Assert.True(Host.RunUntil(() => done == 5, 30));
+		dl.Dispose();
+	}
+
 	static string BundlePath(string key)
 	{
 		return FileKit.libraryPath + "/b/" + Crypto.GetHashKeyByUniqueValue(key);

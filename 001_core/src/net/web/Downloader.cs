@@ -101,13 +101,14 @@ namespace core.net.web
 				.ResetResponse()
 				;
 				// Above the cap the Element is dropped instead of pooled and the live count
-				// shrinks by one.
+				// shrinks by one. Once a Downloader's dispose has cleared the shared pool, an
+				// Element handed out before it is dropped too.
 				if(_created>_max){
 					// dispose
 					element.m_response=null;
 					element=null;
 					--_created;
-				}else{
+				}else if(_pool!=null){
 					_pool.Enqueue(element);
 				}
 			}
