@@ -276,6 +276,34 @@ public class CoreNetTests
 	}
 
 	[Fact]
+	public void LoadFromCacheOrDownloadCancelledMidDownloadStopsTheTransfer()
+	{
+		string dir = CoreFixture.Fresh();
+		using CdnServer cdn = Cdn(dir);
+		byte[] body = Encoding.UTF8.GetBytes("STUB-ASSETBUNDLE\nHero\n" + new string('#', 5000) + "\n");
+		var sent = new ManualResetEventSlim();
+		var release = new ManualResetEventSlim();
+		cdn.Route = ctx => {
+			ctx.Response.ContentLength64 = body.Length;
+			ctx.Response.OutputStream.Write(body, 0, 100);
+			ctx.Response.OutputStream.Flush();
+			sent.Set();
+			release.Wait(5000);
+			ctx.Response.OutputStream.Write(body, 100, body.Length - 100);
+			return true;
+		};
+		BundleManager bm = new BundleManager(cdn.Url, "eng_", true, 7);
+		ulong id = bm.LoadFromCacheOrDownload(new[] { "b5" }, new[] { 1 }, new uint[] { 0 }, p => { }, () => Assert.Fail("done"), f => Assert.Fail("failed"));
+		Assert.True(Host.RunUntil(() => sent.IsSet, 30));
+		bm.CancelLoadFromCacheOrDownload(id);
+		release.Set();
+		Assert.True(Host.RunUntil(() => Volatile.Read(ref Host.ioPending) == 0, 30));
+		// The transfer stopped at the cancel, so the cache never holds the whole bundle.
+		Assert.False(File.Exists(BundlePath("b5")) && new FileInfo(BundlePath("b5")).Length == body.Length);
+		bm.Dispose();
+	}
+
+	[Fact]
 	public void BundleManagerStartedWithNothingQueuedReportsDoneOnce()
 	{
 		string dir = CoreFixture.Fresh();

@@ -703,6 +703,11 @@ public class
 			if (_threads_load_from_cache_or_download.ContainsKey(id)) {
 				CSingleton< Core >.Instance.StopCoroutine(_threads_load_from_cache_or_download[id]);
 				_threads_load_from_cache_or_download.Remove (id);
+				// The stopped coroutine cannot release its download, so it is released here.
+				if (_www_load_from_cache_or_download.ContainsKey(id)) {
+					_www_load_from_cache_or_download [id].Dispose ();
+					_www_load_from_cache_or_download.Remove (id);
+				}
 			}
 		}
 	}
@@ -711,6 +716,10 @@ public class
 	/// The _threads_load_from_cache_or_download.
 	/// </summary>
 	private Dictionary<ulong,Coroutine>	_threads_load_from_cache_or_download = new Dictionary<ulong, Coroutine> ();
+	/// <summary>
+	/// The bundle download each of those coroutines is running, by its id, so a cancel can release it.
+	/// </summary>
+	private Dictionary<ulong,HTTPClient>	_www_load_from_cache_or_download = new Dictionary<ulong, HTTPClient> ();
 	private object _lock_threads_load_from_cache_or_download = new object ();
 
 	/// <summary>
@@ -885,6 +894,9 @@ public class
 					i --; // retry
 					continue;
 				}
+				lock (_lock_threads_load_from_cache_or_download) {
+					_www_load_from_cache_or_download [id] = www;
+				}
 
 				if( !_bundle_downloading.ContainsKey(asset_bundle_keys[i]) )
 				{
@@ -977,6 +989,7 @@ public class
 				www = null;
 
 				lock (_lock_threads_load_from_cache_or_download) {
+					_www_load_from_cache_or_download.Remove (id);
 					if (_threads_load_from_cache_or_download.ContainsKey (id)) {
 						i --; // retry
 					} else {
