@@ -208,6 +208,10 @@ public class CoreNetTests
 
 		BundleManager bm = new BundleManager(cdn.Url, "eng_", true, 7);
 		Assert.Equal(-1, bm.bundle_cached_state("b2", 1, h2));
+		// b0 is cached already.
+		File.WriteAllText(BundlePath("b0"), content);
+		bm.download_done("b0", 1, h1);
+		Assert.True(bm.DownloadEnq(new BundleManager.Element("b0", 1, h1)));
 		Assert.True(bm.DownloadEnq(new BundleManager.Element("b1", 1, h1)));
 		Assert.True(bm.DownloadEnq(new BundleManager.Element("b2", 1, h2)));
 		var progress = new List<float>();

@@ -1305,9 +1305,8 @@ public class
 			if( cached_state == 0 ) // cached
 			{
 				downloadingList.Remove (element);
-				// A cached bundle adds only 0.9 and never reaches 1.0. The bar for this pass can
-				// therefore end below 1 when some bundles were already cached.
-				currentProgress += 0.9f;
+				// A cached bundle adds what is left of its whole unit, as a finished download does.
+				currentProgress += 1.0f - element.progress;
 				if(OnBundleDownloadProgress != null)
 				{
 					OnBundleDownloadProgress( currentProgress / totalProgress );
