@@ -227,6 +227,9 @@ public class CoreNetTests
 
 		GameObject hero = bm.Load(new[] { "b1", "Hero" }, 1, h1);
 		Assert.Equal("Hero(Clone)", hero.name);
+		bool missing = false;
+		bm.LoadAsync("Resources/None", null, (obj, p) => missing = obj == null);
+		Assert.True(missing);
 		Assert.False(bm.DownloadEnq(new BundleManager.Element("b1", 1, h1)));
 		bm.Dispose();
 	}

@@ -336,8 +336,11 @@ public class
 
 			if(obj == null)
 			{
-				// A missing resource returns without calling onload, unlike the bundle branches,
-				// which call it with null.
+				// A missing resource calls onload with null, as the bundle branches do.
+				if(onload != null)
+				{
+					onload(null, p);
+				}
 				return;
 			}
 
