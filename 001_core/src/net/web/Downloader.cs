@@ -420,7 +420,7 @@ namespace core.net.web
 
 		/// <summary>
 		/// Returns a new ARGB32 texture with pixels outside a centred circle cleared, plus the
-		/// bottom 8% of rows.
+		/// bottom 8% of rows. The source texture, which no caller keeps, is destroyed.
 		/// </summary>
 		private Texture2D CropCircle(Texture2D sourceTex){
 			if(sourceTex==null)return null;
@@ -450,6 +450,7 @@ namespace core.net.web
 		      texture2d.SetPixel(x, y, colors[i]);
 		    }
 		    texture2d.Apply();
+		    UnityEngine.Object.Destroy(sourceTex);
 		    return texture2d;
 		}
 		/// <summary>download sequence</summary>
