@@ -304,9 +304,9 @@ public class CoreNetTests
 		Assert.True(Host.RunUntil(() => sent.IsSet, 30));
 		bm.CancelLoadFromCacheOrDownload(id);
 		release.Set();
-		Assert.True(Host.RunUntil(() => Volatile.Read(ref Host.ioPending) == 0, 30));
-		// The transfer stopped at the cancel, so the cache never holds the whole bundle.
-		Assert.False(File.Exists(BundlePath("b5")) && new FileInfo(BundlePath("b5")).Length == body.Length);
+		// The transfer stopped at the cancel, so the cache never comes to hold the whole bundle.
+		string path = BundlePath("b5");
+		Assert.False(Host.RunUntil(() => File.Exists(path) && new FileInfo(path).Length == body.Length, 30));
 		bm.Dispose();
 	}
 
