@@ -187,6 +187,24 @@ public class CoreNetTests
 		dl.Dispose();
 	}
 
+	[Fact]
+	public void DownloaderKeepsWorkingAfterAnotherDownloaderIsDisposed()
+	{
+		string dir = CoreFixture.Fresh();
+		using CdnServer cdn = Cdn(dir);
+		File.WriteAllText(dir + "/cdn/a.txt", "hello");
+		Downloader dl = new Downloader();
+		int done = 0;
+		void enq() { dl.Enq(Downloader.Element.Create().SetURL(cdn.Url + "a.txt").SetCallback((r, res) => done++)); }
+		for (int i = 0; i < 4; i++) enq();
+		// Another Downloader goes away while these four downloads run.
+		new Downloader().Dispose();
+		Assert.True(Host.RunUntil(() => done == 4, 30));
+		enq();
+		Assert.True(Host.RunUntil(() => done == 5, 30));
+		dl.Dispose();
+	}
+
 	static string BundlePath(string key)
 	{
 		return FileKit.libraryPath + "/b/" + Crypto.GetHashKeyByUniqueValue(key);
@@ -210,6 +228,10 @@ public class CoreNetTests
 
 		BundleManager bm = new BundleManager(cdn.Url, "eng_", true, 7);
 		Assert.Equal(-1, bm.bundle_cached_state("b2", 1, h2));
+		// b0 is cached already.
+		File.WriteAllText(BundlePath("b0"), content);
+		bm.download_done("b0", 1, h1);
+		Assert.True(bm.DownloadEnq(new BundleManager.Element("b0", 1, h1)));
 		Assert.True(bm.DownloadEnq(new BundleManager.Element("b1", 1, h1)));
 		Assert.True(bm.DownloadEnq(new BundleManager.Element("b2", 1, h2)));
 		var progress = new List<float>();
@@ -225,6 +247,9 @@ public class CoreNetTests
 
 		GameObject hero = bm.Load(new[] { "b1", "Hero" }, 1, h1);
 		Assert.Equal("Hero(Clone)", hero.name);
+		bool missing = false;
+		bm.LoadAsync("Resources/None", null, (obj, p) => missing = obj == null);
+		Assert.True(missing);
 		Assert.False(bm.DownloadEnq(new BundleManager.Element("b1", 1, h1)));
 		bm.Dispose();
 	}
@@ -247,6 +272,65 @@ public class CoreNetTests
 	}
 
 	[Fact]
+	public void BundleManagerKeepsFramesRunningWhileADownloadReportsNoLength()
+	{
+		string dir = CoreFixture.Fresh();
+		using CdnServer cdn = Cdn(dir);
+		var sent = new ManualResetEventSlim();
+		var release = new ManualResetEventSlim();
+		bool held = false;
+		cdn.Route = ctx => {
+			ctx.Response.SendChunked = true;
+			Respond(ctx, "STUB-ASSETBUNDLE\n");
+			ctx.Response.OutputStream.Flush();
+			sent.Set();
+			held = release.Wait(5000);
+			Respond(ctx, "Hero\n");
+			return true;
+		};
+		BundleManager bm = new BundleManager(cdn.Url, "eng_", true, 7);
+		bm.DownloadEnq(new BundleManager.Element("b4", 1));
+		bool done = false;
+		bm.DownloadStart(p => { }, () => done = true, f => Assert.Fail("failed"));
+		// Frames must go on while the answer is held; the answer is let go a second after it began.
+		Assert.True(Host.RunUntil(() => sent.IsSet, 30));
+		var clock = System.Diagnostics.Stopwatch.StartNew();
+		Host.RunUntil(() => clock.ElapsedMilliseconds > 1000, 600);
+		release.Set();
+		Assert.True(Host.RunUntil(() => done, 30));
+		Assert.True(held);
+		bm.Dispose();
+	}
+
+	[Fact]
+	public void LoadFromCacheOrDownloadCancelledMidDownloadStopsTheTransfer()
+	{
+		string dir = CoreFixture.Fresh();
+		using CdnServer cdn = Cdn(dir);
+		byte[] body = Encoding.UTF8.GetBytes("STUB-ASSETBUNDLE\nHero\n" + new string('#', 5000) + "\n");
+		var sent = new ManualResetEventSlim();
+		var release = new ManualResetEventSlim();
+		cdn.Route = ctx => {
+			ctx.Response.ContentLength64 = body.Length;
+			ctx.Response.OutputStream.Write(body, 0, 100);
+			ctx.Response.OutputStream.Flush();
+			sent.Set();
+			release.Wait(5000);
+			ctx.Response.OutputStream.Write(body, 100, body.Length - 100);
+			return true;
+		};
+		BundleManager bm = new BundleManager(cdn.Url, "eng_", true, 7);
+		ulong id = bm.LoadFromCacheOrDownload(new[] { "b5" }, new[] { 1 }, new uint[] { 0 }, p => { }, () => Assert.Fail("done"), f => Assert.Fail("failed"));
+		Assert.True(Host.RunUntil(() => sent.IsSet, 30));
+		bm.CancelLoadFromCacheOrDownload(id);
+		release.Set();
+		// The transfer stopped at the cancel, so the cache never comes to hold the whole bundle.
+		string path = BundlePath("b5");
+		Assert.False(Host.RunUntil(() => File.Exists(path) && new FileInfo(path).Length == body.Length, 30));
+		bm.Dispose();
+	}
+
+	[Fact]
 	public void BundleManagerStartedWithNothingQueuedReportsDoneOnce()
 	{
 		string dir = CoreFixture.Fresh();
@@ -263,18 +347,23 @@ public class CoreNetTests
 	}
 
 	[Fact]
-	public void LoadFromCacheOrDownloadGivesEachKeyItsOwnTriesAndCompletesEmptyLists()
+	public void LoadFromCacheOrDownloadGivesEachKeyItsOwnTriesReplacesABrokenCacheAndCompletesEmptyLists()
 	{
 		string dir = CoreFixture.Fresh();
 		using CdnServer cdn = Cdn(dir);
 		File.WriteAllText(dir + "/cdn/eng_b1.unity3d", "STUB-ASSETBUNDLE\nHero\n");
+		File.WriteAllText(dir + "/cdn/eng_b6.unity3d", "STUB-ASSETBUNDLE\nHero\n");
 		BundleManager bm = new BundleManager(cdn.Url, "eng_", true, 7);
+		// b6 is cached at its version, but its file is not a bundle.
+		File.WriteAllText(BundlePath("b6"), "broken");
+		bm.download_done("b6", 1, 0);
 		string[] failed = null;
 		bool done = false;
-		bm.LoadFromCacheOrDownload(new[] { "gone", "b1" }, new[] { 1, 1 }, new uint[] { 0, 0 }, p => { }, () => done = true, f => failed = f);
+		bm.LoadFromCacheOrDownload(new[] { "gone", "b1", "b6" }, new[] { 1, 1, 1 }, new uint[] { 0, 0, 0 }, p => { }, () => done = true, f => failed = f);
 		Assert.True(Host.RunUntil(() => failed != null || done, 30));
 		Assert.Equal(new[] { "gone" }, failed);
 		Assert.True(bm.isBundleLoaded("b1"));
+		Assert.True(bm.isBundleLoaded("b6"));
 
 		bm.LoadFromCacheOrDownload(new string[0], new int[0], new uint[0], p => { }, () => done = true, f => { });
 		Assert.True(Host.RunUntil(() => done, 1));

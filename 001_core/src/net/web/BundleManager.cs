@@ -336,8 +336,11 @@ public class
 
 			if(obj == null)
 			{
-				// A missing resource returns without calling onload, unlike the bundle branches,
-				// which call it with null.
+				// A missing resource calls onload with null, as the bundle branches do.
+				if(onload != null)
+				{
+					onload(null, p);
+				}
 				return;
 			}
 
@@ -703,6 +706,11 @@ public class
 			if (_threads_load_from_cache_or_download.ContainsKey(id)) {
 				CSingleton< Core >.Instance.StopCoroutine(_threads_load_from_cache_or_download[id]);
 				_threads_load_from_cache_or_download.Remove (id);
+				// The stopped coroutine cannot release its download, so it is released here.
+				if (_www_load_from_cache_or_download.ContainsKey(id)) {
+					_www_load_from_cache_or_download [id].Dispose ();
+					_www_load_from_cache_or_download.Remove (id);
+				}
 			}
 		}
 	}
@@ -711,6 +719,10 @@ public class
 	/// The _threads_load_from_cache_or_download.
 	/// </summary>
 	private Dictionary<ulong,Coroutine>	_threads_load_from_cache_or_download = new Dictionary<ulong, Coroutine> ();
+	/// <summary>
+	/// The bundle download each of those coroutines is running, by its id, so a cancel can release it.
+	/// </summary>
+	private Dictionary<ulong,HTTPClient>	_www_load_from_cache_or_download = new Dictionary<ulong, HTTPClient> ();
 	private object _lock_threads_load_from_cache_or_download = new object ();
 
 	/// <summary>
@@ -833,8 +845,8 @@ public class
 					if(req.assetBundle != null)
 					{
 						dicBundle[asset_bundle_keys[i]].bundle = req.assetBundle;
-						dicBundle[asset_bundle_keys[i]].bundle_create_request = null;
 					}
+					dicBundle[asset_bundle_keys[i]].bundle_create_request = null;
 
 					if(isBundleLoaded(asset_bundle_keys[i])) // loaded
 					{
@@ -853,8 +865,9 @@ public class
 				}
 
 				progress = 0;
-				// If loading from cache fails, the same index is tried again with no limit on the
-				// number of tries.
+				// If loading from cache fails, the cached file is dropped, so the same index is tried
+				// again as a download, within its retries.
+				libCache.remove( asset_bundle_keys[i] );
 				i --; // retry
 			}
 			else if( retry > 0 ) // download
@@ -883,6 +896,9 @@ public class
 				{
 					i --; // retry
 					continue;
+				}
+				lock (_lock_threads_load_from_cache_or_download) {
+					_www_load_from_cache_or_download [id] = www;
 				}
 
 				if( !_bundle_downloading.ContainsKey(asset_bundle_keys[i]) )
@@ -976,6 +992,7 @@ public class
 				www = null;
 
 				lock (_lock_threads_load_from_cache_or_download) {
+					_www_load_from_cache_or_download.Remove (id);
 					if (_threads_load_from_cache_or_download.ContainsKey (id)) {
 						i --; // retry
 					} else {
@@ -1291,9 +1308,8 @@ public class
 			if( cached_state == 0 ) // cached
 			{
 				downloadingList.Remove (element);
-				// A cached bundle adds only 0.9 and never reaches 1.0. The bar for this pass can
-				// therefore end below 1 when some bundles were already cached.
-				currentProgress += 0.9f;
+				// A cached bundle adds what is left of its whole unit, as a finished download does.
+				currentProgress += 1.0f - element.progress;
 				if(OnBundleDownloadProgress != null)
 				{
 					OnBundleDownloadProgress( currentProgress / totalProgress );
@@ -1379,9 +1395,9 @@ public class
 					is_done = wwwList [thread_no].IsDone;
 					if (wwwList [thread_no].Response != null) {
 						if (wwwList [thread_no].Response.IsProgressAvailable == false) {
-							// Inside this while loop, continue skips the yield and re-checks at
-							// once in the same frame. So a response that is not yet reporting
-							// progress spins here without yielding.
+							// A response that is not reporting progress (no content length) waits
+							// for the next frame without touching the bar.
+							yield return null;
 							continue;
 						}
 						duration = wwwList [thread_no].Response.Progress;

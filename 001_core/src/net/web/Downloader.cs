@@ -101,13 +101,14 @@ namespace core.net.web
 				.ResetResponse()
 				;
 				// Above the cap the Element is dropped instead of pooled and the live count
-				// shrinks by one.
+				// shrinks by one. Once a Downloader's dispose has cleared the shared pool, an
+				// Element handed out before it is dropped too.
 				if(_created>_max){
 					// dispose
 					element.m_response=null;
 					element=null;
 					--_created;
-				}else{
+				}else if(_pool!=null){
 					_pool.Enqueue(element);
 				}
 			}
@@ -419,7 +420,7 @@ namespace core.net.web
 
 		/// <summary>
 		/// Returns a new ARGB32 texture with pixels outside a centred circle cleared, plus the
-		/// bottom 8% of rows.
+		/// bottom 8% of rows. The source texture, which no caller keeps, is destroyed.
 		/// </summary>
 		private Texture2D CropCircle(Texture2D sourceTex){
 			if(sourceTex==null)return null;
@@ -449,6 +450,7 @@ namespace core.net.web
 		      texture2d.SetPixel(x, y, colors[i]);
 		    }
 		    texture2d.Apply();
+		    UnityEngine.Object.Destroy(sourceTex);
 		    return texture2d;
 		}
 		/// <summary>download sequence</summary>
