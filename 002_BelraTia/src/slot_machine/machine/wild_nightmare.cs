@@ -71,7 +71,7 @@ namespace slot_machine.machine
 				{
 					// _wild is the first symbol whose is_wild() is true; List.Find gives null if
 					// there is none.
-					bool b = true; return( b == r.is_wild() );
+					return( r.is_wild() );
 				}
 				);
 	        //!!
@@ -136,7 +136,7 @@ namespace slot_machine.machine
 				final_pos_bit.Set( other_row_pos_l[li], true );
 				symbols_buf_[other_row_pos_l[li]] = _wild;
 				// wild_bit_ holds only the randomly added cells, never the fixed middle column.
-				wild_bit_ |= match_line._mask_[((int)other_row_pos_l[li])];
+				wild_bit_ |= match_line._mask_[other_row_pos_l[li]];
 			}
 			//!!
 		}
@@ -233,7 +233,7 @@ namespace slot_machine.machine
 						if( false == ( get_special_decisions().ContainsKey( bet_index ) ) )
 						{
 							StackFrame frame = new StackFrame( true );
-							log_tool.log( "{0} ( {1}:{2} )", (uint)bet_info_.get_id(), frame.GetFileName(), frame.GetFileLineNumber().ToString() );
+							log_tool.log( "{0} ( {1}:{2} )", bet_info_.get_id(), frame.GetFileName(), frame.GetFileLineNumber().ToString() );
 							return( false );
 						}
 			
@@ -507,7 +507,7 @@ namespace slot_machine.machine
 				byte count = freespin_count_;
 				
 				//! 宣告全體Wild筆數
-				ulong total_wild_bit = (ulong)0;
+				ulong total_wild_bit = 0;
 				// The post-decrement makes the loop run exactly freespin_count_ times.
 				while( 0 < count -- )
 				{
