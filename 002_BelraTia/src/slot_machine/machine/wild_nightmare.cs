@@ -409,7 +409,7 @@ namespace slot_machine.machine
 			}
 
 			//! 驗證特殊
-			if( function.is_hit_bonus( ref _symbols_buf, 3 ) )
+			if( function.is_hit_bonus( ref _symbols_buf, (int)slot_machine.e_size._defalut_hit_size_ ) )
 			{
 				// The bonus flag is set only for base and social boards.
 				r.set_bonus();
