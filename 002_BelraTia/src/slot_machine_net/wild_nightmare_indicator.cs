@@ -155,7 +155,7 @@ namespace slot_machine_net
 													  , ref _li_count_per_rate
 													  , ref _feature_probability
 			                                          , 0
-			                                          , 50
+			                                          , (byte)slot_machine.machine.wild_nightmare.e_size._default_use_line_size_
 			                                          );
 
 			if( _machine.is_loaded() == false )
