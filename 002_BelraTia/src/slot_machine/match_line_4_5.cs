@@ -212,13 +212,13 @@ namespace slot_machine
                             this_match.is_in_per_line_count (match_count, ref pl)
                    )
                 {
-                    result<symbol> result1 = null;
+                    result<symbol> result_ = null;
 
-                    result_pool<symbol>.bring_object (ref result1);
+                    result_pool<symbol>.bring_object (ref result_);
 
                     // Returning here aborts the remaining lines. Results added for earlier lines
                     // stay in o_l_.
-                    if (result1 == null) {
+                    if (result_ == null) {
                         var st_frame = new StackFrame (true);
 
                         log_tool.log (
@@ -233,12 +233,12 @@ namespace slot_machine
 
                     // Reset first, because the object may be a reused one still holding an earlier
                     // win.
-                    result1.init();
-                    result1.set_symbol (ref this_match);
+                    result_.init();
+                    result_.set_symbol (ref this_match);
                     // The line bitmask itself is stored as the line number.
-                    result1.set_line_no (this_line);
+                    result_.set_line_no (this_line);
 
-                    result1.set_per_line (
+                    result_.set_per_line (
                         ref pl
                     );
 
@@ -253,10 +253,10 @@ namespace slot_machine
                         symbol_buf.Add (this._match[i]);
                     }
 
-                    result1.set_symbol_buf (ref symbol_buf);
+                    result_.set_symbol_buf (ref symbol_buf);
 
 
-                    o_l_.Add (result1);
+                    o_l_.Add (result_);
                 }
             }
 
@@ -432,11 +432,11 @@ namespace slot_machine
                             this_match.is_in_per_line_count (match_count, ref pl)
                    )
                 {
-                    result<symbol> result1 = null;
+                    result<symbol> result_ = null;
 
-                    result_pool<symbol>.bring_object (ref result1);
+                    result_pool<symbol>.bring_object (ref result_);
 
-                    if (result1 == null) {
+                    if (result_ == null) {
                         var st_frame = new StackFrame (true);
 
                         log_tool.log (
@@ -451,15 +451,15 @@ namespace slot_machine
 
                     // Unlike the 20-cell matcher, no symbol_buf is set here, so the result carries
                     // only the symbol, line and per_line.
-                    result1.init();
-                    result1.set_symbol (ref this_match);
-                    result1.set_line_no (this_line);
+                    result_.init();
+                    result_.set_symbol (ref this_match);
+                    result_.set_line_no (this_line);
 
-                    result1.set_per_line (
+                    result_.set_per_line (
                         ref pl
                     );
 
-                    o_l_.Add (result1);
+                    o_l_.Add (result_);
                 }
             }
 
@@ -636,11 +636,11 @@ namespace slot_machine
                             this_match.is_in_per_line_count (match_count, ref pl)
                    )
                 {
-                    result<symbol> result1 = null;
+                    result<symbol> result_ = null;
 
-                    result_pool<symbol>.bring_object (ref result1);
+                    result_pool<symbol>.bring_object (ref result_);
 
-                    if (result1 == null) {
+                    if (result_ == null) {
                         var st_frame = new StackFrame (true);
 
                         log_tool.log (
@@ -654,15 +654,15 @@ namespace slot_machine
 
 
                     // As in the 25-cell matcher, the result gets no symbol_buf.
-                    result1.init();
-                    result1.set_symbol (ref this_match);
-                    result1.set_line_no (this_line);
+                    result_.init();
+                    result_.set_symbol (ref this_match);
+                    result_.set_line_no (this_line);
 
-                    result1.set_per_line (
+                    result_.set_per_line (
                         ref pl
                     );
 
-                    o_l_.Add (result1);
+                    o_l_.Add (result_);
                 }
             }
 
@@ -839,11 +839,11 @@ namespace slot_machine
                             this_match.is_in_per_line_count (match_count, ref pl)
                    )
                 {
-                    result<symbol> result1 = null;
+                    result<symbol> result_ = null;
 
-                    result_pool<symbol>.bring_object (ref result1);
+                    result_pool<symbol>.bring_object (ref result_);
 
-                    if (result1 == null) {
+                    if (result_ == null) {
                         var st_frame = new StackFrame (true);
 
                         log_tool.log (
@@ -857,15 +857,15 @@ namespace slot_machine
 
 
                     // The result gets no symbol_buf, only the symbol, line and per_line.
-                    result1.init();
-                    result1.set_symbol (ref this_match);
-                    result1.set_line_no (this_line);
+                    result_.init();
+                    result_.set_symbol (ref this_match);
+                    result_.set_line_no (this_line);
 
-                    result1.set_per_line (
+                    result_.set_per_line (
                         ref pl
                     );
 
-                    o_l_.Add (result1);
+                    o_l_.Add (result_);
                 }
             }
 
@@ -1040,11 +1040,11 @@ namespace slot_machine
                             this_match.is_in_per_line_count (match_count, ref pl)
                    )
                 {
-                    result<symbol> result1 = null;
+                    result<symbol> result_ = null;
 
-                    result_pool<symbol>.bring_object (ref result1);
+                    result_pool<symbol>.bring_object (ref result_);
 
-                    if (result1 == null) {
+                    if (result_ == null) {
                         var st_frame = new StackFrame (true);
 
                         log_tool.log (
@@ -1058,15 +1058,15 @@ namespace slot_machine
 
 
                     // The result gets no symbol_buf, only the symbol, line and per_line.
-                    result1.init();
-                    result1.set_symbol (ref this_match);
-                    result1.set_line_no (this_line);
+                    result_.init();
+                    result_.set_symbol (ref this_match);
+                    result_.set_line_no (this_line);
 
-                    result1.set_per_line (
+                    result_.set_per_line (
                         ref pl
                     );
 
-                    o_l_.Add (result1);
+                    o_l_.Add (result_);
                 }
             }
 

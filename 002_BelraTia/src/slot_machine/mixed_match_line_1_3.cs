@@ -151,11 +151,11 @@ namespace slot_machine
                         this_match.is_in_per_line_count (match_count, ref pl)
                )
             {
-                result<mixed_symbol> result1 = null;
+                result<mixed_symbol> result_ = null;
 
-                result_pool<mixed_symbol>.bring_object (ref result1);
+                result_pool<mixed_symbol>.bring_object (ref result_);
 
-                if (result1 == null) {
+                if (result_ == null) {
                     var st_frame = new StackFrame (true);
 
                     log_tool.log (
@@ -168,14 +168,14 @@ namespace slot_machine
                 }
 
 
-                result1.init();
-                result1.set_symbol (ref this_match);
+                result_.init();
+                result_.set_symbol (ref this_match);
 
-                result1.set_per_line (
+                result_.set_per_line (
                     ref pl
                 );
 
-                result1.set_wild_count (this_wild_count);
+                result_.set_wild_count (this_wild_count);
 
 
                 var symbol_buf = new List<mixed_symbol>();
@@ -186,10 +186,10 @@ namespace slot_machine
                     symbol_buf.Add (this._match[i]);
                 }
 
-                result1.set_symbol_buf (ref symbol_buf);
+                result_.set_symbol_buf (ref symbol_buf);
 
 
-                o_l_.Add (result1);
+                o_l_.Add (result_);
 
                 return true;
             }
@@ -262,11 +262,11 @@ namespace slot_machine
                         this_match.is_in_bar_any_mixed_per_line_count (match_count, ref pl)
                )
             {
-                result<mixed_symbol> result1 = null;
+                result<mixed_symbol> result_ = null;
 
-                result_pool<mixed_symbol>.bring_object (ref result1);
+                result_pool<mixed_symbol>.bring_object (ref result_);
 
-                if (result1 == null) {
+                if (result_ == null) {
                     var st_frame = new StackFrame (true);
 
                     log_tool.log (
@@ -279,14 +279,14 @@ namespace slot_machine
                 }
 
 
-                result1.init();
-                result1.set_symbol (ref this_match);
+                result_.init();
+                result_.set_symbol (ref this_match);
 
-                result1.set_per_line (
+                result_.set_per_line (
                     ref pl
                 );
 
-                result1.set_wild_count (this_wild_count);
+                result_.set_wild_count (this_wild_count);
 
 
                 var symbol_buf = new List<mixed_symbol>();
@@ -297,10 +297,10 @@ namespace slot_machine
                     symbol_buf.Add (this._match[i]);
                 }
 
-                result1.set_symbol_buf (ref symbol_buf);
+                result_.set_symbol_buf (ref symbol_buf);
 
 
-                o_l_.Add (result1);
+                o_l_.Add (result_);
 
                 return true;
             }
@@ -309,11 +309,11 @@ namespace slot_machine
                         this_match.is_in_7_any_mixed_per_line_count (match_count, ref pl)
                )
             {
-                result<mixed_symbol> result1 = null;
+                result<mixed_symbol> result_ = null;
 
-                result_pool<mixed_symbol>.bring_object (ref result1);
+                result_pool<mixed_symbol>.bring_object (ref result_);
 
-                if (result1 == null) {
+                if (result_ == null) {
                     var st_frame = new StackFrame (true);
 
                     log_tool.log (
@@ -326,14 +326,14 @@ namespace slot_machine
                 }
 
 
-                result1.init();
-                result1.set_symbol (ref this_match);
+                result_.init();
+                result_.set_symbol (ref this_match);
 
-                result1.set_per_line (
+                result_.set_per_line (
                     ref pl
                 );
 
-                result1.set_wild_count (this_wild_count);
+                result_.set_wild_count (this_wild_count);
 
 
                 var symbol_buf = new List<mixed_symbol>();
@@ -344,10 +344,10 @@ namespace slot_machine
                     symbol_buf.Add (this._match[i]);
                 }
 
-                result1.set_symbol_buf (ref symbol_buf);
+                result_.set_symbol_buf (ref symbol_buf);
 
 
-                o_l_.Add (result1);
+                o_l_.Add (result_);
             }
 
 
