@@ -1131,8 +1131,8 @@ namespace slot_machine
             {
                 // StackFrame(true) describes this method's own frame, so the log points at this
                 // file. Without debug symbols the file name is null and the line number is 0.
-                StackFrame calling_method_ = new StackFrame( true );
-                slot_machine.log_tool.log( "{0} ( {1}:{2} )" , s_.Length , calling_method_.GetFileName( ) , calling_method_.GetFileLineNumber( ).ToString( ) );
+                StackFrame frame_ = new StackFrame( true );
+                slot_machine.log_tool.log( "{0} ( {1}:{2} )" , s_.Length , frame_.GetFileName( ) , frame_.GetFileLineNumber( ).ToString( ) );
                 return false;
             }
 
@@ -1201,15 +1201,15 @@ namespace slot_machine
         {
             if ( s_ == null || o_l_ == null )
             {
-                StackFrame calling_method_ = new StackFrame( true );
-                slot_machine.log_tool.log( "( {0}:{1} )" , calling_method_.GetFileName( ) , calling_method_.GetFileLineNumber( ).ToString( ) );
+                StackFrame frame_ = new StackFrame( true );
+                slot_machine.log_tool.log( "( {0}:{1} )" , frame_.GetFileName( ) , frame_.GetFileLineNumber( ).ToString( ) );
                 return false;
             }
 
             if ( s_.Length != 9 )
             {
-                StackFrame calling_method_ = new StackFrame( true );
-                slot_machine.log_tool.log( "{0} ( {1}:{2} )" , s_.Length , calling_method_.GetFileName( ) , calling_method_.GetFileLineNumber( ).ToString( ) );
+                StackFrame frame_ = new StackFrame( true );
+                slot_machine.log_tool.log( "{0} ( {1}:{2} )" , s_.Length , frame_.GetFileName( ) , frame_.GetFileLineNumber( ).ToString( ) );
                 return false;
             }
 
@@ -1303,8 +1303,8 @@ namespace slot_machine
                 // Results appended before the pool ran dry stay in o_l_.
                 if ( result_ == null )
                 {
-                    StackFrame calling_method_ = new StackFrame( true );
-                    slot_machine.log_tool.log( "( {0}:{1} )" , calling_method_.GetFileName( ) , calling_method_.GetFileLineNumber( ).ToString( ) );
+                    StackFrame frame_ = new StackFrame( true );
+                    slot_machine.log_tool.log( "( {0}:{1} )" , frame_.GetFileName( ) , frame_.GetFileLineNumber( ).ToString( ) );
                     return false;
                 }
 
@@ -1360,15 +1360,15 @@ namespace slot_machine
         {
             if ( s_ == null || o_l_ == null )
             {
-                StackFrame calling_method_ = new StackFrame( true );
-                log_tool.log( "( {0}:{1} )" , calling_method_.GetFileName( ) , calling_method_.GetFileLineNumber( ).ToString( ) );
+                StackFrame frame_ = new StackFrame( true );
+                log_tool.log( "( {0}:{1} )" , frame_.GetFileName( ) , frame_.GetFileLineNumber( ).ToString( ) );
                 return false;
             }
 
             if ( s_.Length != 15 )
             {
-                StackFrame calling_method_ = new StackFrame( true );
-                log_tool.log( "{0} ( {1}:{2} )" , s_.Length , calling_method_.GetFileName( ) , calling_method_.GetFileLineNumber( ).ToString( ) );
+                StackFrame frame_ = new StackFrame( true );
+                log_tool.log( "{0} ( {1}:{2} )" , s_.Length , frame_.GetFileName( ) , frame_.GetFileLineNumber( ).ToString( ) );
                 return false;
             }
 
@@ -1461,8 +1461,8 @@ namespace slot_machine
                     result_pool< symbol >.bring_object( ref result_ );
                     if ( result_ == null )
                     {
-                        StackFrame calling_method_ = new StackFrame( true );
-                        log_tool.log( "( {0}:{1} )" , calling_method_.GetFileName( ) , calling_method_.GetFileLineNumber( ).ToString( ) );
+                        StackFrame frame_ = new StackFrame( true );
+                        log_tool.log( "( {0}:{1} )" , frame_.GetFileName( ) , frame_.GetFileLineNumber( ).ToString( ) );
                         return false;
                     }
 
@@ -1585,15 +1585,15 @@ namespace slot_machine
         {
             if ( s_ == null || o_l_ == null )
             {
-                StackFrame calling_method_ = new StackFrame( true );
-                slot_machine.log_tool.log( "( {0}:{1} )" , calling_method_.GetFileName( ) , calling_method_.GetFileLineNumber( ).ToString( ) );
+                StackFrame frame_ = new StackFrame( true );
+                slot_machine.log_tool.log( "( {0}:{1} )" , frame_.GetFileName( ) , frame_.GetFileLineNumber( ).ToString( ) );
                 return false;
             }
 
             if ( s_.Length != 9 )
             {
-                StackFrame calling_method_= new StackFrame( true );
-                slot_machine.log_tool.log( "{0} ( {1}:{2} )" , s_.Length , calling_method_.GetFileName( ) , calling_method_.GetFileLineNumber( ).ToString( ) );
+                StackFrame frame_= new StackFrame( true );
+                slot_machine.log_tool.log( "{0} ( {1}:{2} )" , s_.Length , frame_.GetFileName( ) , frame_.GetFileLineNumber( ).ToString( ) );
                 return false;
             }
 
@@ -1672,8 +1672,8 @@ namespace slot_machine
 
                     if ( result_ == null )
                     {
-                        StackFrame calling_method_ = new StackFrame( true );
-                        slot_machine.log_tool.log( "( {0}:{1} )" , calling_method_.GetFileName( ) , calling_method_.GetFileLineNumber( ).ToString( ) );
+                        StackFrame frame_ = new StackFrame( true );
+                        slot_machine.log_tool.log( "( {0}:{1} )" , frame_.GetFileName( ) , frame_.GetFileLineNumber( ).ToString( ) );
                         return false;
                     }
 
@@ -1733,15 +1733,15 @@ namespace slot_machine
         {
             if ( s_ == null || o_l_ == null )
             {
-                StackFrame calling_method_ = new StackFrame( true );
-                log_tool.log( "( {0}:{1} )" , calling_method_.GetFileName( ) , calling_method_.GetFileLineNumber( ).ToString( ) );
+                StackFrame frame_ = new StackFrame( true );
+                log_tool.log( "( {0}:{1} )" , frame_.GetFileName( ) , frame_.GetFileLineNumber( ).ToString( ) );
                 return false;
             }
 
             if ( s_.Length != 15 )
             {
-                StackFrame calling_method_ = new StackFrame( true );
-                log_tool.log( "{0} ( {1}:{2} )" , s_.Length , calling_method_.GetFileName( ) , calling_method_.GetFileLineNumber( ).ToString( ) );
+                StackFrame frame_ = new StackFrame( true );
+                log_tool.log( "{0} ( {1}:{2} )" , s_.Length , frame_.GetFileName( ) , frame_.GetFileLineNumber( ).ToString( ) );
                 return false;
             }
 
@@ -1820,8 +1820,8 @@ namespace slot_machine
 
                     if ( result_ == null )
                     {
-                        StackFrame calling_method_ = new StackFrame( true );
-                        log_tool.log( "( {0}:{1} )" , calling_method_.GetFileName( ) , calling_method_.GetFileLineNumber( ).ToString( ) );
+                        StackFrame frame_ = new StackFrame( true );
+                        log_tool.log( "( {0}:{1} )" , frame_.GetFileName( ) , frame_.GetFileLineNumber( ).ToString( ) );
                         return false;
                     }
 
