@@ -1124,9 +1124,6 @@ namespace slot_machine
         /// </summary>
         public static bool match( slot_machine.symbol[] s_ )
         {
-            bool r_ = true;
-
-
             if ( s_.Length != 3 )
             {
                 // StackFrame(true) describes this method's own frame, so the log points at this
@@ -1142,8 +1139,7 @@ namespace slot_machine
             }
             else
             {
-                // r_ is always true here, so this branch is taken exactly when s_[1] equals s_[2].
-                if ( r_ == s_[ 1 ].Equals( s_[ 2 ] ) )
+                if ( s_[ 1 ].Equals( s_[ 2 ] ) )
                 {
                     return true;
                 }
