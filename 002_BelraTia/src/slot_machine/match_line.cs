@@ -1682,9 +1682,9 @@ namespace slot_machine
                     // The run is copied into a new list because _match is overwritten for the next
                     // line.
                     List< symbol > r_symbol_buf_ = new List< symbol >( );
-                    for ( int i2 = 0 ; i2 < size_of_symbols_ ; i2++ )
+                    for ( int cnt_ = 0 ; cnt_ < size_of_symbols_ ; cnt_++ )
                     {
-                        r_symbol_buf_.Add( _match[ i2 ] );
+                        r_symbol_buf_.Add( _match[ cnt_ ] );
                     }
 
                     result_.set_symbol_buf( ref r_symbol_buf_ );
