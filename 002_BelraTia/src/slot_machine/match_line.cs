@@ -1124,15 +1124,12 @@ namespace slot_machine
         /// </summary>
         public static bool match( slot_machine.symbol[] s_ )
         {
-            bool r_ = true;
-
-
             if ( s_.Length != 3 )
             {
                 // StackFrame(true) describes this method's own frame, so the log points at this
                 // file. Without debug symbols the file name is null and the line number is 0.
-                StackFrame calling_method_ = new StackFrame( true );
-                slot_machine.log_tool.log( "{0} ( {1}:{2} )" , s_.Length , calling_method_.GetFileName( ) , calling_method_.GetFileLineNumber( ).ToString( ) );
+                StackFrame frame_ = new StackFrame( true );
+                slot_machine.log_tool.log( "{0} ( {1}:{2} )" , s_.Length , frame_.GetFileName( ) , frame_.GetFileLineNumber( ).ToString( ) );
                 return false;
             }
 
@@ -1142,8 +1139,7 @@ namespace slot_machine
             }
             else
             {
-                // r_ is always true here, so this branch is taken exactly when s_[1] equals s_[2].
-                if ( r_ == s_[ 1 ].Equals( s_[ 2 ] ) )
+                if ( s_[ 1 ].Equals( s_[ 2 ] ) )
                 {
                     return true;
                 }
@@ -1201,15 +1197,15 @@ namespace slot_machine
         {
             if ( s_ == null || o_l_ == null )
             {
-                StackFrame calling_method_ = new StackFrame( true );
-                slot_machine.log_tool.log( "( {0}:{1} )" , calling_method_.GetFileName( ) , calling_method_.GetFileLineNumber( ).ToString( ) );
+                StackFrame frame_ = new StackFrame( true );
+                slot_machine.log_tool.log( "( {0}:{1} )" , frame_.GetFileName( ) , frame_.GetFileLineNumber( ).ToString( ) );
                 return false;
             }
 
             if ( s_.Length != 9 )
             {
-                StackFrame calling_method_ = new StackFrame( true );
-                slot_machine.log_tool.log( "{0} ( {1}:{2} )" , s_.Length , calling_method_.GetFileName( ) , calling_method_.GetFileLineNumber( ).ToString( ) );
+                StackFrame frame_ = new StackFrame( true );
+                slot_machine.log_tool.log( "{0} ( {1}:{2} )" , s_.Length , frame_.GetFileName( ) , frame_.GetFileLineNumber( ).ToString( ) );
                 return false;
             }
 
@@ -1303,8 +1299,8 @@ namespace slot_machine
                 // Results appended before the pool ran dry stay in o_l_.
                 if ( result_ == null )
                 {
-                    StackFrame calling_method_ = new StackFrame( true );
-                    slot_machine.log_tool.log( "( {0}:{1} )" , calling_method_.GetFileName( ) , calling_method_.GetFileLineNumber( ).ToString( ) );
+                    StackFrame frame_ = new StackFrame( true );
+                    slot_machine.log_tool.log( "( {0}:{1} )" , frame_.GetFileName( ) , frame_.GetFileLineNumber( ).ToString( ) );
                     return false;
                 }
 
@@ -1360,15 +1356,15 @@ namespace slot_machine
         {
             if ( s_ == null || o_l_ == null )
             {
-                StackFrame calling_method_ = new StackFrame( true );
-                log_tool.log( "( {0}:{1} )" , calling_method_.GetFileName( ) , calling_method_.GetFileLineNumber( ).ToString( ) );
+                StackFrame frame_ = new StackFrame( true );
+                log_tool.log( "( {0}:{1} )" , frame_.GetFileName( ) , frame_.GetFileLineNumber( ).ToString( ) );
                 return false;
             }
 
             if ( s_.Length != 15 )
             {
-                StackFrame calling_method_ = new StackFrame( true );
-                log_tool.log( "{0} ( {1}:{2} )" , s_.Length , calling_method_.GetFileName( ) , calling_method_.GetFileLineNumber( ).ToString( ) );
+                StackFrame frame_ = new StackFrame( true );
+                log_tool.log( "{0} ( {1}:{2} )" , s_.Length , frame_.GetFileName( ) , frame_.GetFileLineNumber( ).ToString( ) );
                 return false;
             }
 
@@ -1461,8 +1457,8 @@ namespace slot_machine
                     result_pool< symbol >.bring_object( ref result_ );
                     if ( result_ == null )
                     {
-                        StackFrame calling_method_ = new StackFrame( true );
-                        log_tool.log( "( {0}:{1} )" , calling_method_.GetFileName( ) , calling_method_.GetFileLineNumber( ).ToString( ) );
+                        StackFrame frame_ = new StackFrame( true );
+                        log_tool.log( "( {0}:{1} )" , frame_.GetFileName( ) , frame_.GetFileLineNumber( ).ToString( ) );
                         return false;
                     }
 
@@ -1585,15 +1581,15 @@ namespace slot_machine
         {
             if ( s_ == null || o_l_ == null )
             {
-                StackFrame calling_method_ = new StackFrame( true );
-                slot_machine.log_tool.log( "( {0}:{1} )" , calling_method_.GetFileName( ) , calling_method_.GetFileLineNumber( ).ToString( ) );
+                StackFrame frame_ = new StackFrame( true );
+                slot_machine.log_tool.log( "( {0}:{1} )" , frame_.GetFileName( ) , frame_.GetFileLineNumber( ).ToString( ) );
                 return false;
             }
 
             if ( s_.Length != 9 )
             {
-                StackFrame calling_method_= new StackFrame( true );
-                slot_machine.log_tool.log( "{0} ( {1}:{2} )" , s_.Length , calling_method_.GetFileName( ) , calling_method_.GetFileLineNumber( ).ToString( ) );
+                StackFrame frame_= new StackFrame( true );
+                slot_machine.log_tool.log( "{0} ( {1}:{2} )" , s_.Length , frame_.GetFileName( ) , frame_.GetFileLineNumber( ).ToString( ) );
                 return false;
             }
 
@@ -1672,8 +1668,8 @@ namespace slot_machine
 
                     if ( result_ == null )
                     {
-                        StackFrame calling_method_ = new StackFrame( true );
-                        slot_machine.log_tool.log( "( {0}:{1} )" , calling_method_.GetFileName( ) , calling_method_.GetFileLineNumber( ).ToString( ) );
+                        StackFrame frame_ = new StackFrame( true );
+                        slot_machine.log_tool.log( "( {0}:{1} )" , frame_.GetFileName( ) , frame_.GetFileLineNumber( ).ToString( ) );
                         return false;
                     }
 
@@ -1686,9 +1682,9 @@ namespace slot_machine
                     // The run is copied into a new list because _match is overwritten for the next
                     // line.
                     List< symbol > r_symbol_buf_ = new List< symbol >( );
-                    for ( int i2 = 0 ; i2 < size_of_symbols_ ; i2++ )
+                    for ( int cnt_ = 0 ; cnt_ < size_of_symbols_ ; cnt_++ )
                     {
-                        r_symbol_buf_.Add( _match[ i2 ] );
+                        r_symbol_buf_.Add( _match[ cnt_ ] );
                     }
 
                     result_.set_symbol_buf( ref r_symbol_buf_ );
@@ -1733,15 +1729,15 @@ namespace slot_machine
         {
             if ( s_ == null || o_l_ == null )
             {
-                StackFrame calling_method_ = new StackFrame( true );
-                log_tool.log( "( {0}:{1} )" , calling_method_.GetFileName( ) , calling_method_.GetFileLineNumber( ).ToString( ) );
+                StackFrame frame_ = new StackFrame( true );
+                log_tool.log( "( {0}:{1} )" , frame_.GetFileName( ) , frame_.GetFileLineNumber( ).ToString( ) );
                 return false;
             }
 
             if ( s_.Length != 15 )
             {
-                StackFrame calling_method_ = new StackFrame( true );
-                log_tool.log( "{0} ( {1}:{2} )" , s_.Length , calling_method_.GetFileName( ) , calling_method_.GetFileLineNumber( ).ToString( ) );
+                StackFrame frame_ = new StackFrame( true );
+                log_tool.log( "{0} ( {1}:{2} )" , s_.Length , frame_.GetFileName( ) , frame_.GetFileLineNumber( ).ToString( ) );
                 return false;
             }
 
@@ -1820,8 +1816,8 @@ namespace slot_machine
 
                     if ( result_ == null )
                     {
-                        StackFrame calling_method_ = new StackFrame( true );
-                        log_tool.log( "( {0}:{1} )" , calling_method_.GetFileName( ) , calling_method_.GetFileLineNumber( ).ToString( ) );
+                        StackFrame frame_ = new StackFrame( true );
+                        log_tool.log( "( {0}:{1} )" , frame_.GetFileName( ) , frame_.GetFileLineNumber( ).ToString( ) );
                         return false;
                     }
 
