@@ -323,7 +323,7 @@ namespace core.system
             {
                 return  (PlayerPrefs.HasKey(hashKeyByUniqueValue)  ? 0  : -1);
             }
-            bool flag = true;
+            bool isMissing = true;
             if (!Directory.Exists(this.CachedPath))
             {
                 Directory.CreateDirectory(this.CachedPath);
@@ -332,12 +332,12 @@ namespace core.system
             {
                 if (File.Exists(this.CachedPath + "/" + hashKeyByUniqueValue))
                 {
-                    flag = false;
+                    isMissing = false;
                 }
             }
             // The file is gone, so its info and hash entries are purged to keep the metadata
             // consistent with disk.
-            if (flag)
+            if (isMissing)
             {
                 if (this.info.ContainsKey(hashKeyByUniqueValue))
                 {
@@ -353,7 +353,7 @@ namespace core.system
                 }
                 return -1;
             }
-            bool flag2 = true;
+            bool isInvalid = true;
             if (this.info.ContainsKey(hashKeyByUniqueValue))
             {
                 // When version is -1 or the cache is EXPIRABLE, the stored value is treated as an
@@ -361,11 +361,11 @@ namespace core.system
                 // is never expired.
                 if (version == -1 || this.cachingType == Cache.CACHE_TYPE.EXPIRABLE)
                 {
-                    flag2 = (this.info[hashKeyByUniqueValue] > 0L) ? ((long)CSingleton<Core>.Instance.timestamp() > this.info[hashKeyByUniqueValue]) : false;
+                    isInvalid = (this.info[hashKeyByUniqueValue] > 0L) ? ((long)CSingleton<Core>.Instance.timestamp() > this.info[hashKeyByUniqueValue]) : false;
                 }
                 else
                 {
-                    flag2 = (this.info[hashKeyByUniqueValue] != (long)version);
+                    isInvalid = (this.info[hashKeyByUniqueValue] != (long)version);
                 }
             }
             else
@@ -375,15 +375,15 @@ namespace core.system
                 {
                     return -1;
                 }
-                flag2 = false;
+                isInvalid = false;
             }
-            if (!flag2 && hash > 0u && seed > 0u)
+            if (!isInvalid && hash > 0u && seed > 0u)
             {
                 if (this._cached_hashes.ContainsKey(hashKeyByUniqueValue))
                 {
                     if (hash != this._cached_hashes[hashKeyByUniqueValue])
                     {
-                        flag2 = true;
+                        isInvalid = true;
                     }
                 }
                 else
@@ -391,21 +391,19 @@ namespace core.system
                     // On the first check this session, the file is hashed from disk and the result
                     // is remembered. Later checks compare against the remembered value without
                     // reading the file again.
-                    uint num;
                     string path = this.CachedPath + "/" + hashKeyByUniqueValue;
-                    uint num2 = seed;
-                    num = Crypto.xxxHash(path, -1, num2);
-                    if (hash == num)
+                    uint fileHash = Crypto.xxxHash(path, -1, seed);
+                    if (hash == fileHash)
                     {
                         this._cached_hashes.Add(hashKeyByUniqueValue, hash);
                     }
                     else
                     {
-                        flag2 = true;
+                        isInvalid = true;
                     }
                 }
             }
-            if (flag2)
+            if (isInvalid)
             {
                 return -2;
             }
