@@ -454,8 +454,8 @@ namespace core.system
             {
                 if (this.cachingType == Cache.CACHE_TYPE.EXPIRABLE)
                 {
-                    ulong num = CSingleton<Core>.Instance.timestamp();
-                    bool flag = false;
+                    ulong now = CSingleton<Core>.Instance.timestamp();
+                    bool removedAny = false;
                     // Iterates over a copy of the keys because entries are removed during the
                     // loop.
                     List<string> list = new List<string>(this.info.Keys);
@@ -464,16 +464,16 @@ namespace core.system
                         while (enumerator.MoveNext())
                         {
                             string current = enumerator.Current;
-                            if (this.info[current] > 0L && this.info[current] < (long)num && File.Exists(this.CachedPath + "/" + current))
+                            if (this.info[current] > 0L && this.info[current] < (long)now && File.Exists(this.CachedPath + "/" + current))
                             {
                                 File.Delete(this.CachedPath + "/" + current);
                                 this.info.Remove(current);
                                 this._cached_hashes.Remove(current);
-                                flag = true;
+                                removedAny = true;
                             }
                         }
                     }
-                    if (flag)
+                    if (removedAny)
                     {
                         lock (this.info)
                         {
