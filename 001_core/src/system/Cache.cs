@@ -243,13 +243,13 @@ namespace core.system
             }
             if (this.info != null)
             {
-                List<string> list = new List<string>(this.info.Keys);
-                using (List<string>.Enumerator enumerator = list.GetEnumerator())
+                List<string> infoKeys = new List<string>(this.info.Keys);
+                using (List<string>.Enumerator infoEnumerator = infoKeys.GetEnumerator())
                 {
-                    while (enumerator.MoveNext())
+                    while (infoEnumerator.MoveNext())
                     {
-                        string current = enumerator.Current;
-                        this.info.Remove(current);
+                        string infoKey = infoEnumerator.Current;
+                        this.info.Remove(infoKey);
                     }
                 }
                 this.info.Clear();
@@ -257,13 +257,13 @@ namespace core.system
             }
             if (this._cached_hashes != null)
             {
-                List<string> list2 = new List<string>(this._cached_hashes.Keys);
-                using (List<string>.Enumerator enumerator2 = list2.GetEnumerator())
+                List<string> hashKeys = new List<string>(this._cached_hashes.Keys);
+                using (List<string>.Enumerator hashEnumerator = hashKeys.GetEnumerator())
                 {
-                    while (enumerator2.MoveNext())
+                    while (hashEnumerator.MoveNext())
                     {
-                        string current2 = enumerator2.Current;
-                        this._cached_hashes.Remove(current2);
+                        string hashKey = hashEnumerator.Current;
+                        this._cached_hashes.Remove(hashKey);
                     }
                 }
                 this._cached_hashes.Clear();
