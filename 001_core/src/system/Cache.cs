@@ -172,11 +172,11 @@ namespace core.system
                     {
                         if (this.info.ContainsKey(hashKeyByUniqueValue))
                         {
-                            this.info[hashKeyByUniqueValue] = (long)version;
+                            this.info[hashKeyByUniqueValue] = version;
                         }
                         else
                         {
-                            this.info.Add(hashKeyByUniqueValue, (long)version);
+                            this.info.Add(hashKeyByUniqueValue, version);
                         }
                         FileKit.save<Dictionary<string, long>>(this.infopath, this.info);
                     }
@@ -284,11 +284,11 @@ namespace core.system
                 {
                     if (this.info.ContainsKey(hashKeyByUniqueValue))
                     {
-                        this.info[hashKeyByUniqueValue] = (long)version;
+                        this.info[hashKeyByUniqueValue] = version;
                     }
                     else
                     {
-                        this.info.Add(hashKeyByUniqueValue, (long)version);
+                        this.info.Add(hashKeyByUniqueValue, version);
                     }
                     FileKit.save<Dictionary<string, long>>(this.infopath, this.info);
                 }
@@ -365,7 +365,7 @@ namespace core.system
                 }
                 else
                 {
-                    isInvalid = (this.info[hashKeyByUniqueValue] != (long)version);
+                    isInvalid = (this.info[hashKeyByUniqueValue] != version);
                 }
             }
             else
@@ -626,11 +626,11 @@ namespace core.system
                     {
                         if (this.info.ContainsKey(hashKeyByUniqueValue))
                         {
-                            this.info[hashKeyByUniqueValue] = (long)version;
+                            this.info[hashKeyByUniqueValue] = version;
                         }
                         else
                         {
-                            this.info.Add(hashKeyByUniqueValue, (long)version);
+                            this.info.Add(hashKeyByUniqueValue, version);
                         }
                         FileKit.save<Dictionary<string, long>>(this.infopath, this.info);
                     }
