@@ -573,7 +573,6 @@ namespace core.system
             {
                 return false;
             }
-            bool result;
             try
             {
                 if (overwrite || this.cached_state(sourceKey, -1, 0, 0) < 0)
@@ -598,8 +597,7 @@ namespace core.system
             catch (System.Exception)
             {
             }
-            result = false;
-            return result;
+            return false;
         }
 
         public IEnumerator coroutineCacheText(string sourceKey, string data, long expiresInSeconds = 0, bool overwrite = false)
@@ -614,7 +612,6 @@ namespace core.system
             {
                 return false;
             }
-            bool result;
             try
             {
                 if (overwrite || this.cached_state(sourceKey, version, 0, 0) < 0)
@@ -640,8 +637,7 @@ namespace core.system
             catch (System.Exception)
             {
             }
-            result = false;
-            return result;
+            return false;
         }
 
         public IEnumerator coroutineCacheText(string sourceKey, string data, int version, bool overwrite = false)

@@ -65,7 +65,6 @@ namespace core.system
         /// </summary>
         public bool cache(string sourceKey, byte[] data, ulong version)
         {
-            bool result;
             try
             {
                 string hashKeyByUniqueValue = Crypto.GetHashKeyByUniqueValue(sourceKey);
@@ -87,8 +86,7 @@ namespace core.system
             catch (System.Exception)
             {
             }
-            result = false;
-            return result;
+            return false;
         }
 
         public IEnumerator coroutineCache(string sourceKey, byte[] data, ulong version)
