@@ -143,10 +143,10 @@ namespace core.net.web.socket
                 else
                 {
                     int length = this.m_buffer.Length - this.m_endIndex;
-                    int num2 = size - length;
+                    int count = size - length;
                     Array.Copy(data, 0, this.m_buffer, this.m_endIndex, length);
-                    Array.Copy(data, length, this.m_buffer, 0, num2);
-                    this.m_endIndex = num2;
+                    Array.Copy(data, length, this.m_buffer, 0, count);
+                    this.m_endIndex = count;
                 }
             }
         }
@@ -167,12 +167,12 @@ namespace core.net.web.socket
                 else
                 {
                     int length = this.m_buffer.Length - this.m_endIndex;
-                    int num2 = size - length;
+                    int count = size - length;
                     Marshal.Copy(data, this.m_buffer, this.m_endIndex, length);
                     // The second half resumes length bytes past the source pointer. ToInt64 keeps
                     // that pointer arithmetic valid on 64-bit platforms.
-                    Marshal.Copy(new IntPtr(data.ToInt64() + length), this.m_buffer, 0, num2);
-                    this.m_endIndex = num2;
+                    Marshal.Copy(new IntPtr(data.ToInt64() + length), this.m_buffer, 0, count);
+                    this.m_endIndex = count;
                 }
             }
         }
