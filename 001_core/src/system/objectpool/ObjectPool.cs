@@ -67,7 +67,7 @@ namespace core.system.objectpool
             {
                 return null;
             }
-            GameObject go = (GameObject)Object.Instantiate(_prefab);
+            GameObject go = Object.Instantiate(_prefab);
             PooledObject pooled = go.GetComponent<PooledObject>();
             if (pooled == null)
             {
