@@ -513,10 +513,10 @@ namespace core.system
             {
                 if (this.cached_state(sourceKey, version, 0, 0) == 0)
                 {
-                    byte[] array = File.ReadAllBytes(this.CachedPath + "/" + Crypto.GetHashKeyByUniqueValue(sourceKey));
-                    if (array!= null)
+                    byte[] bytes = File.ReadAllBytes(this.CachedPath + "/" + Crypto.GetHashKeyByUniqueValue(sourceKey));
+                    if (bytes!= null)
                     {
-                        return array;
+                        return bytes;
                     }
                 }
             }
@@ -678,15 +678,15 @@ namespace core.system
         {
             Texture2D result = null;
             TextureFormat format = TextureFormat.ARGB32;
-            byte[] array = this.load(sourceKey, version);
+            byte[] bytes = this.load(sourceKey, version);
             bool isValid = false;
-            if (array != null && array.Length >= 4)
+            if (bytes != null && bytes.Length >= 4)
             {
-                if (array[0] == 0x89 && array[1] == 0x50 && array[2] == 0x4e && array[3] == 0x47)
+                if (bytes[0] == 0x89 && bytes[1] == 0x50 && bytes[2] == 0x4e && bytes[3] == 0x47)
                 {
                     isValid = true;
                 }
-                else if (array[0] == 0xff && array[1] == 0xd8 && array[2] == 0xff)
+                else if (bytes[0] == 0xff && bytes[1] == 0xd8 && bytes[2] == 0xff)
                 {
                     isValid = true;
                     format = TextureFormat.RGB24;
@@ -695,9 +695,9 @@ namespace core.system
             if (isValid)
             {
                 result = new Texture2D(2, 2, format, false);
-                result.LoadImage(array);
+                result.LoadImage(bytes);
             }
-            array = null;
+            bytes = null;
             return result;
         }
 
@@ -716,20 +716,20 @@ namespace core.system
                     {
                         if (fileStream != null)
                         {
-                            byte[] array = new byte[]
+                            byte[] header = new byte[]
                             {
                                 0,
                                 0,
                                 0,
                                 0
                             };
-                            if (fileStream.Read(array, 0, 4) == 4)
+                            if (fileStream.Read(header, 0, 4) == 4)
                             {
-                                if (array.Length >= 4 && array[0] == 0x89 && array[1] == 0x50 && array[2] == 0x4e && array[3] == 0x47)
+                                if (header.Length >= 4 && header[0] == 0x89 && header[1] == 0x50 && header[2] == 0x4e && header[3] == 0x47)
                                 {
                                     result = true;
                                 }
-                                else if (array.Length >= 4 && array[0] == 0xff && array[1] == 0xd8 && array[2] == 0xff)
+                                else if (header.Length >= 4 && header[0] == 0xff && header[1] == 0xd8 && header[2] == 0xff)
                                 {
                                     result = true;
                                 }

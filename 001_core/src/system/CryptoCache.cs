@@ -162,10 +162,10 @@ namespace core.system
             {
                 if (this.isCached(sourceKey, version))
                 {
-                    byte[] array = Crypto.AESDecrypt(File.ReadAllBytes(this.CachedPath + "/" + Crypto.GetHashKeyByUniqueValue(sourceKey)), this._crypto_key);
-                    if (array != null)
+                    byte[] bytes = Crypto.AESDecrypt(File.ReadAllBytes(this.CachedPath + "/" + Crypto.GetHashKeyByUniqueValue(sourceKey)), this._crypto_key);
+                    if (bytes != null)
                     {
-                        return array;
+                        return bytes;
                     }
                 }
             }
@@ -185,10 +185,10 @@ namespace core.system
             {
                 if (this.isCached(sourceKey, version))
                 {
-                    byte[] array = QuickLZ.decompress(Crypto.AESDecrypt(File.ReadAllBytes(this.CachedPath + "/" + Crypto.GetHashKeyByUniqueValue(sourceKey)), this._crypto_key));
-                    if (array != null)
+                    byte[] bytes = QuickLZ.decompress(Crypto.AESDecrypt(File.ReadAllBytes(this.CachedPath + "/" + Crypto.GetHashKeyByUniqueValue(sourceKey)), this._crypto_key));
+                    if (bytes != null)
                     {
-                        return array;
+                        return bytes;
                     }
                 }
             }
