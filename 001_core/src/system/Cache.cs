@@ -172,11 +172,11 @@ namespace core.system
                     {
                         if (this.info.ContainsKey(hashKeyByUniqueValue))
                         {
-                            this.info[hashKeyByUniqueValue] = (long)version;
+                            this.info[hashKeyByUniqueValue] = version;
                         }
                         else
                         {
-                            this.info.Add(hashKeyByUniqueValue, (long)version);
+                            this.info.Add(hashKeyByUniqueValue, version);
                         }
                         FileKit.save<Dictionary<string, long>>(this.infopath, this.info);
                     }
@@ -243,13 +243,13 @@ namespace core.system
             }
             if (this.info != null)
             {
-                List<string> list = new List<string>(this.info.Keys);
-                using (List<string>.Enumerator enumerator = list.GetEnumerator())
+                List<string> infoKeys = new List<string>(this.info.Keys);
+                using (List<string>.Enumerator infoEnumerator = infoKeys.GetEnumerator())
                 {
-                    while (enumerator.MoveNext())
+                    while (infoEnumerator.MoveNext())
                     {
-                        string current = enumerator.Current;
-                        this.info.Remove(current);
+                        string infoKey = infoEnumerator.Current;
+                        this.info.Remove(infoKey);
                     }
                 }
                 this.info.Clear();
@@ -257,13 +257,13 @@ namespace core.system
             }
             if (this._cached_hashes != null)
             {
-                List<string> list2 = new List<string>(this._cached_hashes.Keys);
-                using (List<string>.Enumerator enumerator2 = list2.GetEnumerator())
+                List<string> hashKeys = new List<string>(this._cached_hashes.Keys);
+                using (List<string>.Enumerator hashEnumerator = hashKeys.GetEnumerator())
                 {
-                    while (enumerator2.MoveNext())
+                    while (hashEnumerator.MoveNext())
                     {
-                        string current2 = enumerator2.Current;
-                        this._cached_hashes.Remove(current2);
+                        string hashKey = hashEnumerator.Current;
+                        this._cached_hashes.Remove(hashKey);
                     }
                 }
                 this._cached_hashes.Clear();
@@ -284,11 +284,11 @@ namespace core.system
                 {
                     if (this.info.ContainsKey(hashKeyByUniqueValue))
                     {
-                        this.info[hashKeyByUniqueValue] = (long)version;
+                        this.info[hashKeyByUniqueValue] = version;
                     }
                     else
                     {
-                        this.info.Add(hashKeyByUniqueValue, (long)version);
+                        this.info.Add(hashKeyByUniqueValue, version);
                     }
                     FileKit.save<Dictionary<string, long>>(this.infopath, this.info);
                 }
@@ -323,7 +323,7 @@ namespace core.system
             {
                 return  (PlayerPrefs.HasKey(hashKeyByUniqueValue)  ? 0  : -1);
             }
-            bool flag = true;
+            bool isMissing = true;
             if (!Directory.Exists(this.CachedPath))
             {
                 Directory.CreateDirectory(this.CachedPath);
@@ -332,12 +332,12 @@ namespace core.system
             {
                 if (File.Exists(this.CachedPath + "/" + hashKeyByUniqueValue))
                 {
-                    flag = false;
+                    isMissing = false;
                 }
             }
             // The file is gone, so its info and hash entries are purged to keep the metadata
             // consistent with disk.
-            if (flag)
+            if (isMissing)
             {
                 if (this.info.ContainsKey(hashKeyByUniqueValue))
                 {
@@ -353,7 +353,7 @@ namespace core.system
                 }
                 return -1;
             }
-            bool flag2 = true;
+            bool isInvalid = true;
             if (this.info.ContainsKey(hashKeyByUniqueValue))
             {
                 // When version is -1 or the cache is EXPIRABLE, the stored value is treated as an
@@ -361,11 +361,11 @@ namespace core.system
                 // is never expired.
                 if (version == -1 || this.cachingType == Cache.CACHE_TYPE.EXPIRABLE)
                 {
-                    flag2 = (this.info[hashKeyByUniqueValue] > 0L) ? ((long)CSingleton<Core>.Instance.timestamp() > this.info[hashKeyByUniqueValue]) : false;
+                    isInvalid = (this.info[hashKeyByUniqueValue] > 0L) ? ((long)CSingleton<Core>.Instance.timestamp() > this.info[hashKeyByUniqueValue]) : false;
                 }
                 else
                 {
-                    flag2 = (this.info[hashKeyByUniqueValue] != (long)version);
+                    isInvalid = (this.info[hashKeyByUniqueValue] != version);
                 }
             }
             else
@@ -375,15 +375,15 @@ namespace core.system
                 {
                     return -1;
                 }
-                flag2 = false;
+                isInvalid = false;
             }
-            if (!flag2 && hash > 0u && seed > 0u)
+            if (!isInvalid && hash > 0u && seed > 0u)
             {
                 if (this._cached_hashes.ContainsKey(hashKeyByUniqueValue))
                 {
                     if (hash != this._cached_hashes[hashKeyByUniqueValue])
                     {
-                        flag2 = true;
+                        isInvalid = true;
                     }
                 }
                 else
@@ -391,21 +391,19 @@ namespace core.system
                     // On the first check this session, the file is hashed from disk and the result
                     // is remembered. Later checks compare against the remembered value without
                     // reading the file again.
-                    uint num;
                     string path = this.CachedPath + "/" + hashKeyByUniqueValue;
-                    uint num2 = seed;
-                    num = Crypto.xxxHash(path, -1, num2);
-                    if (hash == num)
+                    uint fileHash = Crypto.xxxHash(path, -1, seed);
+                    if (hash == fileHash)
                     {
                         this._cached_hashes.Add(hashKeyByUniqueValue, hash);
                     }
                     else
                     {
-                        flag2 = true;
+                        isInvalid = true;
                     }
                 }
             }
-            if (flag2)
+            if (isInvalid)
             {
                 return -2;
             }
@@ -456,8 +454,8 @@ namespace core.system
             {
                 if (this.cachingType == Cache.CACHE_TYPE.EXPIRABLE)
                 {
-                    ulong num = CSingleton<Core>.Instance.timestamp();
-                    bool flag = false;
+                    ulong now = CSingleton<Core>.Instance.timestamp();
+                    bool removedAny = false;
                     // Iterates over a copy of the keys because entries are removed during the
                     // loop.
                     List<string> list = new List<string>(this.info.Keys);
@@ -466,16 +464,16 @@ namespace core.system
                         while (enumerator.MoveNext())
                         {
                             string current = enumerator.Current;
-                            if (this.info[current] > 0L && this.info[current] < (long)num && File.Exists(this.CachedPath + "/" + current))
+                            if (this.info[current] > 0L && this.info[current] < (long)now && File.Exists(this.CachedPath + "/" + current))
                             {
                                 File.Delete(this.CachedPath + "/" + current);
                                 this.info.Remove(current);
                                 this._cached_hashes.Remove(current);
-                                flag = true;
+                                removedAny = true;
                             }
                         }
                     }
-                    if (flag)
+                    if (removedAny)
                     {
                         lock (this.info)
                         {
@@ -515,10 +513,10 @@ namespace core.system
             {
                 if (this.cached_state(sourceKey, version, 0, 0) == 0)
                 {
-                    byte[] array = File.ReadAllBytes(this.CachedPath + "/" + Crypto.GetHashKeyByUniqueValue(sourceKey));
-                    if (array!= null)
+                    byte[] bytes = File.ReadAllBytes(this.CachedPath + "/" + Crypto.GetHashKeyByUniqueValue(sourceKey));
+                    if (bytes!= null)
                     {
-                        return array;
+                        return bytes;
                     }
                 }
             }
@@ -575,7 +573,6 @@ namespace core.system
             {
                 return false;
             }
-            bool result;
             try
             {
                 if (overwrite || this.cached_state(sourceKey, -1, 0, 0) < 0)
@@ -600,8 +597,7 @@ namespace core.system
             catch (System.Exception)
             {
             }
-            result = false;
-            return result;
+            return false;
         }
 
         public IEnumerator coroutineCacheText(string sourceKey, string data, long expiresInSeconds = 0, bool overwrite = false)
@@ -616,7 +612,6 @@ namespace core.system
             {
                 return false;
             }
-            bool result;
             try
             {
                 if (overwrite || this.cached_state(sourceKey, version, 0, 0) < 0)
@@ -628,11 +623,11 @@ namespace core.system
                     {
                         if (this.info.ContainsKey(hashKeyByUniqueValue))
                         {
-                            this.info[hashKeyByUniqueValue] = (long)version;
+                            this.info[hashKeyByUniqueValue] = version;
                         }
                         else
                         {
-                            this.info.Add(hashKeyByUniqueValue, (long)version);
+                            this.info.Add(hashKeyByUniqueValue, version);
                         }
                         FileKit.save<Dictionary<string, long>>(this.infopath, this.info);
                     }
@@ -642,8 +637,7 @@ namespace core.system
             catch (System.Exception)
             {
             }
-            result = false;
-            return result;
+            return false;
         }
 
         public IEnumerator coroutineCacheText(string sourceKey, string data, int version, bool overwrite = false)
@@ -684,15 +678,15 @@ namespace core.system
         {
             Texture2D result = null;
             TextureFormat format = TextureFormat.ARGB32;
-            byte[] array = this.load(sourceKey, version);
+            byte[] bytes = this.load(sourceKey, version);
             bool isValid = false;
-            if (array != null && array.Length >= 4)
+            if (bytes != null && bytes.Length >= 4)
             {
-                if (array[0] == 0x89 && array[1] == 0x50 && array[2] == 0x4e && array[3] == 0x47)
+                if (bytes[0] == 0x89 && bytes[1] == 0x50 && bytes[2] == 0x4e && bytes[3] == 0x47)
                 {
                     isValid = true;
                 }
-                else if (array[0] == 0xff && array[1] == 0xd8 && array[2] == 0xff)
+                else if (bytes[0] == 0xff && bytes[1] == 0xd8 && bytes[2] == 0xff)
                 {
                     isValid = true;
                     format = TextureFormat.RGB24;
@@ -701,9 +695,9 @@ namespace core.system
             if (isValid)
             {
                 result = new Texture2D(2, 2, format, false);
-                result.LoadImage(array);
+                result.LoadImage(bytes);
             }
-            array = null;
+            bytes = null;
             return result;
         }
 
@@ -722,20 +716,20 @@ namespace core.system
                     {
                         if (fileStream != null)
                         {
-                            byte[] array = new byte[]
+                            byte[] header = new byte[]
                             {
                                 0,
                                 0,
                                 0,
                                 0
                             };
-                            if (fileStream.Read(array, 0, 4) == 4)
+                            if (fileStream.Read(header, 0, 4) == 4)
                             {
-                                if (array.Length >= 4 && array[0] == 0x89 && array[1] == 0x50 && array[2] == 0x4e && array[3] == 0x47)
+                                if (header.Length >= 4 && header[0] == 0x89 && header[1] == 0x50 && header[2] == 0x4e && header[3] == 0x47)
                                 {
                                     result = true;
                                 }
-                                else if (array.Length >= 4 && array[0] == 0xff && array[1] == 0xd8 && array[2] == 0xff)
+                                else if (header.Length >= 4 && header[0] == 0xff && header[1] == 0xd8 && header[2] == 0xff)
                                 {
                                     result = true;
                                 }

@@ -65,7 +65,6 @@ namespace core.system
         /// </summary>
         public bool cache(string sourceKey, byte[] data, ulong version)
         {
-            bool result;
             try
             {
                 string hashKeyByUniqueValue = Crypto.GetHashKeyByUniqueValue(sourceKey);
@@ -87,8 +86,7 @@ namespace core.system
             catch (System.Exception)
             {
             }
-            result = false;
-            return result;
+            return false;
         }
 
         public IEnumerator coroutineCache(string sourceKey, byte[] data, ulong version)
@@ -164,10 +162,10 @@ namespace core.system
             {
                 if (this.isCached(sourceKey, version))
                 {
-                    byte[] array = Crypto.AESDecrypt(File.ReadAllBytes(this.CachedPath + "/" + Crypto.GetHashKeyByUniqueValue(sourceKey)), this._crypto_key);
-                    if (array != null)
+                    byte[] bytes = Crypto.AESDecrypt(File.ReadAllBytes(this.CachedPath + "/" + Crypto.GetHashKeyByUniqueValue(sourceKey)), this._crypto_key);
+                    if (bytes != null)
                     {
-                        return array;
+                        return bytes;
                     }
                 }
             }
@@ -187,10 +185,10 @@ namespace core.system
             {
                 if (this.isCached(sourceKey, version))
                 {
-                    byte[] array = QuickLZ.decompress(Crypto.AESDecrypt(File.ReadAllBytes(this.CachedPath + "/" + Crypto.GetHashKeyByUniqueValue(sourceKey)), this._crypto_key));
-                    if (array != null)
+                    byte[] bytes = QuickLZ.decompress(Crypto.AESDecrypt(File.ReadAllBytes(this.CachedPath + "/" + Crypto.GetHashKeyByUniqueValue(sourceKey)), this._crypto_key));
+                    if (bytes != null)
                     {
-                        return array;
+                        return bytes;
                     }
                 }
             }
