@@ -58,7 +58,7 @@ public class GamesTests
 		Assert.True(Host.RunUntil(() => slot.eSpin == eSpinType.RE_SPIN, 15f));
 		Assert.Equal(2000UL, slot.lGainFreeSpinTotalMoney);
 		Assert.Equal(coin, slot._my_coin);
-		Assert.True(free.check_is_end_free_spin());
+		Assert.True(free.check_is_free_spin_round());
 		Assert.True(Host.RunUntil(() => slot.GameStatus == eSLGameStatus.READY, 20f));
 		for (int i = 5; i < 15; i++)
 		{
@@ -67,7 +67,7 @@ public class GamesTests
 		}
 		Assert.Equal(coin + 2300UL, slot._my_coin);
 		Assert.Equal(0UL, slot.lGainFreeSpinTotalMoney);
-		Assert.False(free.check_is_end_free_spin());
+		Assert.False(free.check_is_free_spin_round());
 	}
 
 	[Fact]

@@ -29,7 +29,7 @@ public class HarlihFreeSpin : SlotFreeSpin
     /// <summary>
     /// True from the first free spin until the round's result has been shown.
     /// </summary>
-    public bool check_is_end_free_spin()
+    public bool check_is_free_spin_round()
     {
         return _is_free_spin_round;
     }

@@ -475,9 +475,9 @@ public class HarlihReelManager : ReelManager {
                 _slot_manager._re_spin_cnt = 0;
                 yield return _slot_re_spin.start_result_animation();
 
-                // When the free-spin session is not ending, the respin win gets its own big-win
-                // check and goes straight to credits; otherwise it joins the free-spin total.
-                if (!_private_free_spin_manager.check_is_end_free_spin())
+                // Outside a free-spin round, the respin win gets its own big-win check and goes
+                // straight to credits; within one it joins the free-spin total.
+                if (!_private_free_spin_manager.check_is_free_spin_round())
                 {
                     _e_slot_big_win_type = _slot_manager.CheckBigWinType(_slot_manager.lGainReSpinMoney, true);
 
@@ -486,7 +486,7 @@ public class HarlihReelManager : ReelManager {
                         yield return show_big_win_ani(_slot_manager.lGainReSpinMoney, 0ul);
                     }
                 }
-                if (!_private_free_spin_manager.check_is_end_free_spin())
+                if (!_private_free_spin_manager.check_is_free_spin_round())
                 {
                     _slot_manager._my_coin += _slot_manager.lGainReSpinMoney;
                     _slot_manager.lGainReSpinMoney = 0;
