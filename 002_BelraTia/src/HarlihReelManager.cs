@@ -481,7 +481,7 @@ public class HarlihReelManager : ReelManager {
                 {
                     _e_slot_big_win_type = _slot_manager.CheckBigWinType(_slot_manager.lGainReSpinMoney, true);
 
-                    if (0 != get_slot_big_win_type)
+                    if (SLOT_BIG_WIN_TYPE.NONE != get_slot_big_win_type)
                     {
                         yield return show_big_win_ani(_slot_manager.lGainReSpinMoney, 0ul);
                     }
@@ -554,7 +554,7 @@ public class HarlihReelManager : ReelManager {
 
         _e_slot_big_win_type = _slot_manager.CheckBigWinType(_slot_manager.lGainFreeSpinTotalMoney, true);
 
-        if (0 != get_slot_big_win_type)
+        if (SLOT_BIG_WIN_TYPE.NONE != get_slot_big_win_type)
         {
             yield return show_big_win_ani(_slot_manager.lGainFreeSpinTotalMoney, 0ul);
         }
