@@ -200,7 +200,7 @@ public class MumuReelManager : ReelManager
                 {
                     if (_slot_manager.GetAutoSpin == false)
                     {
-                        _slot_obj_manager.ChangeSpinBtn(2);
+                        _slot_obj_manager.ChangeSpinBtn(SpinState.SPIN_GAIN_COIN);
                     }
                     yield return _wfs_1_0f;
 
@@ -218,7 +218,7 @@ public class MumuReelManager : ReelManager
 
                 if (_slot_manager.GetAutoSpin == false)
                 {
-                    _slot_obj_manager.ChangeSpinBtn(2);
+                    _slot_obj_manager.ChangeSpinBtn(SpinState.SPIN_GAIN_COIN);
                 }
             }
 
