@@ -559,18 +559,18 @@ public class MumuReelManager : ReelManager
         if (0 == _transformation_wild_bit)
             return;
 
-        uint one = 1;
-        int for_index = 0;
+        uint bit_mask = 1;
+        int row_cnt = 0;
         int arr_symbol_index_pl = 0;
         if (_slot_manager.eSpin == eSpinType.NORMAL || 
             _slot_manager.eSpin == eSpinType.FEATURE_SPECIAL_REEL)
         {
-            for_index = 3; //mid
+            row_cnt = 3; //mid
             arr_symbol_index_pl = 3;
         }
         else
         {
-            for_index = 6;
+            row_cnt = 6;
             arr_symbol_index_pl = 0;
         }
     
@@ -579,11 +579,11 @@ public class MumuReelManager : ReelManager
             _arr_is_change_to_wild_line_index[i] = false;
         }
 
-        for (int i = 0; i < for_index; i++)
+        for (int i = 0; i < row_cnt; i++)
         {
             for (int j = 0; j < 5; j++)
             {
-                if(0 != (_transformation_wild_bit & one))
+                if(0 != (_transformation_wild_bit & bit_mask))
                 {
                     _li_show_transformation_wild_symbol.Add(_arr_wild_symbol[j].arr_symbol[i+ arr_symbol_index_pl]);
 
@@ -593,7 +593,7 @@ public class MumuReelManager : ReelManager
 
                 // At most 30 bits are read (6 rows x 5 reels), so the uint mask tops out at 2^29
                 // and cannot overflow.
-                one *= 2;
+                bit_mask *= 2;
             }
         }
     }
