@@ -154,20 +154,20 @@ public class HarlihReelLine : ReelLine
     protected int CheckStopFreeSpinSound()
     {
         // 프리스핀 2스핀 이펙트 테스트
-        int i = 1;
+        int stopSoundType = 1;
 
         for (int index = 0; index < sReelManager.bShowOneReelSymbolCnt; ++index)
         {
             if (get_result_symbol_id()[index] == 31u)
             {
-                i = 31;
+                stopSoundType = 31;
                 break;
             }
         }
 
-        if (i == 31)
+        if (stopSoundType == 31)
         {
-            return i;
+            return stopSoundType;
         }
 
         // 더블와일드 이펙트 테스트
@@ -178,13 +178,13 @@ public class HarlihReelLine : ReelLine
                 if (41u <= get_result_symbol_id()[index]
                     && 44u >= get_result_symbol_id()[index])
                 {
-                    i = 41;
+                    stopSoundType = 41;
                     break;
                 }
             }
         }
 
-        return i;
+        return stopSoundType;
     }
 
     /// <summary>
@@ -249,12 +249,12 @@ public class HarlihReelLine : ReelLine
     public override void insert_symbol(int index_, uint id_, bool _is_img_dark_ = false, bool is_register_current_symbol_ = false)
     {
         Vector3 newPosition = Vector3.zero;
-        int index = -1;
+        int siblingIndex = -1;
 
         if (null != _symbol_arr[index_])
         {
             newPosition = _symbol_arr[index_].trsMy.localPosition;
-            index = _symbol_arr[index_].trsMy.GetSiblingIndex();
+            siblingIndex = _symbol_arr[index_].trsMy.GetSiblingIndex();
             _symbol_arr[index_].ReturnSymbolPool();
             _symbol_arr[index_] = null;
         }
@@ -280,10 +280,10 @@ public class HarlihReelLine : ReelLine
         _symbol_arr[index_].InsertReel(newPosition, trsMy);
         _symbol_arr[index_].nSymbolIndexToReelLine = index_;
 
-        if (index != -1)
+        if (siblingIndex != -1)
         {
             // Restores the replaced symbol's draw order so overlaps look the same.
-            _symbol_arr[index_].SetDepthIndex(index);
+            _symbol_arr[index_].SetDepthIndex(siblingIndex);
         }
 
         if (is_register_current_symbol_)

@@ -125,15 +125,15 @@ public class HarlihRespinReel : ReelLine
     protected int CheckStopFreeSpinSound()
     {
         // 프리스핀 2스핀 이펙트 테스트
-        int i = 1;
+        int stopSoundType = 1;
 
         // Only the first result is checked, matching the single result kept by
         // set_private_result_symbol.
         if (get_result_symbol_id()[0] == 31u)
         {
-            i = 31;
+            stopSoundType = 31;
         }
-        return i;
+        return stopSoundType;
     }
 
     protected override void ShowSymbolStopEffect()
@@ -194,12 +194,12 @@ public class HarlihRespinReel : ReelLine
     public override void insert_symbol(int _nIndex, uint _nID, bool _isImgColorDark = false, bool _isRegisterCurrentSymbol = false)
     {
         Vector3 newPosition = Vector3.zero;
-        int index = -1;
+        int siblingIndex = -1;
 
         if (null != _symbol_arr[_nIndex])
         {
             newPosition = _symbol_arr[_nIndex].trsMy.localPosition;
-            index = _symbol_arr[_nIndex].trsMy.GetSiblingIndex();
+            siblingIndex = _symbol_arr[_nIndex].trsMy.GetSiblingIndex();
             _symbol_arr[_nIndex].ReturnSymbolPool();
             _symbol_arr[_nIndex] = null;
         }
@@ -216,9 +216,9 @@ public class HarlihRespinReel : ReelLine
         _symbol_arr[_nIndex].InsertReel(newPosition, trsMy);
         _symbol_arr[_nIndex].nSymbolIndexToReelLine = _nIndex;
 
-        if (index != -1)
+        if (siblingIndex != -1)
         {
-            _symbol_arr[_nIndex].SetDepthIndex(index);
+            _symbol_arr[_nIndex].SetDepthIndex(siblingIndex);
         }
 
         // Unregistered symbols are darkened unless the id is 31; registered ones darken only
