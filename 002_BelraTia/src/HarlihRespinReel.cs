@@ -148,7 +148,7 @@ public class HarlihRespinReel : ReelLine
         }
     }
 
-    public void set_hide_symbol(bool is_show_)
+    public void set_hide_symbol(bool is_hide_)
     {
         CjpwSymbol sym = null;
 
@@ -157,7 +157,7 @@ public class HarlihRespinReel : ReelLine
             // Every slot is cast to CjpwSymbol and used, so all slots must be filled with that
             // type.
             sym = (CjpwSymbol)_symbol_arr[index];
-            sym.set_hide_symbol(is_show_);
+            sym.set_hide_symbol(is_hide_);
         }
     }
 
