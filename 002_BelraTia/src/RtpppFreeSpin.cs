@@ -184,28 +184,28 @@ public class RtpppFreeSpin : SlotFreeSpin
 
         Symbol symbol = null;
 
-        for (int index_0 = 0; index_0 < _reel_manager.get_win_line_param.Count; ++index_0)
+        for (int line_index = 0; line_index < _reel_manager.get_win_line_param.Count; ++line_index)
         {
-            byte[] check_data = _reel_manager.get_pay_line_data(_reel_manager.get_win_line_param[index_0].win_pay_line_index, _reel_manager.get_win_line_param[index_0].nWinPayLineCount);
+            byte[] check_data = _reel_manager.get_pay_line_data(_reel_manager.get_win_line_param[line_index].win_pay_line_index, _reel_manager.get_win_line_param[line_index].nWinPayLineCount);
 
             _reel_manager._pay_line_data_l.Add(check_data);
 
-            for (int index_1 = 0; index_1 < _reel_manager.get_reel_count(); index_1++)
+            for (int reel_index = 0; reel_index < _reel_manager.get_reel_count(); reel_index++)
             {
                 // 0xff marks a reel that is not part of this pay line. Any other value is the row
                 // on that reel.
-                if (check_data[index_1] == 0xff)
+                if (check_data[reel_index] == 0xff)
                 {
                     continue;
                 }
 
-                if(_lock_symbol_arr[check_data[index_1] * 5 + index_1].gameObject.activeSelf)
+                if(_lock_symbol_arr[check_data[reel_index] * 5 + reel_index].gameObject.activeSelf)
                 {
-                    symbol = _lock_symbol_arr[check_data[index_1] * 5 + index_1];
+                    symbol = _lock_symbol_arr[check_data[reel_index] * 5 + reel_index];
                 }
                 else
                 {
-                    symbol = _reel_manager.get_reel_line(index_1).get_show_symbol(check_data[index_1]);
+                    symbol = _reel_manager.get_reel_line(reel_index).get_show_symbol(check_data[reel_index]);
                 }
 
                 // A symbol on several winning lines is added only once.
@@ -408,16 +408,16 @@ public class RtpppFreeSpin : SlotFreeSpin
         List<Symbol> scatter_symbol_l = new List<Symbol>();
         // Only the first symbol with id 21 on each reel is collected, so each reel adds at most
         // one.
-        for (int a = 0; a<5;++a)
+        for (int reel_index = 0; reel_index<5;++reel_index)
         {
-            for(int b=0; b<3;++b)
+            for(int row_index=0; row_index<3;++row_index)
             {
-                if(_reel_manager.get_reel_line(a).get_show_symbol(b).get_symbol_id != 21u)
+                if(_reel_manager.get_reel_line(reel_index).get_show_symbol(row_index).get_symbol_id != 21u)
                 {
                     continue;
                 }
 
-                scatter_symbol_l.Add(_reel_manager.get_reel_line(a).get_show_symbol(b));
+                scatter_symbol_l.Add(_reel_manager.get_reel_line(reel_index).get_show_symbol(row_index));
                 break;
             }
         }
@@ -461,16 +461,16 @@ public class RtpppFreeSpin : SlotFreeSpin
     /// </summary>
     public void set_pot_symbol(uint line_count_)
     {
-        for(int index_0=0; index_0 < line_count_; index_0++)
+        for(int reel_index=0; reel_index < line_count_; reel_index++)
         {
-            for(int index_1 = 0; index_1<3; ++index_1)
+            for(int row_index = 0; row_index<3; ++row_index)
             {
-                if(false == _lock_symbol_arr[index_1 * 5 + index_0].gameObject.activeSelf)
+                if(false == _lock_symbol_arr[row_index * 5 + reel_index].gameObject.activeSelf)
                 {
                     continue;
                 }
 
-                _lock_symbol_arr[index_1 * 5 + index_0].set_win_eff(true, true);
+                _lock_symbol_arr[row_index * 5 + reel_index].set_win_eff(true, true);
             }
         }
     }
