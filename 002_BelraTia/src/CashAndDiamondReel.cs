@@ -159,12 +159,12 @@ public class CashAndDiamondReel : MonoBehaviour
     {
         Vector3 insert_posi = Vector3.zero;
 
-        int org_symbol_sc = -1;
+        int org_sibling_index = -1;
 
         if (null != _trs_symbol_arr[index_])
         {
             insert_posi = _trs_symbol_arr[index_].transform.localPosition;
-            org_symbol_sc = _trs_symbol_arr[index_].transform.GetSiblingIndex();
+            org_sibling_index = _trs_symbol_arr[index_].transform.GetSiblingIndex();
 
             _trs_symbol_arr[index_].GetComponent<PooledObject>().Return();
             _trs_symbol_arr[index_] = null;
@@ -184,9 +184,9 @@ public class CashAndDiamondReel : MonoBehaviour
         _trs_symbol_arr[index_].localScale = Vector3.one;
         _trs_symbol_arr[index_].localPosition = insert_posi;
 
-        if (-1 != org_symbol_sc)
+        if (-1 != org_sibling_index)
         {
-            _trs_symbol_arr[index_].SetSiblingIndex(org_symbol_sc);
+            _trs_symbol_arr[index_].SetSiblingIndex(org_sibling_index);
         }
 
         if (true == is_register_current_symbol_)
