@@ -129,11 +129,11 @@ public class MuurWheelLine : MonoBehaviour
         
 
         this.liNStreamData = new List<uint>();
-        arrNResultSymbol = new uint[(int)sReelManager.bShowOneReelSymbolCnt];
+        arrNResultSymbol = new uint[sReelManager.bShowOneReelSymbolCnt];
 
 
         // 기본 사이즈 15로 고정 시켮서 처리 
-		this.arrSymbol = new Symbol[(int)nReelSymbolCnt];
+		this.arrSymbol = new Symbol[nReelSymbolCnt];
     }
 
     /// <summary>
@@ -174,7 +174,6 @@ public class MuurWheelLine : MonoBehaviour
         }
 
 
-        int nSymbolCnt = arrSymbol.Length;
         for (int i = 0; i < arrSymbol.Length; ++i)
         {
             arrSymbol[i].SetDepthIndex(i);
@@ -926,9 +925,7 @@ public class MuurWheelLine : MonoBehaviour
     /// </summary>
     public Vector3 GetUnderPos(int _nIndex)
     {
-        Vector3 vecReturn = Vector3.right * ((_nIndex * fReelSymbolXDis) - (fReelSymbolXDis*0.5f));
-
-        return vecReturn;
+        return Vector3.right * ((_nIndex * fReelSymbolXDis) - (fReelSymbolXDis*0.5f));
     }
 
 
