@@ -33,8 +33,7 @@ public class HarlihReelManager : ReelManager {
     public override byte[,] get_first_reel()
     {
         // Starting layout: five reels of three rows, every cell index 7.
-        byte[,] reelResultIndexArr = new byte[5, 3] { {7,7,7}, { 7, 7, 7 }, { 7, 7, 7 }, { 7, 7, 7 }, { 7, 7, 7} };
-        return reelResultIndexArr;
+        return new byte[5, 3] { {7,7,7}, { 7, 7, 7 }, { 7, 7, 7 }, { 7, 7, 7 }, { 7, 7, 7} };
     }
 
     protected override void CheckAbleRollEnd(Action ac_roll_event_)
