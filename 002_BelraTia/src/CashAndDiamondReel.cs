@@ -448,23 +448,22 @@ public class CashAndDiamondReel : MonoBehaviour
 
     /// <summary>
     /// Puts the result in the slot that will land at y 0. For ids other than 12, it also puts fake
-    /// ids two slots above and below it. With 44 slots and insert_pos_ 23, header_index = 44 - 26 =
+    /// ids two slots above and below it. With 44 slots and insert_pos_ 23, header_offset = 44 - 26 =
     /// 18.
     /// </summary>
     private void insert_current_symbol(uint[] symbol_arr_, int insert_pos_)
     {
         System.Array.Clear(_sync_fake_symbol_id_arr, 0, _sync_fake_symbol_id_arr.Length);
 
-        int header_index = 0;
-        header_index = _trs_symbol_arr.Length - (3 + insert_pos_);
+        int header_offset = _trs_symbol_arr.Length - (3 + insert_pos_);
 
-        nMoveHeaderIndex = make_arr_index(_trs_symbol_arr.Length, find_bottom_index() + header_index);
+        nMoveHeaderIndex = make_arr_index(_trs_symbol_arr.Length, find_bottom_index() + header_offset);
 
         // symbol_arr_ holds one id, so 1 / 2 is 0 and this is the slot just below the header. The
         // header stops at y 150, which puts this slot at 0.
         int current_symbol_index = make_arr_index(_trs_symbol_arr.Length, nMoveHeaderIndex - symbol_arr_.Length / 2 + 1);
 
-        int prev_header_id = _trs_symbol_arr[current_symbol_index].GetComponent<CashAndDiamondSymbol>().get_symbol_id();
+        int prev_landing_id = _trs_symbol_arr[current_symbol_index].GetComponent<CashAndDiamondSymbol>().get_symbol_id();
 
         _sync_fake_symbol_id_arr[2] = (int)symbol_arr_[0];
         
@@ -472,7 +471,7 @@ public class CashAndDiamondReel : MonoBehaviour
 
         // Moves the landing slot one down when its current kind (12 or not) differs from the
         // result's, so the strip's alternation is kept.
-        if (12 == prev_header_id)
+        if (12 == prev_landing_id)
         {
             if (12 != symbol_arr_[0])
             {
