@@ -508,11 +508,11 @@ public class MuurWheelLine : MonoBehaviour
     protected void InsertCurrentSymbol(uint[] _arrNSymbol, int _nInsertPos = 3)
     {
         //심볼이 결과가 보여지잡 인덱스 부분 갱신 
-        int n_show_on_symbol_cnt_ = arrSymbol.Length - (sReelManager.bShowOneReelSymbolCnt + _nInsertPos);
+        int nHeaderOffset = arrSymbol.Length - (sReelManager.bShowOneReelSymbolCnt + _nInsertPos);
         // The header is 15 - (3 + 8) = 4 indices past the bottom. Each lower index sits 150
         // higher, so that is 11 slots (1650 units) above it. With the bottom at -500, the header
         // starts near 1150 and is eased down to 0.
-        nMoveHeaderIndex = MakeArrIndex(arrSymbol.Length, FindBottomIndex() + n_show_on_symbol_cnt_);
+        nMoveHeaderIndex = MakeArrIndex(arrSymbol.Length, FindBottomIndex() + nHeaderOffset);
 
         for (int i = 0; i < _arrNSymbol.Length; ++i)
         {
