@@ -431,22 +431,22 @@ public class HarlihReelManager : ReelManager {
             return 0f;
         }
 
-        int cnt = 0;
+        int bonusCnt = 0;
 
-        for (int _reelIndex = 0; _reelIndex < 4; ++_reelIndex)
+        for (int reelIndex = 0; reelIndex < 4; ++reelIndex)
         {
             for (int idx = 0; idx < bShowOneReelSymbolCnt; ++idx)
             {
-                if (51 != _reel_lines_arr[_reelIndex].get_result_symbol_id()[idx])
+                if (51 != _reel_lines_arr[reelIndex].get_result_symbol_id()[idx])
                 {
                     continue;
                 }
 
-                ++cnt;
+                ++bonusCnt;
             }
         }
 
-        if (4 == cnt)
+        if (4 == bonusCnt)
         {
             return 2.4f;
         }
