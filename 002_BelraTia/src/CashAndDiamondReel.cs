@@ -159,12 +159,12 @@ public class CashAndDiamondReel : MonoBehaviour
     {
         Vector3 insert_posi = Vector3.zero;
 
-        int org_symbol_sc = -1;
+        int org_sibling_index = -1;
 
         if (null != _trs_symbol_arr[index_])
         {
             insert_posi = _trs_symbol_arr[index_].transform.localPosition;
-            org_symbol_sc = _trs_symbol_arr[index_].transform.GetSiblingIndex();
+            org_sibling_index = _trs_symbol_arr[index_].transform.GetSiblingIndex();
 
             _trs_symbol_arr[index_].GetComponent<PooledObject>().Return();
             _trs_symbol_arr[index_] = null;
@@ -184,9 +184,9 @@ public class CashAndDiamondReel : MonoBehaviour
         _trs_symbol_arr[index_].localScale = Vector3.one;
         _trs_symbol_arr[index_].localPosition = insert_posi;
 
-        if (-1 != org_symbol_sc)
+        if (-1 != org_sibling_index)
         {
-            _trs_symbol_arr[index_].SetSiblingIndex(org_symbol_sc);
+            _trs_symbol_arr[index_].SetSiblingIndex(org_sibling_index);
         }
 
         if (true == is_register_current_symbol_)
@@ -448,23 +448,22 @@ public class CashAndDiamondReel : MonoBehaviour
 
     /// <summary>
     /// Puts the result in the slot that will land at y 0. For ids other than 12, it also puts fake
-    /// ids two slots above and below it. With 44 slots and insert_pos_ 23, header_index = 44 - 26 =
+    /// ids two slots above and below it. With 44 slots and insert_pos_ 23, header_offset = 44 - 26 =
     /// 18.
     /// </summary>
     private void insert_current_symbol(uint[] symbol_arr_, int insert_pos_)
     {
         System.Array.Clear(_sync_fake_symbol_id_arr, 0, _sync_fake_symbol_id_arr.Length);
 
-        int header_index = 0;
-        header_index = _trs_symbol_arr.Length - (3 + insert_pos_);
+        int header_offset = _trs_symbol_arr.Length - (3 + insert_pos_);
 
-        nMoveHeaderIndex = make_arr_index(_trs_symbol_arr.Length, find_bottom_index() + header_index);
+        nMoveHeaderIndex = make_arr_index(_trs_symbol_arr.Length, find_bottom_index() + header_offset);
 
         // symbol_arr_ holds one id, so 1 / 2 is 0 and this is the slot just below the header. The
         // header stops at y 150, which puts this slot at 0.
         int current_symbol_index = make_arr_index(_trs_symbol_arr.Length, nMoveHeaderIndex - symbol_arr_.Length / 2 + 1);
 
-        int prev_header_id = _trs_symbol_arr[current_symbol_index].GetComponent<CashAndDiamondSymbol>().get_symbol_id();
+        int prev_landing_id = _trs_symbol_arr[current_symbol_index].GetComponent<CashAndDiamondSymbol>().get_symbol_id();
 
         _sync_fake_symbol_id_arr[2] = (int)symbol_arr_[0];
         
@@ -472,7 +471,7 @@ public class CashAndDiamondReel : MonoBehaviour
 
         // Moves the landing slot one down when its current kind (12 or not) differs from the
         // result's, so the strip's alternation is kept.
-        if (12 == prev_header_id)
+        if (12 == prev_landing_id)
         {
             if (12 != symbol_arr_[0])
             {

@@ -33,8 +33,7 @@ public class HarlihReelManager : ReelManager {
     public override byte[,] get_first_reel()
     {
         // Starting layout: five reels of three rows, every cell index 7.
-        byte[,] reelResultIndexArr = new byte[5, 3] { {7,7,7}, { 7, 7, 7 }, { 7, 7, 7 }, { 7, 7, 7 }, { 7, 7, 7} };
-        return reelResultIndexArr;
+        return new byte[5, 3] { {7,7,7}, { 7, 7, 7 }, { 7, 7, 7 }, { 7, 7, 7 }, { 7, 7, 7} };
     }
 
     protected override void CheckAbleRollEnd(Action ac_roll_event_)
@@ -432,22 +431,22 @@ public class HarlihReelManager : ReelManager {
             return 0f;
         }
 
-        int cnt = 0;
+        int bonusCnt = 0;
 
-        for (int _reelIndex = 0; _reelIndex < 4; ++_reelIndex)
+        for (int reelIndex = 0; reelIndex < 4; ++reelIndex)
         {
             for (int idx = 0; idx < bShowOneReelSymbolCnt; ++idx)
             {
-                if (51 != _reel_lines_arr[_reelIndex].get_result_symbol_id()[idx])
+                if (51 != _reel_lines_arr[reelIndex].get_result_symbol_id()[idx])
                 {
                     continue;
                 }
 
-                ++cnt;
+                ++bonusCnt;
             }
         }
 
-        if (4 == cnt)
+        if (4 == bonusCnt)
         {
             return 2.4f;
         }
@@ -475,18 +474,18 @@ public class HarlihReelManager : ReelManager {
                 _slot_manager._re_spin_cnt = 0;
                 yield return _slot_re_spin.start_result_animation();
 
-                // When the free-spin session is not ending, the respin win gets its own big-win
-                // check and goes straight to credits; otherwise it joins the free-spin total.
-                if (!_private_free_spin_manager.check_is_end_free_spin())
+                // Outside a free-spin round, the respin win gets its own big-win check and goes
+                // straight to credits; within one it joins the free-spin total.
+                if (!_private_free_spin_manager.check_is_free_spin_round())
                 {
                     _e_slot_big_win_type = _slot_manager.CheckBigWinType(_slot_manager.lGainReSpinMoney, true);
 
-                    if (0 != get_slot_big_win_type)
+                    if (SLOT_BIG_WIN_TYPE.NONE != get_slot_big_win_type)
                     {
                         yield return show_big_win_ani(_slot_manager.lGainReSpinMoney, 0ul);
                     }
                 }
-                if (!_private_free_spin_manager.check_is_end_free_spin())
+                if (!_private_free_spin_manager.check_is_free_spin_round())
                 {
                     _slot_manager._my_coin += _slot_manager.lGainReSpinMoney;
                     _slot_manager.lGainReSpinMoney = 0;
@@ -554,7 +553,7 @@ public class HarlihReelManager : ReelManager {
 
         _e_slot_big_win_type = _slot_manager.CheckBigWinType(_slot_manager.lGainFreeSpinTotalMoney, true);
 
-        if (0 != get_slot_big_win_type)
+        if (SLOT_BIG_WIN_TYPE.NONE != get_slot_big_win_type)
         {
             yield return show_big_win_ani(_slot_manager.lGainFreeSpinTotalMoney, 0ul);
         }
