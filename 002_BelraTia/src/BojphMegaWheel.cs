@@ -392,32 +392,30 @@ public class BojphMegaWheel : MonoBehaviour
 	/// </summary>
 	void CheckSymbolBottom()
 	{
-		int nBottumIndex2 = FindBottomIndex();
-		int nBottumIndex;
+		int nBottomIndex = FindBottomIndex();
 		for (int i = 0; i < arrSymbol.Length; i++)
 		{
-			nBottumIndex = nBottumIndex2;
-			if (arrSymbol[nBottumIndex].trsMy.localPosition.y < -fReelSymbolYDis * nSymbolBottmCnt)
+			if (arrSymbol[nBottomIndex].trsMy.localPosition.y < -fReelSymbolYDis * nSymbolBottmCnt)
 			{
 				// Index i+1 is always directly below i around the ring. The bottom cell's
 				// successor is therefore the current top, and the wrapped cell goes one spacing
 				// above it.
-				int nNextIndex = nBottumIndex + 1;
+				int nNextIndex = nBottomIndex + 1;
 				if (nNextIndex >= arrSymbol.Length)
 					nNextIndex = 0;
-				arrSymbol[nBottumIndex].trsMy.localPosition = Vector3.up * (arrSymbol[nNextIndex].trsMy.localPosition.y + fReelSymbolYDis);
-				arrSymbol[nBottumIndex].SetDepthIndex(0);
+				arrSymbol[nBottomIndex].trsMy.localPosition = Vector3.up * (arrSymbol[nNextIndex].trsMy.localPosition.y + fReelSymbolYDis);
+				arrSymbol[nBottomIndex].SetDepthIndex(0);
 
-				if (arrSymbol[nBottumIndex].get_symbol_id != liNStreamData[nBottumIndex])
-					InsertSymbol(nBottumIndex, liNStreamData[nBottumIndex]);
-				arrSymbol[nBottumIndex].CheckCommonBottomUp();
+				if (arrSymbol[nBottomIndex].get_symbol_id != liNStreamData[nBottomIndex])
+					InsertSymbol(nBottomIndex, liNStreamData[nBottomIndex]);
+				arrSymbol[nBottomIndex].CheckCommonBottomUp();
 			}
 			else
 				break;
 			// The next lowest cell is the previous index, wrapping 0 → Length-1.
-			--nBottumIndex2;
-			if (nBottumIndex2 < 0)
-				nBottumIndex2 = arrSymbol.Length - 1;
+			--nBottomIndex;
+			if (nBottomIndex < 0)
+				nBottomIndex = arrSymbol.Length - 1;
 		}
 	}
 
