@@ -152,7 +152,6 @@ public class BojphMegaWheel : MonoBehaviour
 			InsertSymbol(nIndex, liNStreamData[nIndex], false, false);
 		}
 
-		int nMaxCnt = arrSymbol.Length;
 		for (int nIndex = 0; nIndex < arrSymbol.Length; nIndex++)
 			arrSymbol[nIndex].SetDepthIndex(nIndex);
 		nMoveHeaderIndex = 0;
@@ -783,8 +782,7 @@ public class BojphMegaWheel : MonoBehaviour
 	/// </summary>
 	public Vector3 GetUnderPos(int _nIndex)
 	{
-		Vector3 v3 = Vector3.up * (_nIndex * fReelSymbolYDis - fReelSymbolYDis);
-		return v3;
+		return Vector3.up * (_nIndex * fReelSymbolYDis - fReelSymbolYDis);
 	}
 
 	public void SetAllSymbolDisable(bool _isOn, bool _isAllSymbolOff = false)

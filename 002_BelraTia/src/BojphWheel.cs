@@ -122,7 +122,6 @@ public class BojphWheel : MonoBehaviour
             InsertSymbol(i, liNStreamData[i]);
         }
 
-        int nSymbolCnt = arrSymbol.Length;
         for (int i = 0; i < arrSymbol.Length; i++)
         {
             arrSymbol[i].SetDepthIndex(i);
@@ -861,11 +860,8 @@ public class BojphWheel : MonoBehaviour
 
     public Vector3 GetUnderPos(int _nIndex)
     {
-        Vector3 vPos = Vector3.zero;
         // Example: index 0 gives y = -150 and index 2 gives 150.
-        vPos = Vector3.up * ((_nIndex * fReelSymbolYDis) - fReelSymbolYDis);
-
-        return vPos;
+        return Vector3.up * ((_nIndex * fReelSymbolYDis) - fReelSymbolYDis);
     }
 
     public void SetAllSymbolDisable(bool _isOn, bool _isAllSymbolOff = false)
