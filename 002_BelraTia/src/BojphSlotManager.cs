@@ -227,11 +227,10 @@ public class BojphSlotManager : SlotManager {
     private void CheckStopSymbol() {
         liNStreamData.Clear();
         for (int i = 0; i < sReelManager.get_reel_count(); ++i) {
-            int near_line_count = sUseReel.GetStrip[i].GetStripList.Count;
+            int strip_length = sUseReel.GetStrip[i].GetStripList.Count;
             List<uint> reel_stream = new List<uint>();
-            for (int j = 0; j < near_line_count; ++j) {
-                int symbol_id = (int)sUseReel.GetStrip[i].GetStripList[j].get_id();
-                reel_stream.Add((uint)symbol_id);
+            for (int j = 0; j < strip_length; ++j) {
+                reel_stream.Add(sUseReel.GetStrip[i].GetStripList[j].get_id());
             }
             liNStreamData.Add(reel_stream);
         }
