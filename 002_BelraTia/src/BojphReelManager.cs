@@ -44,9 +44,9 @@ public class BojphReelManager : ReelManager
     {
         /// 릴의 처음 결과를 먼저 구하는 방법.
         ///
-        byte[,] tt = { { 41, 41, 41 }, { 41, 41, 41 }, { 41, 41, 41 }, { 41, 41, 41 }, { 41, 41, 41 } };
+        byte[,] first_reel = { { 41, 41, 41 }, { 41, 41, 41 }, { 41, 41, 41 }, { 41, 41, 41 }, { 41, 41, 41 } };
         // The starting board is 5 reels by 3 rows, every cell symbol 41.
-        return tt;
+        return first_reel;
     }
     protected override void CheckAbleRollEnd(System.Action _acRollEndEvent)
     {
@@ -221,7 +221,7 @@ public class BojphReelManager : ReelManager
         SoundPlayer.Instance.PlayBgm(_slot_manager.sSoundMnager.SndBgmReSpin.Audio, _slot_manager.sSoundMnager.SndBgmReSpin.fLoundness);
         float fRollTime = 0;
         float fSartDelayTime = 0;
-        float nAccumulationDelayTime = 0.0f;
+        float fAccumulationDelayTime = 0.0f;
         float fDelayTime = 0.0f;
         if (SpinParam.isTypeNormal)
             for (int i = 0; i < _reel_lines_arr.Length; i++)
@@ -239,10 +239,10 @@ public class BojphReelManager : ReelManager
                     fSartDelayTime = SpinParam.fStartUpDelay * i;
                     // Example: fSpinTime 1, fSpinInterval 0.2, and reel 0 chasing 0.5 give reel 1
                     // a roll time of 1 + 0.2 + 0.5 = 1.7.
-                    fRollTime = SpinParam.fSpinTime + SpinParam.fSpinInterval * i + nAccumulationDelayTime;
+                    fRollTime = SpinParam.fSpinTime + SpinParam.fSpinInterval * i + fAccumulationDelayTime;
                     _reel_lines_arr[i].SetReelTurnParm(fSartDelayTime, fRollTime, SpinParam, fDelayTime);
                     _reel_lines_arr[i].SpinLine(true);
-                    nAccumulationDelayTime += fDelayTime;
+                    fAccumulationDelayTime += fDelayTime;
                 }
             }
     }
@@ -252,7 +252,7 @@ public class BojphReelManager : ReelManager
 
         float fRollTime = 0;
         float fSartDelayTime = 0;
-        float nAccumulationDelayTime = 0.0f;
+        float fAccumulationDelayTime = 0.0f;
         float fDelayTime = 0.0f;
         if (SpinParam.isTypeNormal)
             for (int i = 0; i < _reel_lines_arr.Length; i++)
@@ -260,9 +260,9 @@ public class BojphReelManager : ReelManager
                 fDelayTime = GetThrillTime(i);
 
                 fSartDelayTime = SpinParam.fStartUpDelay * i;
-                fRollTime = SpinParam.fSpinTime + SpinParam.fSpinInterval * i + nAccumulationDelayTime;
+                fRollTime = SpinParam.fSpinTime + SpinParam.fSpinInterval * i + fAccumulationDelayTime;
                 _reel_lines_arr[i].SetReelTurnParm(fSartDelayTime, fRollTime, SpinParam, fDelayTime);
-                nAccumulationDelayTime += fDelayTime;
+                fAccumulationDelayTime += fDelayTime;
                 _reel_lines_arr[i].SpinLine(false);
 
 
@@ -299,7 +299,7 @@ public class BojphReelManager : ReelManager
         if (_pay_line_data_l.Count < 2)
             yield break;
 
-        for (int roop = 0; roop < _pay_line_data_l.Count; roop++)
+        for (int nLineIndex = 0; nLineIndex < _pay_line_data_l.Count; nLineIndex++)
         {
             SetShowAllMark(false);
             set_show_all_mark_disable(true, false);
@@ -307,9 +307,9 @@ public class BojphReelManager : ReelManager
             for (int i = 0; i < _reel_lines_arr.Length; i++)
             {
                 // byte.MaxValue marks a reel that has no symbol on this line.
-                if (_pay_line_data_l[roop][i] == byte.MaxValue)
+                if (_pay_line_data_l[nLineIndex][i] == byte.MaxValue)
                     continue;
-                _reel_lines_arr[i].get_show_symbol(_pay_line_data_l[roop][i])
+                _reel_lines_arr[i].get_show_symbol(_pay_line_data_l[nLineIndex][i])
                     .set_win_eff(true);
             }
             yield return wfs2_0f;
