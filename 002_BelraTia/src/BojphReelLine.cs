@@ -177,13 +177,13 @@ public class BojphReelLine : ReelLine {
 
     public void set_hide_symbol(bool is_show_)
     {
-        CjpwSymbol bojph_temp = null;
+        CjpwSymbol symbol = null;
         for(int i = 0; i < _symbol_arr.Length; i ++)
         {
-            // Every entry must be a CjpwSymbol, because the cast through object throws
+            // Every entry must be a CjpwSymbol, because the cast throws
             // InvalidCastException otherwise.
-            bojph_temp = (CjpwSymbol)(object)_symbol_arr[i];
-            bojph_temp.set_hide_symbol(is_show_);
+            symbol = (CjpwSymbol)_symbol_arr[i];
+            symbol.set_hide_symbol(is_show_);
         }
     }
 
@@ -195,11 +195,11 @@ public class BojphReelLine : ReelLine {
             // with it takes the current bonus coin.
             if (symbol_id_arr_[i] == 42)
             {
-                var remove_symbol = _symbol_arr[_current_symbol_index_l[i]].GetComponent<BojphBonusWildSymbol>();
-                if (null == remove_symbol) continue;
-                remove_symbol.set_bonus_coin(_private_free_spin_manager.get_bonus_coin());
+                var wild_symbol = _symbol_arr[_current_symbol_index_l[i]].GetComponent<BojphBonusWildSymbol>();
+                if (null == wild_symbol) continue;
+                wild_symbol.set_bonus_coin(_private_free_spin_manager.get_bonus_coin());
 
-                remove_symbol = null;
+                wild_symbol = null;
             }
         }
     }
