@@ -33,15 +33,15 @@ public class BojphMoveManager : MonoBehaviour
 	/// </summary>
 	public void set_move(int reel_index_, int symbol_index_, System.Action ac_end_event_)
 	{
-		int n_power_item_index = get_move_bonus_item();
-		if(-1 == n_power_item_index)
+		int n_move_item_index = get_move_bonus_item();
+		if(-1 == n_move_item_index)
 		{
 			return;
 		}
 
-		_bonus_move_arr[n_power_item_index].gameObject.SetActive(true);
-		_bonus_move_arr[n_power_item_index].StartCoroutine(
-			_bonus_move_arr[n_power_item_index].start_effect(
+		_bonus_move_arr[n_move_item_index].gameObject.SetActive(true);
+		_bonus_move_arr[n_move_item_index].StartCoroutine(
+			_bonus_move_arr[n_move_item_index].start_effect(
 				_v_bonus_start_pos_arr[reel_index_ * 3 + symbol_index_], 
 				_v_bonus_end_pos, ac_end_event_,
 				0));
