@@ -179,10 +179,10 @@ public class BojphPuzzleSpin : MonoBehaviour
         // through.
         if (!_is_init_puzzle && !is_show_) return;
 
-        Transform _t = _wheel_line.transform;
-        for (int i = 0; i < _t.childCount; i++)
+        Transform _trs_wheel = _wheel_line.transform;
+        for (int i = 0; i < _trs_wheel.childCount; i++)
         {
-            _t.GetChild(i).gameObject.SetActive(is_show_);
+            _trs_wheel.GetChild(i).gameObject.SetActive(is_show_);
         }
     }
     IEnumerator event_spin_wheel()
