@@ -202,35 +202,35 @@ public class BojphFeature : SlotFeature
 
         for (int j = 0, j_max = _reel_manager.get_win_line_param.Count; j < j_max; ++j)
         {
-            var arr = _reel_manager.get_pay_line_data(_reel_manager.get_win_line_param[j].win_pay_line_index,
+            var pay_line = _reel_manager.get_pay_line_data(_reel_manager.get_win_line_param[j].win_pay_line_index,
                                                        _reel_manager.get_win_line_param[j].nWinPayLineCount);
-            _reel_manager._pay_line_data_l.Add(arr);
+            _reel_manager._pay_line_data_l.Add(pay_line);
 
             for (int i = 0, i_max = _reel_manager.get_reel_count(); i < i_max; ++i)
             {
                 // byte.MaxValue marks a reel that is not part of this pay line.
-                if (byte.MaxValue == arr[i])
+                if (byte.MaxValue == pay_line[i])
                 {
                     continue;
                 }
 
                 // An active overlay wild at that cell takes the place of the reel symbol in the
                 // win list.
-                if (_arr_wild_symbol[i].arr_symbol[arr[i]].gameObject.activeSelf)
+                if (_arr_wild_symbol[i].arr_symbol[pay_line[i]].gameObject.activeSelf)
                 {
-                    Symbol symbol_var = _arr_wild_symbol[i].arr_symbol[arr[i]];
+                    Symbol win_symbol = _arr_wild_symbol[i].arr_symbol[pay_line[i]];
                     // Removing before adding keeps each symbol in the list only once, moved to the
                     // end.
-                    _reel_manager._win_symbol_l.Remove(symbol_var);
-                    _reel_manager._win_symbol_l.Add(symbol_var);
-                    symbol_var = null;
+                    _reel_manager._win_symbol_l.Remove(win_symbol);
+                    _reel_manager._win_symbol_l.Add(win_symbol);
+                    win_symbol = null;
                 }
                 else
                 {
-                    Symbol symbol_var = _reel_manager.get_reel_line(i).get_show_symbol(arr[i]);
-                    _reel_manager._win_symbol_l.Remove(symbol_var);
-                    _reel_manager._win_symbol_l.Add(symbol_var);
-                    symbol_var = null;
+                    Symbol win_symbol = _reel_manager.get_reel_line(i).get_show_symbol(pay_line[i]);
+                    _reel_manager._win_symbol_l.Remove(win_symbol);
+                    _reel_manager._win_symbol_l.Add(win_symbol);
+                    win_symbol = null;
                 }
             }
         }
