@@ -213,12 +213,12 @@ public class BojphFreeSpin : SlotFreeSpin
                 // 255 marks a reel that has no symbol on this pay line.
                 if (data [j] != 255)
                 {
-                    Symbol tmp_symbol = _reel_manager.get_reel_line(j).get_show_symbol(data [j]);
+                    Symbol win_symbol = _reel_manager.get_reel_line(j).get_show_symbol(data [j]);
                     // Remove then Add keeps each symbol once in the list even when several lines
                     // share it.
-                    _reel_manager._win_symbol_l.Remove(tmp_symbol);
-                    _reel_manager._win_symbol_l.Add(tmp_symbol);
-                    tmp_symbol = null;
+                    _reel_manager._win_symbol_l.Remove(win_symbol);
+                    _reel_manager._win_symbol_l.Add(win_symbol);
+                    win_symbol = null;
                 }
             }
         }
@@ -246,7 +246,7 @@ public class BojphFreeSpin : SlotFreeSpin
         {
             asResultPlay = SoundPlayer.Instance.play_sound(_slot_manager.sSoundMnager.sndStart);
 
-            AudioSource asPlayer = SoundPlayer.Instance.play_sound(_slot_manager.sSoundMnager.sndResultCoinsCounting);
+            AudioSource asCounting = SoundPlayer.Instance.play_sound(_slot_manager.sSoundMnager.sndResultCoinsCounting);
             _go_result_board.SetActive(true);
             _imgf_win_result_gold.set_text_tween_gold(_slot_manager.lGainFreeSpinTotalMoney);
             fResultAnimationTime = 3f;
@@ -257,9 +257,9 @@ public class BojphFreeSpin : SlotFreeSpin
                 yield return null;
             }
 
-            if (asPlayer != null)
+            if (asCounting != null)
             {
-                asPlayer.Stop();
+                asCounting.Stop();
             }
 
             if (asResultPlay != null)
