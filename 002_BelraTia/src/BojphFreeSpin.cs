@@ -211,7 +211,7 @@ public class BojphFreeSpin : SlotFreeSpin
             for (int j = 0; j < _reel_manager.get_reel_count(); j++)
             {
                 // 255 marks a reel that has no symbol on this pay line.
-                if (data [j] != 255)
+                if (data [j] != byte.MaxValue)
                 {
                     Symbol win_symbol = _reel_manager.get_reel_line(j).get_show_symbol(data [j]);
                     // Remove then Add keeps each symbol once in the list even when several lines
