@@ -13,7 +13,7 @@ public class BojphBonus : MonoBehaviour
 	/// <summary>
 	/// The nine puzzle prize multiples, by puzzle id - 61.
 	/// </summary>
-	public byte[] _bonus_puzzle_multiple_data_arr = new byte[9];
+	public byte[] _bonus_puzzle_multiple_data_arr = new byte[(int)puzzle_heist.e_size._puzzle_size_];
 
 	[SerializeField] BojphPuzzleSpin _puzzle_spin;
 	[SerializeField] BojphMegaWheel _mega_wheel;
@@ -24,7 +24,7 @@ public class BojphBonus : MonoBehaviour
 	/// <summary>
 	/// The prizes of the puzzles won so far, by puzzle number - 1.
 	/// </summary>
-	ulong[] _puzzle_data_arr = new ulong[9];
+	ulong[] _puzzle_data_arr = new ulong[(int)puzzle_heist.e_size._puzzle_size_];
 	ulong _puzzle_payout, _mega_payout;
 	byte _puzzle_no;
 	uint _mega_multiple;
@@ -107,7 +107,7 @@ public class BojphBonus : MonoBehaviour
 		slot._is_end_result = true;
 		puzzle_heist.bonus_manager data = null;
 		ph.get_bonus_data(ref data);
-		for (int i = 0; i < 9; i++) _bonus_puzzle_multiple_data_arr[i] = (byte)data._puzzle_multiple_arr[i];
+		for (int i = 0; i < (int)puzzle_heist.e_size._puzzle_size_; i++) _bonus_puzzle_multiple_data_arr[i] = (byte)data._puzzle_multiple_arr[i];
 
 		if (_puzzle_no != 0)
 		{
@@ -146,7 +146,7 @@ public class BojphBonus : MonoBehaviour
 			if (_go_btn_mega_collect != null) _go_btn_mega_collect.SetActive(false);
 			_mega_wheel.gameObject.SetActive(false);
 			panel.complete_mega_bonus();
-			_puzzle_data_arr = new ulong[9];
+			_puzzle_data_arr = new ulong[(int)puzzle_heist.e_size._puzzle_size_];
 			credit(slot, _mega_payout);
 			_mega_multiple = 0;
 		}

@@ -31,7 +31,7 @@ public class BojphBonusPanel : MonoBehaviour
     /// One entry per puzzle slot. Incoming prize arrays are copied by index into it, so they need
     /// at least nine entries.
     /// </summary>
-    private ulong[] _puzzle_data_arr = new ulong[9];  // 현재 퍼즐 정보.
+    private ulong[] _puzzle_data_arr = new ulong[(int)puzzle_heist.e_size._puzzle_size_];  // 현재 퍼즐 정보.
 
     private ushort _limit_total_spin_cnt;  // 현재 상태의 총 몇번 해야 하는 지.
     private ushort _collect_bonus_cnt;  // 한 판의 퍼즐을 완성하기 위해 얻어야 퍼즐 조각 수.
@@ -54,7 +54,7 @@ public class BojphBonusPanel : MonoBehaviour
     [SerializeField] private Transform _trs_start_pos;
     [SerializeField] private Transform[] _trs_end_pos_arr;
     private Vector3 _v_start_pos = Vector3.one;
-    private Vector3[] _v_end_pos_arr = new Vector3[9];
+    private Vector3[] _v_end_pos_arr = new Vector3[(int)puzzle_heist.e_size._puzzle_size_];
     private WaitForSeconds _wfs_1_1f = new WaitForSeconds(1.1f);
     [SerializeField] private BojphBonusMove[] _move_particle_arr;
 
