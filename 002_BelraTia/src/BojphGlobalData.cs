@@ -21,7 +21,7 @@ public class BojphGlobalData : MonoBehaviour
     }
 
 
-    private ushort[] _free_spin_bonus_mutiple_data_arr;
+    private ushort[] _free_spin_bonus_multiple_data_arr;
 
 
     // Use this for initialization
@@ -38,15 +38,15 @@ public class BojphGlobalData : MonoBehaviour
     public void set_free_bonus_multiple_data(ushort[] multiple_data_arr_)
     {
         // Stores a copy of the caller's array; a null array throws here.
-        _free_spin_bonus_mutiple_data_arr = new ushort[multiple_data_arr_.Length];
+        _free_spin_bonus_multiple_data_arr = new ushort[multiple_data_arr_.Length];
         for(int i = 0; i < multiple_data_arr_.Length; ++i)
         {
-            _free_spin_bonus_mutiple_data_arr[i] = multiple_data_arr_[i];
+            _free_spin_bonus_multiple_data_arr[i] = multiple_data_arr_[i];
         }
     }
 
     public ushort[] get_free_bonus_multiple_data()
     {
-        return _free_spin_bonus_mutiple_data_arr;
+        return _free_spin_bonus_multiple_data_arr;
     }
 }
