@@ -84,8 +84,7 @@ public class BojphBonusWildSymbol : BojphSymbol
     // 화면에 해당 베팅 대입하여 보여주기.kmbt
     public void show_coin()
     {
-        var str = SlotCommonResources.Instance.get_kmbt_0_xx_ver(_bonus_coin);
-        _imgf_normal_prize.SetString(str);
+        _imgf_normal_prize.SetString(SlotCommonResources.Instance.get_kmbt_0_xx_ver(_bonus_coin));
     }
 
     public override void InsertReel(Vector3 _v3Pos, Transform _trsParant)
