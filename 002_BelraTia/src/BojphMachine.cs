@@ -34,7 +34,7 @@ public class BojphMachine : SlotMachine
         {
             strips.Add(StripCutting(_slot_manager.liReelStrip[0].GetStrip[j].GetStripList));
         }
-        _reel_manager.initRillLine(strips);
+        _reel_manager.initReelLine(strips);
         
     }
 

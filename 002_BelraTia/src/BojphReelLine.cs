@@ -88,7 +88,7 @@ public class BojphReelLine : ReelLine {
         yield return new WaitForSeconds(fUpTime);
         isRollEnd = true;
         ShowSymbolStopEffect();
-        sReelManager.EndReeLine(0);
+        sReelManager.EndReelLine(0);
     }
 
     protected override void StartRollIntervalStopRoll(Action _acEvent)

@@ -231,7 +231,7 @@ public class BojphReelManager : ReelManager
                 // chasing time of earlier reels to their roll time.
                 if (!_slot_re_spin.spin_roll_on(i))
                 {
-                    EndReeLine(0);
+                    EndReelLine(0);
                 }
                 else
                 {

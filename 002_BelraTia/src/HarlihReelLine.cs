@@ -101,7 +101,7 @@ public class HarlihReelLine : ReelLine
         { yield return new WaitForSeconds(1f); }
 
         // The main reels report with 0; the single respin cells report with 15.
-        sReelManager.EndReeLine(0);
+        sReelManager.EndReelLine(0);
     }
 
     protected override void StartRollIntervalStopRoll(System.Action _acEvent)

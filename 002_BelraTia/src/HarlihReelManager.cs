@@ -238,7 +238,7 @@ public class HarlihReelManager : ReelManager {
                     if (!_slot_re_spin.spin_roll_on(idxNum))
                     {
                         // Cells that don't spin report an end at once with 15.
-                        EndReeLine(15);
+                        EndReelLine(15);
                     }
                     else
                     {

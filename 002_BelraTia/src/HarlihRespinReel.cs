@@ -82,7 +82,7 @@ public class HarlihRespinReel : ReelLine
         // the end report.
         if (_is_stop_ani) yield return new WaitForSeconds(1f);
 
-        sReelManager.EndReeLine(15);
+        sReelManager.EndReelLine(15);
     }
 
     protected override void StartRollIntervalStopRoll(System.Action ac_event_)

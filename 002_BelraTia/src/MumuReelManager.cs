@@ -256,7 +256,7 @@ public class MumuReelManager : ReelManager
                 // time.
                 if (_slot_re_spin.spin_roll_on(i) == false)
                 {
-                    EndReeLine(0);
+                    EndReelLine(0);
                     continue;
                 }
                 respinChasingTime = _slot_re_spin.get_respin_chasing_time(i);

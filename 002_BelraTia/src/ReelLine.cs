@@ -160,7 +160,7 @@ public abstract class ReelLine : MonoBehaviour
 		{
 			float dis = fSpinCurrentSpeed * Time.deltaTime;
 			_symbol_arr[nMoveHeaderIndex].trsMy.localPosition -= Vector3.up * dis;
-			move_rill_objs(dis);
+			move_reel_objs(dis);
 			yield return null;
 		}
 	}
@@ -171,13 +171,13 @@ public abstract class ReelLine : MonoBehaviour
 		while (true)
 		{
 			float y = _symbol_arr[nMoveHeaderIndex].trsMy.localPosition.y;
-			move_rill_objs(before - y);
+			move_reel_objs(before - y);
 			before = y;
 			yield return null;
 		}
 	}
 
-	void move_rill_objs(float _fDis)
+	void move_reel_objs(float _fDis)
 	{
 		for (int i = 0; i < _symbol_arr.Length; i++)
 			if (i != nMoveHeaderIndex) _symbol_arr[i].trsMy.localPosition -= Vector3.up * _fDis;
@@ -242,7 +242,7 @@ public abstract class ReelLine : MonoBehaviour
 		PlayReelStopSound();
 		isRollEnd = true;
 		ShowSymbolStopEffect();
-		sReelManager.EndReeLine(0);
+		sReelManager.EndReelLine(0);
 	}
 
 	protected virtual void StartRollIntervalStopRoll(Action _acEvent) { _acEvent(); }

@@ -82,7 +82,7 @@ public abstract class ReelManager : MonoBehaviour
 	/// <summary>
 	/// Builds the reels from strip set 0 and shows the first board.
 	/// </summary>
-	public void initRillLine(List<uint[]> _liStrip)
+	public void initReelLine(List<uint[]> _liStrip)
 	{
 		byte[,] first = get_first_reel();
 		for (int i = 0; i < _reel_lines_arr.Length && i < _liStrip.Count; i++)
@@ -173,7 +173,7 @@ public abstract class ReelManager : MonoBehaviour
 	/// <summary>
 	/// A reel (tag 0) or a re-spin cell (tag 15) stopped; after the last one the roll ends.
 	/// </summary>
-	public void EndReeLine(int _nTag)
+	public void EndReelLine(int _nTag)
 	{
 		_n_end_reel_count++;
 		if (_n_end_reel_count < (_nTag == 15 ? 15 : _reel_lines_arr.Length)) return;

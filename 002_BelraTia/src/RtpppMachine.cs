@@ -45,7 +45,7 @@ public class RtpppMachine : SlotMachine
             }
             strips.Add(ids);
         }
-        _reel_manager.initRillLine(strips);
+        _reel_manager.initReelLine(strips);
     }
 
     public override bool RunSpinMachine(slot_machine.bet_info _BetInfo, ulong _lSeed)
