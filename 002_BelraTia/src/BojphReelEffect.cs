@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class BojphReelEffect : ReelEffect {
 
-    public override void ShowSpecialChaisng(int _nReelIndex, bool _isOn)
+    public override void ShowSpecialChasing(int _nReelIndex, bool _isOn)
     {
         // The reel index is ignored. Both chasing objects turn on or off together, so the array
         // needs at least two entries.

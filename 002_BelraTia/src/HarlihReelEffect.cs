@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class HarlihReelEffect : ReelEffect
 {
-    public override void ShowSpecialChaisng(int _nReelIndex, bool _isOn)
+    public override void ShowSpecialChasing(int _nReelIndex, bool _isOn)
     {
         // The reel index is ignored: both chasing objects switch together, so arrGoBonusChasing
         // must hold at least two entries.

@@ -23,7 +23,7 @@ public class ReelEffect : MonoBehaviour
 	public void ShowFreeSpinChasing(int _nReelIndex, bool _isOn) { set(arrGoFreeSpinChasing, _nReelIndex, _isOn); }
 	public virtual void ShowReSpinChasing(int _nReelIndex, bool _isOn) { set(arrGoReSpinChasing, _nReelIndex, _isOn); }
 	public void SetSlowChasing(int _nReelIndex, bool _isOn) { set(arrGoSlowChasing, _nReelIndex, _isOn); }
-	public virtual void ShowSpecialChaisng(int _nReelIndex, bool _isOn) { }
+	public virtual void ShowSpecialChasing(int _nReelIndex, bool _isOn) { }
 
 	public void ShowReelStopAnimation(int _nReelIndex)
 	{

@@ -265,7 +265,7 @@ public abstract class ReelLine : MonoBehaviour
 		}
 		if (_isOn) _as_chasing = SoundPlayer.Instance.play_sound(nJackpotOn == -1 || snd.sndChasingJackpot.Audio == null ? snd.sndChasing : snd.sndChasingJackpot, 0f, 0f, false);
 		sReelManager._reel_effect.ShowNormalChasing(_reel_index, _isOn);
-		sReelManager._reel_effect.ShowSpecialChaisng(_reel_index, _isOn);
+		sReelManager._reel_effect.ShowSpecialChasing(_reel_index, _isOn);
 	}
 
 	/// <summary>
