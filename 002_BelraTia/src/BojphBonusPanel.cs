@@ -108,7 +108,7 @@ public class BojphBonusPanel : MonoBehaviour
 
     private void OnDestroy()
     {
-        SlotCommonResources.Instance.remove_chage_bet_use(gameObject);
+        SlotCommonResources.Instance.remove_change_bet_use(gameObject);
     }
 
     public void set_puzzle_heist_bonus_accumulate_notify(ushort collect_step_

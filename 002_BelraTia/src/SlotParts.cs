@@ -138,7 +138,7 @@ public class SlotCommonResources : core.foundation.CSingleton<SlotCommonResource
 	public int get_current_bet_id() { return (int)_bet_id; }
 	public int get_my_slot_join_min_bet_id() { return 0; }
 	public void register_change_bet_use(GameObject _go) { if (!_change_bet_l.Contains(_go)) _change_bet_l.Add(_go); }
-	public void remove_chage_bet_use(GameObject _go) { _change_bet_l.Remove(_go); }
+	public void remove_change_bet_use(GameObject _go) { _change_bet_l.Remove(_go); }
 
 	/// <summary>
 	/// K/M/B/T with up to two decimals cut, e.g. 12345 gives "12.34K" and 500 gives "500".
