@@ -34,7 +34,7 @@ public abstract class SlotObjManager : MonoBehaviour
 	private ImageFont ImgFWinAniGold;									// 승리했을 경우 상금
 	public ImageFont RegisterImgFWinAniGold { set { ImgFWinAniGold = value; } }
 	private ImageFont imgFBigWinAniGold;								// 빅윈했을 경우 상금
-	public ImageFont RigsterImgFBigWinAniGold { set { imgFBigWinAniGold = value; } }
+	public ImageFont RegisterImgFBigWinAniGold { set { imgFBigWinAniGold = value; } }
 
 	private ImageFont imgFJackPotAniGold;								// 잭팟했을 경우 상금
 	public ImageFont RegisterImgFJackPotAniGold { set { imgFJackPotAniGold = value; } }
@@ -343,13 +343,13 @@ public abstract class SlotObjManager : MonoBehaviour
 	public void ClickAutoSpinOff()             // << 오토 스핀 중지 버튼을 누르는 이벤트는 오토 스핀을 체크 하면 호출이 된다!?
 	{
 		sSlotManager.GetAutoSpin = false;
-		ChageAutoSpinOff();
+		ChangeAutoSpinOff();
 	}
 
 	/// <summary>
 	///  오토 스핀 끌때 버튼을 바꿔 주는 함수.
 	/// </summary>
-	public void ChageAutoSpinOff()
+	public void ChangeAutoSpinOff()
 	{
 		// During the win sequence, while double-up is in use, the button is left unchanged.
 		if ((sSlotManager.GameStatus == eSLGameStatus.SPIN_READY || sSlotManager.GameStatus == eSLGameStatus.SPIN) == true)
