@@ -357,7 +357,7 @@ public abstract class SlotObjManager : MonoBehaviour
 		else if(sSlotManager.GameStatus == eSLGameStatus.SPIN_WIN_SEQUENCE && sReelManager.get_use_double_win_up == false)
 		{
 			// <<< 더블업 아이템 사용중일 때에는 스킵 버튼으로 바뀌지 않게 한다. 
-				ChangeSpinBtn(2);    // 상금 연출 시작 되면 스킵으로..
+				ChangeSpinBtn(SpinState.SPIN_GAIN_COIN);    // 상금 연출 시작 되면 스킵으로..
 		}	
 		else if (sSlotManager.GameStatus == eSLGameStatus.READY)
 			ChangeSpinBtn(0);    // 오토 스핀 취소 하면 다른 버튼으로 ( 스핀을 누르시면 미니게임에 참여 하실수 있습니다.)
@@ -584,7 +584,7 @@ public abstract class SlotObjManager : MonoBehaviour
 			{
 				// Index 2 is the skip button. A board tap skips only while that button is shown,
 				// because ClickSkipBtn itself checks no status.
-				if( arrGoSpinBtn[2].gameObject.activeSelf )		// 보여지고 있을 경우에만 스킵이 동작해야 함
+				if( arrGoSpinBtn[SpinState.SPIN_GAIN_COIN].gameObject.activeSelf )		// 보여지고 있을 경우에만 스킵이 동작해야 함
 					ClickSkipBtn();
 				break;
 			}
