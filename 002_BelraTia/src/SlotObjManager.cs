@@ -1307,8 +1307,8 @@ public abstract class SlotObjManager : MonoBehaviour
 	//-------------------------------------------------------------------------------------------------------------
 	public void set_tutorial()
 	{
-		GameObject stutorial_ = (GameObject)Instantiate( Resources.Load("Tutorial/Prefab/TutorialPopup") ) as GameObject;
-		Transform trs_	= stutorial_.transform;
+		GameObject go_tutorial_ = (GameObject)Instantiate( Resources.Load("Tutorial/Prefab/TutorialPopup") );
+		Transform trs_	= go_tutorial_.transform;
 		trs_.SetParent( GameObject.Find("PopupCanvasWithEFF/Popup").transform );
 		// SetParent keeps the world transform by default, so scale and position are reset after
 		// parenting.
