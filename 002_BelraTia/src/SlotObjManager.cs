@@ -557,10 +557,10 @@ public abstract class SlotObjManager : MonoBehaviour
 	/// </summary>
 	public void enable_bet_up_down_btn()
 	{
-		int my_bet_in_ = sSlotManager._bet_select_index;
+		int my_bet_index_ = sSlotManager._bet_select_index;
 
-		machineBottomUI.enable_btn_bet_up( check_show_bet_select_by_new_bet_index( my_bet_in_ + 1 ) );
-		machineBottomUI.enable_btn_bet_down( check_show_bet_select_by_new_bet_index( my_bet_in_ - 1 ) );
+		machineBottomUI.enable_btn_bet_up( check_show_bet_select_by_new_bet_index( my_bet_index_ + 1 ) );
+		machineBottomUI.enable_btn_bet_down( check_show_bet_select_by_new_bet_index( my_bet_index_ - 1 ) );
 	}
 
 	/// <summary>
@@ -1160,15 +1160,15 @@ public abstract class SlotObjManager : MonoBehaviour
 		// machineBottomUIText stays null.
 		if( machineBottomUI == null )
 		{
-			GameObject objMyProfile = GameObject.Find("BottomCanvas/MachineType01BottomUIPos/MachineType01BottomUI");
-			if( objMyProfile == null )
+			GameObject objBottomUI = GameObject.Find("BottomCanvas/MachineType01BottomUIPos/MachineType01BottomUI");
+			if( objBottomUI == null )
 				return;
-			machineBottomUI = objMyProfile.GetComponent<MachineBottomUI>();
+			machineBottomUI = objBottomUI.GetComponent<MachineBottomUI>();
 
-			objMyProfile = GameObject.Find("FontCanvas/MachineBottomUIText");
-			if( objMyProfile == null )
+			objBottomUI = GameObject.Find("FontCanvas/MachineBottomUIText");
+			if( objBottomUI == null )
 				return;
-			machineBottomUIText = objMyProfile.GetComponent<MachineBottomUIText>();
+			machineBottomUIText = objBottomUI.GetComponent<MachineBottomUIText>();
 			machineBottomUIText.get_bottom_param();
 		}
 	}
