@@ -70,12 +70,12 @@ public class SoundPlayer : CSingleton<SoundPlayer>
 		if (_sndParam.Audio == null)
 			return null;
 
-		int _nAudioSornceNum = CheckEnableSoundOn();
-		liAudioSource[_nAudioSornceNum].clip = _sndParam.Audio;
-		liAudioSource[_nAudioSornceNum].volume = _sndParam.fLoundness;
-		StartCoroutine(EventSetSound(_nAudioSornceNum, _fSndDelay, _fEndTime, is_loop_));
+		int _nAudioSourceNum = CheckEnableSoundOn();
+		liAudioSource[_nAudioSourceNum].clip = _sndParam.Audio;
+		liAudioSource[_nAudioSourceNum].volume = _sndParam.fLoundness;
+		StartCoroutine(EventSetSound(_nAudioSourceNum, _fSndDelay, _fEndTime, is_loop_));
 
-		return liAudioSource[_nAudioSornceNum];
+		return liAudioSource[_nAudioSourceNum];
 	}
 
 	public AudioSource play_sound(GameSoundManager.SND_PARM_TIME _SoundParam)
@@ -83,12 +83,12 @@ public class SoundPlayer : CSingleton<SoundPlayer>
 		if (_SoundParam.Audio == null)
 			return null;
 
-		int _nAudioSornceNum = CheckEnableSoundOn();
-		liAudioSource[_nAudioSornceNum].clip = _SoundParam.Audio;
-		liAudioSource[_nAudioSornceNum].volume = _SoundParam.fLoundness;
-		StartCoroutine(EventSetSound(_nAudioSornceNum, _SoundParam.fDelayTime));
+		int _nAudioSourceNum = CheckEnableSoundOn();
+		liAudioSource[_nAudioSourceNum].clip = _SoundParam.Audio;
+		liAudioSource[_nAudioSourceNum].volume = _SoundParam.fLoundness;
+		StartCoroutine(EventSetSound(_nAudioSourceNum, _SoundParam.fDelayTime));
 
-		return liAudioSource[_nAudioSornceNum];
+		return liAudioSource[_nAudioSourceNum];
 	}
 
 	public AudioSource play_sound(GameSoundManager.SND_PARM_TIME _SoundParam, bool is_loop_ = false )
@@ -96,12 +96,12 @@ public class SoundPlayer : CSingleton<SoundPlayer>
 		if (_SoundParam.Audio == null)
 			return null;
 
-		int _nAudioSornceNum = CheckEnableSoundOn();
-		liAudioSource[_nAudioSornceNum].clip = _SoundParam.Audio;
-		liAudioSource[_nAudioSornceNum].volume = _SoundParam.fLoundness;
-		StartCoroutine(EventSetSound(_nAudioSornceNum, _SoundParam.fDelayTime, 0.0f, is_loop_ ));
+		int _nAudioSourceNum = CheckEnableSoundOn();
+		liAudioSource[_nAudioSourceNum].clip = _SoundParam.Audio;
+		liAudioSource[_nAudioSourceNum].volume = _SoundParam.fLoundness;
+		StartCoroutine(EventSetSound(_nAudioSourceNum, _SoundParam.fDelayTime, 0.0f, is_loop_ ));
 
-		return liAudioSource[_nAudioSornceNum];
+		return liAudioSource[_nAudioSourceNum];
 	}
 
 	/// <summary>
