@@ -197,13 +197,13 @@ public class ImageFont : MonoBehaviour
 
 		AllClear();
 
-		string _strVale = string.Empty;
+		string _strValue = string.Empty;
 
 		if (_type != StringKit.MONEY_VIEW_TYPE.none)
-			_strVale = _lValue.numberToString(( int )_type);
+			_strValue = _lValue.numberToString(( int )_type);
 
-		_str_prev_value = _strVale;
-		arrCValue = _strVale.ToCharArray();
+		_str_prev_value = _strValue;
+		arrCValue = _strValue.ToCharArray();
 		int nStringValueIndex = -1;
 
 		for (int i = 0; i < arrCValue.Length; i++)
@@ -229,13 +229,13 @@ public class ImageFont : MonoBehaviour
 
 		AllClear();
 
-		string _strVale = string.Empty;
+		string _strValue = string.Empty;
 
 		if (_type != 0 )
-			_strVale = _lValue.numberToString(_type, _max_count);
+			_strValue = _lValue.numberToString(_type, _max_count);
 
-		_str_prev_value = _strVale;
-		arrCValue = _strVale.ToCharArray();
+		_str_prev_value = _strValue;
+		arrCValue = _strValue.ToCharArray();
 		int nStringValueIndex = -1;
 
 		for (int i = 0; i < arrCValue.Length; i++)
