@@ -471,8 +471,8 @@ public class ImageFont : MonoBehaviour
 
 
 	/// <summary>
-	/// A nonzero money_view_type takes precedence and turns numberToCreadit off. Otherwise
-	/// l_use_kmbt_ is the threshold from which numberToCreadit shortens values; 0 means never.
+	/// A nonzero money_view_type takes precedence and turns numberToCredit off. Otherwise
+	/// l_use_kmbt_ is the threshold from which numberToCredit shortens values; 0 means never.
 	/// </summary>
 	public void set_text_tween_gold(ulong _lValue, float _fDelayTime = 0, bool _isTweenSave = false, ulong l_use_kmbt_ = 0, System.Action ac_end_event_ = null , 
 		int money_view_type = 0, int max_count = 0, ulong kmbt_start_ = 0, int kmbt_max_cnt_ = 0)
@@ -545,7 +545,7 @@ public class ImageFont : MonoBehaviour
 	/// "12.34K", 123456 gives "123.4K". Values must have 4 to 15 digits, or the index into _KMBT
 	/// falls outside 0..3.
 	/// </summary>
-	public string numberToCreadit(ulong coin_)
+	public string numberToCredit(ulong coin_)
 	{
 		string _str_result = string.Empty;
 
@@ -660,7 +660,7 @@ public class ImageFont : MonoBehaviour
 			}
 			else
 			{
-				SetString(numberToCreadit(lValue));
+				SetString(numberToCredit(lValue));
 			}
 			yield return _wfs_0_02f;
 		}
@@ -684,7 +684,7 @@ public class ImageFont : MonoBehaviour
 		}
 		else
 		{
-			SetString(numberToCreadit(lValue));
+			SetString(numberToCredit(lValue));
 		}
 
 		// The callback runs once and is then cleared; is_event_tweening still returns true while
@@ -727,7 +727,7 @@ public class ImageFont : MonoBehaviour
         }
         else
         {
-            SetString(numberToCreadit(lValue));
+            SetString(numberToCredit(lValue));
         }
 	}
 }
