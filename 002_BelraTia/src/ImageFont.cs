@@ -549,9 +549,7 @@ public class ImageFont : MonoBehaviour
 	{
 		string _str_result = string.Empty;
 
-		ulong _l_number = coin_;
-
-		if (_l_number >= _l_use_kmbt)
+		if (coin_ >= _l_use_kmbt)
 		{
 			string _str_number = coin_.ToString();
 			int _n_decimal = 0;
@@ -564,13 +562,13 @@ public class ImageFont : MonoBehaviour
 			string _str_second = string.Empty;
 
 			if (_n_two_index == 0)
-				_n_decimal = (int)((double)coin_ * 0.001);
+				_n_decimal = (int)(coin_ * 0.001);
 			else if (_n_two_index == 1)
-				_n_decimal = (int)((double)coin_ * 0.000001);
+				_n_decimal = (int)(coin_ * 0.000001);
 			else if (_n_two_index == 2)
-				_n_decimal = (int)((double)coin_ * 0.000000001);
+				_n_decimal = (int)(coin_ * 0.000000001);
 			else if (_n_two_index == 3)
-				_n_decimal = (int)((double)coin_ * 0.000000000001);
+				_n_decimal = (int)(coin_ * 0.000000000001);
 
 			_str_second = coin_.ToString();
 
@@ -597,7 +595,7 @@ public class ImageFont : MonoBehaviour
 		else
 		{
 			// Below _l_use_kmbt the full value is shown with thousands separators.
-			_str_result = string.Format("{0}{1:#,##0}", string.Empty, _l_number);
+			_str_result = string.Format("{0}{1:#,##0}", string.Empty, coin_);
 		}
 
 		return _str_result;
