@@ -552,32 +552,32 @@ public class ImageFont : MonoBehaviour
 		if (coin_ >= _l_use_kmbt)
 		{
 			string _str_number = coin_.ToString();
-			int _n_decimal = 0;
+			int _n_whole = 0;
 			int _n_len = _str_number.Length - 1;
-			int _n_two_index = 0;
+			int _n_unit_index = 0;
 			// (digit count - 1) / 3 - 1 picks the unit: 4 to 6 digits give 0 (K), 7 to 9 give 1
 			// (M).
-			_n_two_index = _n_len / 3 - 1;
+			_n_unit_index = _n_len / 3 - 1;
 
 			string _str_second = string.Empty;
 
-			if (_n_two_index == 0)
-				_n_decimal = (int)(coin_ * 0.001);
-			else if (_n_two_index == 1)
-				_n_decimal = (int)(coin_ * 0.000001);
-			else if (_n_two_index == 2)
-				_n_decimal = (int)(coin_ * 0.000000001);
-			else if (_n_two_index == 3)
-				_n_decimal = (int)(coin_ * 0.000000000001);
+			if (_n_unit_index == 0)
+				_n_whole = (int)(coin_ * 0.001);
+			else if (_n_unit_index == 1)
+				_n_whole = (int)(coin_ * 0.000001);
+			else if (_n_unit_index == 2)
+				_n_whole = (int)(coin_ * 0.000000001);
+			else if (_n_unit_index == 3)
+				_n_whole = (int)(coin_ * 0.000000000001);
 
 			_str_second = coin_.ToString();
 
-			if (_n_decimal < 10)
+			if (_n_whole < 10)
 			{
 				_str_second = _str_second.Remove(0, 1);
 				_str_second = _str_second.Remove(3);
 			}
-			else if (_n_decimal < 100)
+			else if (_n_whole < 100)
 			{
 				_str_second = _str_second.Remove(0, 2);
 				_str_second = _str_second.Remove(2);
@@ -590,7 +590,7 @@ public class ImageFont : MonoBehaviour
 
 			char[] _KMBT = { 'K', 'M', 'B', 'T' };
 
-			_str_result = string.Format("{0}.{1}{2}", _n_decimal, _str_second, _KMBT[_n_two_index]);
+			_str_result = string.Format("{0}.{1}{2}", _n_whole, _str_second, _KMBT[_n_unit_index]);
 		}
 		else
 		{
