@@ -639,7 +639,7 @@ public class ImageFont : MonoBehaviour
 
 			// lSubValue passes through float, so steps on large differences are approximate; the
 			// exact target is set after the loop.
-			lValue = (ulong)((float)lSubValue * fDurationPer) + lBaseValue;
+			lValue = (ulong)(lSubValue * fDurationPer) + lBaseValue;
 			if (_money_view_type != 0 )
 			{
 				// A _kmbt_start of 0 means the display never switches to KMBT.
