@@ -55,7 +55,7 @@ public class SoundPlayer : CSingleton<SoundPlayer>
 		if (_Audioclip == null)
 			return null;
 
-		int nPlayNumber = CheckEnableSoundOn();
+		int nPlayNumber = GetFreeSourceIndex();
 		// The clip is set before the delay so the source stays reserved, and another call during
 		// the delay picks a different one.
 		liAudioSource[nPlayNumber].clip = _Audioclip;
@@ -70,7 +70,7 @@ public class SoundPlayer : CSingleton<SoundPlayer>
 		if (_sndParam.Audio == null)
 			return null;
 
-		int _nAudioSourceNum = CheckEnableSoundOn();
+		int _nAudioSourceNum = GetFreeSourceIndex();
 		liAudioSource[_nAudioSourceNum].clip = _sndParam.Audio;
 		liAudioSource[_nAudioSourceNum].volume = _sndParam.fLoundness;
 		StartCoroutine(EventSetSound(_nAudioSourceNum, _fSndDelay, _fEndTime, is_loop_));
@@ -83,7 +83,7 @@ public class SoundPlayer : CSingleton<SoundPlayer>
 		if (_SoundParam.Audio == null)
 			return null;
 
-		int _nAudioSourceNum = CheckEnableSoundOn();
+		int _nAudioSourceNum = GetFreeSourceIndex();
 		liAudioSource[_nAudioSourceNum].clip = _SoundParam.Audio;
 		liAudioSource[_nAudioSourceNum].volume = _SoundParam.fLoundness;
 		StartCoroutine(EventSetSound(_nAudioSourceNum, _SoundParam.fDelayTime));
@@ -96,7 +96,7 @@ public class SoundPlayer : CSingleton<SoundPlayer>
 		if (_SoundParam.Audio == null)
 			return null;
 
-		int _nAudioSourceNum = CheckEnableSoundOn();
+		int _nAudioSourceNum = GetFreeSourceIndex();
 		liAudioSource[_nAudioSourceNum].clip = _SoundParam.Audio;
 		liAudioSource[_nAudioSourceNum].volume = _SoundParam.fLoundness;
 		StartCoroutine(EventSetSound(_nAudioSourceNum, _SoundParam.fDelayTime, 0.0f, is_loop_ ));
@@ -245,7 +245,7 @@ public class SoundPlayer : CSingleton<SoundPlayer>
 		}
 	}
 
-	int CheckEnableSoundOn()
+	int GetFreeSourceIndex()
 	{
 		int _nPlayNumber = -1;
 
