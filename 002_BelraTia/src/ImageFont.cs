@@ -729,3 +729,8 @@ public class ImageFont : MonoBehaviour
         }
 	}
 }
+
+/// <summary>
+/// The sprite index of each ImageFont character that is not a digit.
+/// </summary>
+public enum BONUS_NUMBER_INDEX { RESERVED_SPACE = -2, COMMA = 10, NUM_KMBT_K = 11, NUM_KMBT_M = 12, NUM_KMBT_B = 13, NUM_KMBT_T = 14, FULL_STOP = 15, X = 16, PERSENT = 17, DOLLAR = 18 }
