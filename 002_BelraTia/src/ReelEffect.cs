@@ -14,15 +14,15 @@ public class ReelEffect : MonoBehaviour
 	[SerializeField] protected GameObject[] arrGoScatterWin = new GameObject[0];
 	[SerializeField] protected Animator[] arrAniScatterBg = new Animator[0];
 
-	static void set(GameObject[] _arr, int _nIndex, bool _isOn)
+	static void set_active(GameObject[] _arr, int _nIndex, bool _isOn)
 	{
 		if (_nIndex >= 0 && _nIndex < _arr.Length && _arr[_nIndex] != null) _arr[_nIndex].SetActive(_isOn);
 	}
 
-	public void ShowNormalChasing(int _nReelIndex, bool _isOn) { set(arrGoNormalChasing, _nReelIndex, _isOn); }
-	public void ShowFreeSpinChasing(int _nReelIndex, bool _isOn) { set(arrGoFreeSpinChasing, _nReelIndex, _isOn); }
-	public virtual void ShowReSpinChasing(int _nReelIndex, bool _isOn) { set(arrGoReSpinChasing, _nReelIndex, _isOn); }
-	public void SetSlowChasing(int _nReelIndex, bool _isOn) { set(arrGoSlowChasing, _nReelIndex, _isOn); }
+	public void ShowNormalChasing(int _nReelIndex, bool _isOn) { set_active(arrGoNormalChasing, _nReelIndex, _isOn); }
+	public void ShowFreeSpinChasing(int _nReelIndex, bool _isOn) { set_active(arrGoFreeSpinChasing, _nReelIndex, _isOn); }
+	public virtual void ShowReSpinChasing(int _nReelIndex, bool _isOn) { set_active(arrGoReSpinChasing, _nReelIndex, _isOn); }
+	public void SetSlowChasing(int _nReelIndex, bool _isOn) { set_active(arrGoSlowChasing, _nReelIndex, _isOn); }
 	public virtual void ShowSpecialChasing(int _nReelIndex, bool _isOn) { }
 
 	public void ShowReelStopAnimation(int _nReelIndex)
