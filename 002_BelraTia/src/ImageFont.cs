@@ -197,13 +197,13 @@ public class ImageFont : MonoBehaviour
 
 		AllClear();
 
-		string _strVale = string.Empty;
+		string _strValue = string.Empty;
 
 		if (_type != StringKit.MONEY_VIEW_TYPE.none)
-			_strVale = _lValue.numberToString(( int )_type);
+			_strValue = _lValue.numberToString(( int )_type);
 
-		_str_prev_value = _strVale;
-		arrCValue = _strVale.ToCharArray();
+		_str_prev_value = _strValue;
+		arrCValue = _strValue.ToCharArray();
 		int nStringValueIndex = -1;
 
 		for (int i = 0; i < arrCValue.Length; i++)
@@ -229,13 +229,13 @@ public class ImageFont : MonoBehaviour
 
 		AllClear();
 
-		string _strVale = string.Empty;
+		string _strValue = string.Empty;
 
 		if (_type != 0 )
-			_strVale = _lValue.numberToString(_type, _max_count);
+			_strValue = _lValue.numberToString(_type, _max_count);
 
-		_str_prev_value = _strVale;
-		arrCValue = _strVale.ToCharArray();
+		_str_prev_value = _strValue;
+		arrCValue = _strValue.ToCharArray();
 		int nStringValueIndex = -1;
 
 		for (int i = 0; i < arrCValue.Length; i++)
@@ -471,8 +471,8 @@ public class ImageFont : MonoBehaviour
 
 
 	/// <summary>
-	/// A nonzero money_view_type takes precedence and turns numberToCreadit off. Otherwise
-	/// l_use_kmbt_ is the threshold from which numberToCreadit shortens values; 0 means never.
+	/// A nonzero money_view_type takes precedence and turns numberToCredit off. Otherwise
+	/// l_use_kmbt_ is the threshold from which numberToCredit shortens values; 0 means never.
 	/// </summary>
 	public void set_text_tween_gold(ulong _lValue, float _fDelayTime = 0, bool _isTweenSave = false, ulong l_use_kmbt_ = 0, System.Action ac_end_event_ = null , 
 		int money_view_type = 0, int max_count = 0, ulong kmbt_start_ = 0, int kmbt_max_cnt_ = 0)
@@ -545,41 +545,39 @@ public class ImageFont : MonoBehaviour
 	/// "12.34K", 123456 gives "123.4K". Values must have 4 to 15 digits, or the index into _KMBT
 	/// falls outside 0..3.
 	/// </summary>
-	public string numberToCreadit(ulong coin_)
+	public string numberToCredit(ulong coin_)
 	{
 		string _str_result = string.Empty;
 
-		ulong _l_number = coin_;
-
-		if (_l_number >= _l_use_kmbt)
+		if (coin_ >= _l_use_kmbt)
 		{
 			string _str_number = coin_.ToString();
-			int _n_decimal = 0;
+			int _n_whole = 0;
 			int _n_len = _str_number.Length - 1;
-			int _n_two_index = 0;
+			int _n_unit_index = 0;
 			// (digit count - 1) / 3 - 1 picks the unit: 4 to 6 digits give 0 (K), 7 to 9 give 1
 			// (M).
-			_n_two_index = _n_len / 3 - 1;
+			_n_unit_index = _n_len / 3 - 1;
 
 			string _str_second = string.Empty;
 
-			if (_n_two_index == 0)
-				_n_decimal = (int)((double)coin_ * 0.001);
-			else if (_n_two_index == 1)
-				_n_decimal = (int)((double)coin_ * 0.000001);
-			else if (_n_two_index == 2)
-				_n_decimal = (int)((double)coin_ * 0.000000001);
-			else if (_n_two_index == 3)
-				_n_decimal = (int)((double)coin_ * 0.000000000001);
+			if (_n_unit_index == 0)
+				_n_whole = (int)(coin_ * 0.001);
+			else if (_n_unit_index == 1)
+				_n_whole = (int)(coin_ * 0.000001);
+			else if (_n_unit_index == 2)
+				_n_whole = (int)(coin_ * 0.000000001);
+			else if (_n_unit_index == 3)
+				_n_whole = (int)(coin_ * 0.000000000001);
 
 			_str_second = coin_.ToString();
 
-			if (_n_decimal < 10)
+			if (_n_whole < 10)
 			{
 				_str_second = _str_second.Remove(0, 1);
 				_str_second = _str_second.Remove(3);
 			}
-			else if (_n_decimal < 100)
+			else if (_n_whole < 100)
 			{
 				_str_second = _str_second.Remove(0, 2);
 				_str_second = _str_second.Remove(2);
@@ -592,12 +590,12 @@ public class ImageFont : MonoBehaviour
 
 			char[] _KMBT = { 'K', 'M', 'B', 'T' };
 
-			_str_result = string.Format("{0}.{1}{2}", _n_decimal, _str_second, _KMBT[_n_two_index]);
+			_str_result = string.Format("{0}.{1}{2}", _n_whole, _str_second, _KMBT[_n_unit_index]);
 		}
 		else
 		{
 			// Below _l_use_kmbt the full value is shown with thousands separators.
-			_str_result = string.Format("{0}{1:#,##0}", string.Empty, _l_number);
+			_str_result = string.Format("{0}{1:#,##0}", string.Empty, coin_);
 		}
 
 		return _str_result;
@@ -641,7 +639,7 @@ public class ImageFont : MonoBehaviour
 
 			// lSubValue passes through float, so steps on large differences are approximate; the
 			// exact target is set after the loop.
-			lValue = (ulong)((float)lSubValue * fDurationPer) + lBaseValue;
+			lValue = (ulong)(lSubValue * fDurationPer) + lBaseValue;
 			if (_money_view_type != 0 )
 			{
 				// A _kmbt_start of 0 means the display never switches to KMBT.
@@ -660,7 +658,7 @@ public class ImageFont : MonoBehaviour
 			}
 			else
 			{
-				SetString(numberToCreadit(lValue));
+				SetString(numberToCredit(lValue));
 			}
 			yield return _wfs_0_02f;
 		}
@@ -684,7 +682,7 @@ public class ImageFont : MonoBehaviour
 		}
 		else
 		{
-			SetString(numberToCreadit(lValue));
+			SetString(numberToCredit(lValue));
 		}
 
 		// The callback runs once and is then cleared; is_event_tweening still returns true while
@@ -727,7 +725,12 @@ public class ImageFont : MonoBehaviour
         }
         else
         {
-            SetString(numberToCreadit(lValue));
+            SetString(numberToCredit(lValue));
         }
 	}
 }
+
+/// <summary>
+/// The sprite index of each ImageFont character that is not a digit.
+/// </summary>
+public enum BONUS_NUMBER_INDEX { RESERVED_SPACE = -2, COMMA = 10, NUM_KMBT_K = 11, NUM_KMBT_M = 12, NUM_KMBT_B = 13, NUM_KMBT_T = 14, FULL_STOP = 15, X = 16, PERSENT = 17, DOLLAR = 18 }

@@ -34,7 +34,7 @@ public abstract class SlotObjManager : MonoBehaviour
 	private ImageFont ImgFWinAniGold;									// 승리했을 경우 상금
 	public ImageFont RegisterImgFWinAniGold { set { ImgFWinAniGold = value; } }
 	private ImageFont imgFBigWinAniGold;								// 빅윈했을 경우 상금
-	public ImageFont RigsterImgFBigWinAniGold { set { imgFBigWinAniGold = value; } }
+	public ImageFont RegisterImgFBigWinAniGold { set { imgFBigWinAniGold = value; } }
 
 	private ImageFont imgFJackPotAniGold;								// 잭팟했을 경우 상금
 	public ImageFont RegisterImgFJackPotAniGold { set { imgFJackPotAniGold = value; } }
@@ -343,13 +343,13 @@ public abstract class SlotObjManager : MonoBehaviour
 	public void ClickAutoSpinOff()             // << 오토 스핀 중지 버튼을 누르는 이벤트는 오토 스핀을 체크 하면 호출이 된다!?
 	{
 		sSlotManager.GetAutoSpin = false;
-		ChageAutoSpinOff();
+		ChangeAutoSpinOff();
 	}
 
 	/// <summary>
 	///  오토 스핀 끌때 버튼을 바꿔 주는 함수.
 	/// </summary>
-	public void ChageAutoSpinOff()
+	public void ChangeAutoSpinOff()
 	{
 		// During the win sequence, while double-up is in use, the button is left unchanged.
 		if ((sSlotManager.GameStatus == eSLGameStatus.SPIN_READY || sSlotManager.GameStatus == eSLGameStatus.SPIN) == true)
@@ -357,7 +357,7 @@ public abstract class SlotObjManager : MonoBehaviour
 		else if(sSlotManager.GameStatus == eSLGameStatus.SPIN_WIN_SEQUENCE && sReelManager.get_use_double_win_up == false)
 		{
 			// <<< 더블업 아이템 사용중일 때에는 스킵 버튼으로 바뀌지 않게 한다. 
-				ChangeSpinBtn(2);    // 상금 연출 시작 되면 스킵으로..
+				ChangeSpinBtn(SpinState.SPIN_GAIN_COIN);    // 상금 연출 시작 되면 스킵으로..
 		}	
 		else if (sSlotManager.GameStatus == eSLGameStatus.READY)
 			ChangeSpinBtn(0);    // 오토 스핀 취소 하면 다른 버튼으로 ( 스핀을 누르시면 미니게임에 참여 하실수 있습니다.)
@@ -557,10 +557,10 @@ public abstract class SlotObjManager : MonoBehaviour
 	/// </summary>
 	public void enable_bet_up_down_btn()
 	{
-		int my_bet_in_ = sSlotManager._bet_select_index;
+		int my_bet_index_ = sSlotManager._bet_select_index;
 
-		machineBottomUI.enable_btn_bet_up( check_show_bet_select_by_new_bet_index( my_bet_in_ + 1 ) );
-		machineBottomUI.enable_btn_bet_down( check_show_bet_select_by_new_bet_index( my_bet_in_ - 1 ) );
+		machineBottomUI.enable_btn_bet_up( check_show_bet_select_by_new_bet_index( my_bet_index_ + 1 ) );
+		machineBottomUI.enable_btn_bet_down( check_show_bet_select_by_new_bet_index( my_bet_index_ - 1 ) );
 	}
 
 	/// <summary>
@@ -584,7 +584,7 @@ public abstract class SlotObjManager : MonoBehaviour
 			{
 				// Index 2 is the skip button. A board tap skips only while that button is shown,
 				// because ClickSkipBtn itself checks no status.
-				if( arrGoSpinBtn[2].gameObject.activeSelf )		// 보여지고 있을 경우에만 스킵이 동작해야 함
+				if( arrGoSpinBtn[SpinState.SPIN_GAIN_COIN].gameObject.activeSelf )		// 보여지고 있을 경우에만 스킵이 동작해야 함
 					ClickSkipBtn();
 				break;
 			}
@@ -1160,15 +1160,15 @@ public abstract class SlotObjManager : MonoBehaviour
 		// machineBottomUIText stays null.
 		if( machineBottomUI == null )
 		{
-			GameObject objMyProfile = GameObject.Find("BottomCanvas/MachineType01BottomUIPos/MachineType01BottomUI");
-			if( objMyProfile == null )
+			GameObject objBottomUI = GameObject.Find("BottomCanvas/MachineType01BottomUIPos/MachineType01BottomUI");
+			if( objBottomUI == null )
 				return;
-			machineBottomUI = objMyProfile.GetComponent<MachineBottomUI>();
+			machineBottomUI = objBottomUI.GetComponent<MachineBottomUI>();
 
-			objMyProfile = GameObject.Find("FontCanvas/MachineBottomUIText");
-			if( objMyProfile == null )
+			objBottomUI = GameObject.Find("FontCanvas/MachineBottomUIText");
+			if( objBottomUI == null )
 				return;
-			machineBottomUIText = objMyProfile.GetComponent<MachineBottomUIText>();
+			machineBottomUIText = objBottomUI.GetComponent<MachineBottomUIText>();
 			machineBottomUIText.get_bottom_param();
 		}
 	}
@@ -1307,8 +1307,8 @@ public abstract class SlotObjManager : MonoBehaviour
 	//-------------------------------------------------------------------------------------------------------------
 	public void set_tutorial()
 	{
-		GameObject stutorial_ = (GameObject)Instantiate( Resources.Load("Tutorial/Prefab/TutorialPopup") ) as GameObject;
-		Transform trs_	= stutorial_.transform;
+		GameObject go_tutorial_ = (GameObject)Instantiate( Resources.Load("Tutorial/Prefab/TutorialPopup") );
+		Transform trs_	= go_tutorial_.transform;
 		trs_.SetParent( GameObject.Find("PopupCanvasWithEFF/Popup").transform );
 		// SetParent keeps the world transform by default, so scale and position are reset after
 		// parenting.
