@@ -15,13 +15,12 @@ namespace BelraTia.protocol.frontend.data_center {
         /// </summary>
         public class data_center_worker {
                 /// <summary>
-                /// Only ring_game_join_request writes these. The matchmaking request has parameters
-                /// of the same names that shadow them, so matchmaking leaves them unchanged. The
+                /// Only ring_game_join_request writes these; matchmaking leaves them unchanged. The
                 /// join response and the invite-full popup read them, so they hold the last join
                 /// sent, not the table named in a response.
                 /// </summary>
-                uint _theme_id;
-                byte _game_id;
+                uint _join_theme_id;
+                byte _join_game_id;
                 /// <summary>
                 /// Listeners waiting for a biggest-jackpot value. Duplicates are allowed. An entry
                 /// leaves the list when it is cancelled, or when a matching response arrives while
@@ -458,14 +457,13 @@ namespace BelraTia.protocol.frontend.data_center {
 	        // join request
 	        public void ring_game_join_request(uint _theme_id_, byte _game_id_, ulong _table_no_)
 	        {
-	                // Unlike matchmaking, the parameters here end in an underscore, so the ids can
-	                // be stored in the fields. The join response and the invite-full popup read
-	                // them from there.
+	                // Unlike matchmaking, the ids are also stored in the join fields. The join
+	                // response and the invite-full popup read them from there.
 	                ring_game_join_request pk = null;
 	                packet_factory.bring_object<ring_game_join_request>(ref pk);
 	
-                    pk._theme_id = _theme_id = _theme_id_;
-                    pk._game_id = _game_id = _game_id_;
+                    pk._theme_id = _join_theme_id = _theme_id_;
+                    pk._game_id = _join_game_id = _game_id_;
 	                pk._table_no = _table_no_;
 	                pk._user_no = CSingleton<GlobalInstance>.Instance.data.mine._user_no;
 
@@ -493,8 +491,8 @@ namespace BelraTia.protocol.frontend.data_center {
                                             // The lambda reads the fields, which hold the ids just
                                             // set by this request.
                                             return "{\"usn\":\"" + CSingleton<GlobalInstance>.Instance.data.mine._user_no + "\""
-                                                    + ",\"game\":\"" + CSingleton<StringPack>.Instance.GameName(_theme_id, _game_id) + "\""
-                                                    + ",\"theme_id\":" + _theme_id + ",\"game_id\":" + _game_id
+                                                    + ",\"game\":\"" + CSingleton<StringPack>.Instance.GameName(_join_theme_id, _join_game_id) + "\""
+                                                    + ",\"theme_id\":" + _join_theme_id + ",\"game_id\":" + _join_game_id
                                                     + ",\"table\":" + _table_no_
                                                     + "}";
                                     }
@@ -518,8 +516,8 @@ namespace BelraTia.protocol.frontend.data_center {
 		                    CSingleton<GlobalInstance>.Instance.data._ring_game_table_no = pk._table_no;
 	                        // Theme and game come from the fields set by the last join request.
 	                        // The response supplies only the session key and the table.
-	                        CSingleton<GlobalInstance>.Instance.data._ring_game_theme_id = _theme_id;
-	                        CSingleton<GlobalInstance>.Instance.data._ring_game_id = _game_id;
+	                        CSingleton<GlobalInstance>.Instance.data._ring_game_theme_id = _join_theme_id;
+	                        CSingleton<GlobalInstance>.Instance.data._ring_game_id = _join_game_id;
 
 	                        // This call reads pk directly, so it must stay before return_object.
 	                        Networker.Instance._ringgame_worker.table_join_request(pk._table_no, CSingleton<GlobalInstance>.Instance.data.mine._user_no, pk._server_session_key);
@@ -551,7 +549,7 @@ namespace BelraTia.protocol.frontend.data_center {
                         if (popup != null)
                         {
                                 // Uses the ids from the last join request.
-                                popup.Setup(_theme_id, _game_id);
+                                popup.Setup(_join_theme_id, _join_game_id);
                                 popup.Show();
                         }
                 }
