@@ -361,7 +361,7 @@ namespace BelraTia.protocol.frontend.data_center {
 	                        // Capacity errors never touch the try-again flag. The client
 	                        // disconnects and loads the Title scene with no failure callback.
 	                        Networker.Instance.Disconnect();
-	                        BelraTia.BaseScene.SceneManager.Instance.LoadScene("Title", (BundleManager.bundleDownloadFailed)null);
+	                        BelraTia.BaseScene.SceneManager.Instance.LoadScene("Title", null);
 	                }
 	                else
 	                {
@@ -561,7 +561,7 @@ namespace BelraTia.protocol.frontend.data_center {
                 else if (error == NO_REMAIN_CAPACITY)
                 {
                         Networker.Instance.Disconnect();
-                        BelraTia.BaseScene.SceneManager.Instance.LoadScene("Title", (BundleManager.bundleDownloadFailed)null);
+                        BelraTia.BaseScene.SceneManager.Instance.LoadScene("Title", null);
                 }
                 else
                 {
