@@ -264,8 +264,7 @@ namespace BelraTia.protocol.frontend.data_center {
 		            // Both cases count as an earlier day and start a new count.
 		            ulong last_matchmaking_day = 0;
 		            ulong today = helper.get_today_utc();
-		            string res = PlayerPrefs.GetString(CSingleton<StringPack>.Instance.PREFS_KEY_MATCH_MAKING_REQUEST_LAST_CALL_TIME + CSingleton<GlobalInstance>.Instance.data.mine._playercode, "0");
-		            ulong.TryParse(res, out last_matchmaking_day);
+		            ulong.TryParse(PlayerPrefs.GetString(CSingleton<StringPack>.Instance.PREFS_KEY_MATCH_MAKING_REQUEST_LAST_CALL_TIME + CSingleton<GlobalInstance>.Instance.data.mine._playercode, "0"), out last_matchmaking_day);
 		
 		            int matchmaking_count = 0;
 		            // The stored value is a Core timestamp, while today comes from get_today_utc;
@@ -282,8 +281,7 @@ namespace BelraTia.protocol.frontend.data_center {
 		            // sent in every case.
 		            if (matchmaking_count < 3)
 		            {
-		                    ulong currentTime = CSingleton<Core>.Instance.timestamp();
-		                    PlayerPrefs.SetString(CSingleton<StringPack>.Instance.PREFS_KEY_MATCH_MAKING_REQUEST_LAST_CALL_TIME + CSingleton<GlobalInstance>.Instance.data.mine._playercode, currentTime.ToString());
+		                    PlayerPrefs.SetString(CSingleton<StringPack>.Instance.PREFS_KEY_MATCH_MAKING_REQUEST_LAST_CALL_TIME + CSingleton<GlobalInstance>.Instance.data.mine._playercode, CSingleton<Core>.Instance.timestamp().ToString());
 		                    // Pre-increment stores the new count, so the first request of a day
 		                    // stores 1.
 		                    PlayerPrefs.SetInt(CSingleton<StringPack>.Instance.PREFS_KEY_TODAY_MATCH_MAKING_REQUEST_COUNT + CSingleton<GlobalInstance>.Instance.data.mine._playercode, ++matchmaking_count);
@@ -430,9 +428,7 @@ namespace BelraTia.protocol.frontend.data_center {
 	                // response.
 	                if (lobbyMgr != null)
 	                {
-	                        var scrollActivated = lobbyMgr.is_activated_scrolls();
-
-	                        if (scrollActivated)
+	                        if (lobbyMgr.is_activated_scrolls())
 	                        {
 	                                for(int i = _list_biggest_jackpot_event_handle.Count - 1; 0 <= i; i--) {
 	                                        if(pk._theme_id == _list_biggest_jackpot_event_handle[i]._theme_id && pk._game_id == _list_biggest_jackpot_event_handle[i]._game_id) {
@@ -475,8 +471,7 @@ namespace BelraTia.protocol.frontend.data_center {
 	                ulong today = helper.get_today_utc();
 		            ulong last = 0;
 
-		            string res = PlayerPrefs.GetString("lp" + CSingleton<GlobalInstance>.Instance.data.mine._playercode, "0");
-		            ulong.TryParse(res, out last);
+		            ulong.TryParse(PlayerPrefs.GetString("lp" + CSingleton<GlobalInstance>.Instance.data.mine._playercode, "0"), out last);
 
 		            // The event is sent only when the stored time is before today, and the time is
 		            // written only then. So at most one play event per day is logged per player
@@ -484,8 +479,7 @@ namespace BelraTia.protocol.frontend.data_center {
 		            // join.
 		            if (last < today)
 		            {
-		                    ulong currentTime = CSingleton<Core>.Instance.timestamp();
-		                    PlayerPrefs.SetString("lp" + CSingleton<GlobalInstance>.Instance.data.mine._playercode, currentTime.ToString());
+		                    PlayerPrefs.SetString("lp" + CSingleton<GlobalInstance>.Instance.data.mine._playercode, CSingleton<Core>.Instance.timestamp().ToString());
                             CSingleton<TrackingManager>.Instance.track(TrackingManager.tracking_type.tracking_play
                             , () => {
                                             // The lambda reads the fields, which hold the ids just
