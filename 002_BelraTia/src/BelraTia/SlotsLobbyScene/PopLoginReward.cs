@@ -346,13 +346,11 @@ namespace BelraTia.SlotsLobbyScene
 
                             if (pop_result != null)
                             {
-                                // Captured so the close callback can check whether this popup
-                                // still exists before touching its children.
-                                var _game_object_2 = gameObject;
-
+                                // The close callback checks whether this popup still exists
+                                // before touching its children.
                                 pop_result.SetOnClose(delegate(int closing_option)
                                 {
-                                    if (protocol.frontend.helper.is_destroyed(_game_object_2))
+                                    if (protocol.frontend.helper.is_destroyed(_game_object))
                                     {
                                         return;
                                     }
@@ -386,11 +384,9 @@ namespace BelraTia.SlotsLobbyScene
 
                             if (pop_result != null)
                             {
-                                var _game_object_2 = gameObject;
-
                                 pop_result.SetOnClose(delegate(int closing_option)
                                 {
-                                    if (protocol.frontend.helper.is_destroyed(_game_object_2))
+                                    if (protocol.frontend.helper.is_destroyed(_game_object))
                                     {
                                         return;
                                     }
