@@ -209,11 +209,11 @@ namespace BelraTia.SlotsLobbyScene
 
                             // Lucky box index: the ladder is split into two halves of Count / 2
                             // steps, and the index is the half holding the step being collected.
-                            // With 6 steps, tmp is 3: steps 1 to 3 give index 0 and steps 4 to 6
+                            // With 6 steps, half_size is 3: steps 1 to 3 give index 0 and steps 4 to 6
                             // give index 1. It stays -1 when the reward has no bingo, festival or
                             // gallery items, and then the plain result popup is used.
-                            var tmp = ContentsManager.Instance.login_reward.list_reward_info.Count / 2;
-                            var i = tmp;
+                            var half_size = ContentsManager.Instance.login_reward.list_reward_info.Count / 2;
+                            var i = half_size;
                             var j = 0;
 
                             while (i <= ContentsManager.Instance.login_reward.list_reward_info.Count)
@@ -224,7 +224,7 @@ namespace BelraTia.SlotsLobbyScene
                                     break;
                                 }
 
-                                i += tmp;
+                                i += half_size;
                                 ++j;
                             }
                         }
@@ -546,7 +546,7 @@ namespace BelraTia.SlotsLobbyScene
             ulong login_reward_cooldown = 0;
 
             string cooldown_form = "{0:00}:{1:00}";
-            string cooldown_form2 = "{0:00}:{1:00}:{2:00}";
+            string cooldown_form_with_hours = "{0:00}:{1:00}:{2:00}";
 
             if (now < shop_bonus_cooldown)
             {
@@ -657,7 +657,7 @@ namespace BelraTia.SlotsLobbyScene
                     }
                     else
                     {
-                        _txt_shop_bonus_cooldown.text = string.Format(cooldown_form2, shop_bonus_cooldown / 3600, (shop_bonus_cooldown % 3600) / 60, shop_bonus_cooldown % 60);
+                        _txt_shop_bonus_cooldown.text = string.Format(cooldown_form_with_hours, shop_bonus_cooldown / 3600, (shop_bonus_cooldown % 3600) / 60, shop_bonus_cooldown % 60);
                     }
                 }
 
@@ -696,7 +696,7 @@ namespace BelraTia.SlotsLobbyScene
                     }
                     else
                     {
-                        _txt_reset_cooldown.text = string.Format(cooldown_form2, login_reward_cooldown / 3600, (login_reward_cooldown % 3600) / 60, login_reward_cooldown % 60);
+                        _txt_reset_cooldown.text = string.Format(cooldown_form_with_hours, login_reward_cooldown / 3600, (login_reward_cooldown % 3600) / 60, login_reward_cooldown % 60);
                     }
 
                     _txt_waiting_cooldown.text = _txt_reset_cooldown.text;
