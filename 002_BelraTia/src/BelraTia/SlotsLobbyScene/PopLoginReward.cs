@@ -179,7 +179,7 @@ namespace BelraTia.SlotsLobbyScene
 
                         // Read before update_by_payout, so last_step_id still indexes the step
                         // being collected.
-                        var reward_info = ContentsManager.Instance.login_reward.list_reward_info[(int)ContentsManager.Instance.login_reward.last_step_id];
+                        var reward_info = ContentsManager.Instance.login_reward.list_reward_info[ContentsManager.Instance.login_reward.last_step_id];
 
                         if (reward_info._gallery_finger_count + reward_info._festival_ticket_count + reward_info._bingo_ball_count > 0)
                         {
@@ -363,7 +363,7 @@ namespace BelraTia.SlotsLobbyScene
 
                                     if (ContentsManager.Instance.login_reward.last_step_id < _trs_reward_item_root.childCount)
                                     {
-                                        _trs_reward_item_root.GetChild((int)ContentsManager.Instance.login_reward.last_step_id).GetComponent<LoginRewardData>().wait_for_activate();
+                                        _trs_reward_item_root.GetChild(ContentsManager.Instance.login_reward.last_step_id).GetComponent<LoginRewardData>().wait_for_activate();
                                     }
 
                                     reset_time_tick();
@@ -395,7 +395,7 @@ namespace BelraTia.SlotsLobbyScene
 
                                     if (ContentsManager.Instance.login_reward.last_step_id < _trs_reward_item_root.childCount)
                                     {
-                                        _trs_reward_item_root.GetChild((int)ContentsManager.Instance.login_reward.last_step_id).GetComponent<LoginRewardData>().wait_for_activate();
+                                        _trs_reward_item_root.GetChild(ContentsManager.Instance.login_reward.last_step_id).GetComponent<LoginRewardData>().wait_for_activate();
                                     }
 
                                     reset_time_tick();
@@ -415,7 +415,7 @@ namespace BelraTia.SlotsLobbyScene
 
                         if (ContentsManager.Instance.login_reward.last_step_id < _trs_reward_item_root.childCount)
                         {
-                            _trs_reward_item_root.GetChild((int)ContentsManager.Instance.login_reward.last_step_id).GetComponent<LoginRewardData>().wait_for_activate();
+                            _trs_reward_item_root.GetChild(ContentsManager.Instance.login_reward.last_step_id).GetComponent<LoginRewardData>().wait_for_activate();
                         }
 
                         reset_time_tick();
@@ -582,7 +582,7 @@ namespace BelraTia.SlotsLobbyScene
 
                 // The end of the next step's cooldown is the time of the last collection plus that
                 // step's cooldown. last_step_id is used as the 0-based index of the next step.
-                login_reward_cooldown = ContentsManager.Instance.login_reward.last_process_time + ContentsManager.Instance.login_reward.list_reward_info[(int)ContentsManager.Instance.login_reward.last_step_id]._cooldown;
+                login_reward_cooldown = ContentsManager.Instance.login_reward.last_process_time + ContentsManager.Instance.login_reward.list_reward_info[ContentsManager.Instance.login_reward.last_step_id]._cooldown;
 
                 _obj_cooldown.SetActive(true);
                 _obj_watch_video.SetActive(false);
@@ -670,7 +670,7 @@ namespace BelraTia.SlotsLobbyScene
                     {
                         if (!_btn_collect.gameObject.activeSelf)
                         {
-                            _trs_reward_item_root.GetChild((int)ContentsManager.Instance.login_reward.last_step_id).GetComponent<LoginRewardData>().activated();
+                            _trs_reward_item_root.GetChild(ContentsManager.Instance.login_reward.last_step_id).GetComponent<LoginRewardData>().activated();
 
                             Invoke("reset_time_tick", 2.0f);
 
