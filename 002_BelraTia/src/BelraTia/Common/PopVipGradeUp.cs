@@ -313,7 +313,7 @@ namespace BelraTia.Common
         /// </summary>
         private System.Collections.IEnumerator event_vip_level_up() 
         {
-            _ani_middle_win_card.Play(string.Format("CardGradeUP"));
+            _ani_middle_win_card.Play("CardGradeUP");
             
             _n_current_show_diamond_index = _n_current_show_diamond_index + 1;
 
