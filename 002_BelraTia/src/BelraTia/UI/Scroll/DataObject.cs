@@ -15,15 +15,4 @@ namespace BelraTia.UI.Scroll
     public class Data
     {
     }
-
-    /// <summary>
-    /// A label of a scroll list row.
-    /// </summary>
-    public class TextUpdater : UnityEngine.UI.Text
-    {
-        public void SetText(string text_)
-        {
-            text = text_;
-        }
-    }
 }
