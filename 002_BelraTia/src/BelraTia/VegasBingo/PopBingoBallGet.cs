@@ -71,12 +71,12 @@ namespace BelraTia.VegasBingo
 			ulong now = CSingleton<core.Core>.Instance.timestamp();
 			// Polls after each one-second wait and stops only when the timestamp passes the start
 			// value plus 3, so the popup stays open at least that long.
-			ulong remain = now + 3;
+			ulong close_time = now + 3;
 			do
 			{
 				yield return _a_sec;
 				now = CSingleton<core.Core>.Instance.timestamp();
-			}while( remain >= now );
+			}while( close_time >= now );
 
 			_auto_close = null;
 			Close();
