@@ -35,9 +35,9 @@ namespace BelraTia.VegasBingo
 		public void setup_and_show( bool show_bingo_help = false)
 		{
 			_is_show_bingo_help = show_bingo_help;
-			string URL = "{0}/tex/bingo/{1}";
-			cache_image( string.Format(URL, GlobalDefine.cdnURL, "lobby_bg.jpg" ), _img_background );
-			cache_image( string.Format(URL, GlobalDefine.cdnURL, "lobby_title.png" ), _img_title );
+			string url_format = "{0}/tex/bingo/{1}";
+			cache_image( string.Format(url_format, GlobalDefine.cdnURL, "lobby_bg.jpg" ), _img_background );
+			cache_image( string.Format(url_format, GlobalDefine.cdnURL, "lobby_title.png" ), _img_title );
 
 			// Wide screens (aspect above 0.65) get tighter cell spacing and a title lowered by 80.
 			// This matches the 0.8 item scale used in BingoLobbyDataSource.
