@@ -179,7 +179,7 @@ namespace BelraTia.SlotsLobbyScene
 
                         // Read before update_by_payout, so last_step_id still indexes the step
                         // being collected.
-                        var reward_info = ContentsManager.Instance.login_reward.list_reward_info[(int)ContentsManager.Instance.login_reward.last_step_id];
+                        var reward_info = ContentsManager.Instance.login_reward.list_reward_info[ContentsManager.Instance.login_reward.last_step_id];
 
                         if (reward_info._gallery_finger_count + reward_info._festival_ticket_count + reward_info._bingo_ball_count > 0)
                         {
@@ -209,11 +209,11 @@ namespace BelraTia.SlotsLobbyScene
 
                             // Lucky box index: the ladder is split into two halves of Count / 2
                             // steps, and the index is the half holding the step being collected.
-                            // With 6 steps, tmp is 3: steps 1 to 3 give index 0 and steps 4 to 6
+                            // With 6 steps, half_size is 3: steps 1 to 3 give index 0 and steps 4 to 6
                             // give index 1. It stays -1 when the reward has no bingo, festival or
                             // gallery items, and then the plain result popup is used.
-                            var tmp = ContentsManager.Instance.login_reward.list_reward_info.Count / 2;
-                            var i = tmp;
+                            var half_size = ContentsManager.Instance.login_reward.list_reward_info.Count / 2;
+                            var i = half_size;
                             var j = 0;
 
                             while (i <= ContentsManager.Instance.login_reward.list_reward_info.Count)
@@ -224,7 +224,7 @@ namespace BelraTia.SlotsLobbyScene
                                     break;
                                 }
 
-                                i += tmp;
+                                i += half_size;
                                 ++j;
                             }
                         }
@@ -346,13 +346,11 @@ namespace BelraTia.SlotsLobbyScene
 
                             if (pop_result != null)
                             {
-                                // Captured so the close callback can check whether this popup
-                                // still exists before touching its children.
-                                var _game_object_2 = gameObject;
-
+                                // The close callback checks whether this popup still exists
+                                // before touching its children.
                                 pop_result.SetOnClose(delegate(int closing_option)
                                 {
-                                    if (protocol.frontend.helper.is_destroyed(_game_object_2))
+                                    if (protocol.frontend.helper.is_destroyed(_game_object))
                                     {
                                         return;
                                     }
@@ -365,7 +363,7 @@ namespace BelraTia.SlotsLobbyScene
 
                                     if (ContentsManager.Instance.login_reward.last_step_id < _trs_reward_item_root.childCount)
                                     {
-                                        _trs_reward_item_root.GetChild((int)ContentsManager.Instance.login_reward.last_step_id).GetComponent<LoginRewardData>().wait_for_activate();
+                                        _trs_reward_item_root.GetChild(ContentsManager.Instance.login_reward.last_step_id).GetComponent<LoginRewardData>().wait_for_activate();
                                     }
 
                                     reset_time_tick();
@@ -386,11 +384,9 @@ namespace BelraTia.SlotsLobbyScene
 
                             if (pop_result != null)
                             {
-                                var _game_object_2 = gameObject;
-
                                 pop_result.SetOnClose(delegate(int closing_option)
                                 {
-                                    if (protocol.frontend.helper.is_destroyed(_game_object_2))
+                                    if (protocol.frontend.helper.is_destroyed(_game_object))
                                     {
                                         return;
                                     }
@@ -399,7 +395,7 @@ namespace BelraTia.SlotsLobbyScene
 
                                     if (ContentsManager.Instance.login_reward.last_step_id < _trs_reward_item_root.childCount)
                                     {
-                                        _trs_reward_item_root.GetChild((int)ContentsManager.Instance.login_reward.last_step_id).GetComponent<LoginRewardData>().wait_for_activate();
+                                        _trs_reward_item_root.GetChild(ContentsManager.Instance.login_reward.last_step_id).GetComponent<LoginRewardData>().wait_for_activate();
                                     }
 
                                     reset_time_tick();
@@ -419,7 +415,7 @@ namespace BelraTia.SlotsLobbyScene
 
                         if (ContentsManager.Instance.login_reward.last_step_id < _trs_reward_item_root.childCount)
                         {
-                            _trs_reward_item_root.GetChild((int)ContentsManager.Instance.login_reward.last_step_id).GetComponent<LoginRewardData>().wait_for_activate();
+                            _trs_reward_item_root.GetChild(ContentsManager.Instance.login_reward.last_step_id).GetComponent<LoginRewardData>().wait_for_activate();
                         }
 
                         reset_time_tick();
@@ -550,7 +546,7 @@ namespace BelraTia.SlotsLobbyScene
             ulong login_reward_cooldown = 0;
 
             string cooldown_form = "{0:00}:{1:00}";
-            string cooldown_form2 = "{0:00}:{1:00}:{2:00}";
+            string cooldown_form_with_hours = "{0:00}:{1:00}:{2:00}";
 
             if (now < shop_bonus_cooldown)
             {
@@ -586,7 +582,7 @@ namespace BelraTia.SlotsLobbyScene
 
                 // The end of the next step's cooldown is the time of the last collection plus that
                 // step's cooldown. last_step_id is used as the 0-based index of the next step.
-                login_reward_cooldown = ContentsManager.Instance.login_reward.last_process_time + ContentsManager.Instance.login_reward.list_reward_info[(int)ContentsManager.Instance.login_reward.last_step_id]._cooldown;
+                login_reward_cooldown = ContentsManager.Instance.login_reward.last_process_time + ContentsManager.Instance.login_reward.list_reward_info[ContentsManager.Instance.login_reward.last_step_id]._cooldown;
 
                 _obj_cooldown.SetActive(true);
                 _obj_watch_video.SetActive(false);
@@ -661,7 +657,7 @@ namespace BelraTia.SlotsLobbyScene
                     }
                     else
                     {
-                        _txt_shop_bonus_cooldown.text = string.Format(cooldown_form2, shop_bonus_cooldown / 3600, (shop_bonus_cooldown % 3600) / 60, shop_bonus_cooldown % 60);
+                        _txt_shop_bonus_cooldown.text = string.Format(cooldown_form_with_hours, shop_bonus_cooldown / 3600, (shop_bonus_cooldown % 3600) / 60, shop_bonus_cooldown % 60);
                     }
                 }
 
@@ -674,7 +670,7 @@ namespace BelraTia.SlotsLobbyScene
                     {
                         if (!_btn_collect.gameObject.activeSelf)
                         {
-                            _trs_reward_item_root.GetChild((int)ContentsManager.Instance.login_reward.last_step_id).GetComponent<LoginRewardData>().activated();
+                            _trs_reward_item_root.GetChild(ContentsManager.Instance.login_reward.last_step_id).GetComponent<LoginRewardData>().activated();
 
                             Invoke("reset_time_tick", 2.0f);
 
@@ -700,7 +696,7 @@ namespace BelraTia.SlotsLobbyScene
                     }
                     else
                     {
-                        _txt_reset_cooldown.text = string.Format(cooldown_form2, login_reward_cooldown / 3600, (login_reward_cooldown % 3600) / 60, login_reward_cooldown % 60);
+                        _txt_reset_cooldown.text = string.Format(cooldown_form_with_hours, login_reward_cooldown / 3600, (login_reward_cooldown % 3600) / 60, login_reward_cooldown % 60);
                     }
 
                     _txt_waiting_cooldown.text = _txt_reset_cooldown.text;

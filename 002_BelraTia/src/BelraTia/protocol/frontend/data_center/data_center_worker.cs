@@ -15,13 +15,12 @@ namespace BelraTia.protocol.frontend.data_center {
         /// </summary>
         public class data_center_worker {
                 /// <summary>
-                /// Only ring_game_join_request writes these. The matchmaking request has parameters
-                /// of the same names that shadow them, so matchmaking leaves them unchanged. The
+                /// Only ring_game_join_request writes these; matchmaking leaves them unchanged. The
                 /// join response and the invite-full popup read them, so they hold the last join
                 /// sent, not the table named in a response.
                 /// </summary>
-                uint _theme_id;
-                byte _game_id;
+                uint _join_theme_id;
+                byte _join_game_id;
                 /// <summary>
                 /// Listeners waiting for a biggest-jackpot value. Duplicates are allowed. An entry
                 /// leaves the list when it is cancelled, or when a matching response arrives while
@@ -265,8 +264,7 @@ namespace BelraTia.protocol.frontend.data_center {
 		            // Both cases count as an earlier day and start a new count.
 		            ulong last_matchmaking_day = 0;
 		            ulong today = helper.get_today_utc();
-		            string res = PlayerPrefs.GetString(CSingleton<StringPack>.Instance.PREFS_KEY_MATCH_MAKING_REQUEST_LAST_CALL_TIME + CSingleton<GlobalInstance>.Instance.data.mine._playercode, "0");
-		            ulong.TryParse(res, out last_matchmaking_day);
+		            ulong.TryParse(PlayerPrefs.GetString(CSingleton<StringPack>.Instance.PREFS_KEY_MATCH_MAKING_REQUEST_LAST_CALL_TIME + CSingleton<GlobalInstance>.Instance.data.mine._playercode, "0"), out last_matchmaking_day);
 		
 		            int matchmaking_count = 0;
 		            // The stored value is a Core timestamp, while today comes from get_today_utc;
@@ -283,8 +281,7 @@ namespace BelraTia.protocol.frontend.data_center {
 		            // sent in every case.
 		            if (matchmaking_count < 3)
 		            {
-		                    ulong currentTime = CSingleton<Core>.Instance.timestamp();
-		                    PlayerPrefs.SetString(CSingleton<StringPack>.Instance.PREFS_KEY_MATCH_MAKING_REQUEST_LAST_CALL_TIME + CSingleton<GlobalInstance>.Instance.data.mine._playercode, currentTime.ToString());
+		                    PlayerPrefs.SetString(CSingleton<StringPack>.Instance.PREFS_KEY_MATCH_MAKING_REQUEST_LAST_CALL_TIME + CSingleton<GlobalInstance>.Instance.data.mine._playercode, CSingleton<Core>.Instance.timestamp().ToString());
 		                    // Pre-increment stores the new count, so the first request of a day
 		                    // stores 1.
 		                    PlayerPrefs.SetInt(CSingleton<StringPack>.Instance.PREFS_KEY_TODAY_MATCH_MAKING_REQUEST_COUNT + CSingleton<GlobalInstance>.Instance.data.mine._playercode, ++matchmaking_count);
@@ -362,7 +359,7 @@ namespace BelraTia.protocol.frontend.data_center {
 	                        // Capacity errors never touch the try-again flag. The client
 	                        // disconnects and loads the Title scene with no failure callback.
 	                        Networker.Instance.Disconnect();
-	                        BelraTia.BaseScene.SceneManager.Instance.LoadScene("Title", (BundleManager.bundleDownloadFailed)null);
+	                        BelraTia.BaseScene.SceneManager.Instance.LoadScene("Title", null);
 	                }
 	                else
 	                {
@@ -431,9 +428,7 @@ namespace BelraTia.protocol.frontend.data_center {
 	                // response.
 	                if (lobbyMgr != null)
 	                {
-	                        var scrollActivated = lobbyMgr.is_activated_scrolls();
-
-	                        if (scrollActivated)
+	                        if (lobbyMgr.is_activated_scrolls())
 	                        {
 	                                for(int i = _list_biggest_jackpot_event_handle.Count - 1; 0 <= i; i--) {
 	                                        if(pk._theme_id == _list_biggest_jackpot_event_handle[i]._theme_id && pk._game_id == _list_biggest_jackpot_event_handle[i]._game_id) {
@@ -458,14 +453,13 @@ namespace BelraTia.protocol.frontend.data_center {
 	        // join request
 	        public void ring_game_join_request(uint _theme_id_, byte _game_id_, ulong _table_no_)
 	        {
-	                // Unlike matchmaking, the parameters here end in an underscore, so the ids can
-	                // be stored in the fields. The join response and the invite-full popup read
-	                // them from there.
+	                // Unlike matchmaking, the ids are also stored in the join fields. The join
+	                // response and the invite-full popup read them from there.
 	                ring_game_join_request pk = null;
 	                packet_factory.bring_object<ring_game_join_request>(ref pk);
 	
-                    pk._theme_id = _theme_id = _theme_id_;
-                    pk._game_id = _game_id = _game_id_;
+                    pk._theme_id = _join_theme_id = _theme_id_;
+                    pk._game_id = _join_game_id = _game_id_;
 	                pk._table_no = _table_no_;
 	                pk._user_no = CSingleton<GlobalInstance>.Instance.data.mine._user_no;
 
@@ -477,8 +471,7 @@ namespace BelraTia.protocol.frontend.data_center {
 	                ulong today = helper.get_today_utc();
 		            ulong last = 0;
 
-		            string res = PlayerPrefs.GetString("lp" + CSingleton<GlobalInstance>.Instance.data.mine._playercode, "0");
-		            ulong.TryParse(res, out last);
+		            ulong.TryParse(PlayerPrefs.GetString("lp" + CSingleton<GlobalInstance>.Instance.data.mine._playercode, "0"), out last);
 
 		            // The event is sent only when the stored time is before today, and the time is
 		            // written only then. So at most one play event per day is logged per player
@@ -486,15 +479,14 @@ namespace BelraTia.protocol.frontend.data_center {
 		            // join.
 		            if (last < today)
 		            {
-		                    ulong currentTime = CSingleton<Core>.Instance.timestamp();
-		                    PlayerPrefs.SetString("lp" + CSingleton<GlobalInstance>.Instance.data.mine._playercode, currentTime.ToString());
+		                    PlayerPrefs.SetString("lp" + CSingleton<GlobalInstance>.Instance.data.mine._playercode, CSingleton<Core>.Instance.timestamp().ToString());
                             CSingleton<TrackingManager>.Instance.track(TrackingManager.tracking_type.tracking_play
                             , () => {
                                             // The lambda reads the fields, which hold the ids just
                                             // set by this request.
                                             return "{\"usn\":\"" + CSingleton<GlobalInstance>.Instance.data.mine._user_no + "\""
-                                                    + ",\"game\":\"" + CSingleton<StringPack>.Instance.GameName(_theme_id, _game_id) + "\""
-                                                    + ",\"theme_id\":" + _theme_id + ",\"game_id\":" + _game_id
+                                                    + ",\"game\":\"" + CSingleton<StringPack>.Instance.GameName(_join_theme_id, _join_game_id) + "\""
+                                                    + ",\"theme_id\":" + _join_theme_id + ",\"game_id\":" + _join_game_id
                                                     + ",\"table\":" + _table_no_
                                                     + "}";
                                     }
@@ -518,8 +510,8 @@ namespace BelraTia.protocol.frontend.data_center {
 		                    CSingleton<GlobalInstance>.Instance.data._ring_game_table_no = pk._table_no;
 	                        // Theme and game come from the fields set by the last join request.
 	                        // The response supplies only the session key and the table.
-	                        CSingleton<GlobalInstance>.Instance.data._ring_game_theme_id = _theme_id;
-	                        CSingleton<GlobalInstance>.Instance.data._ring_game_id = _game_id;
+	                        CSingleton<GlobalInstance>.Instance.data._ring_game_theme_id = _join_theme_id;
+	                        CSingleton<GlobalInstance>.Instance.data._ring_game_id = _join_game_id;
 
 	                        // This call reads pk directly, so it must stay before return_object.
 	                        Networker.Instance._ringgame_worker.table_join_request(pk._table_no, CSingleton<GlobalInstance>.Instance.data.mine._user_no, pk._server_session_key);
@@ -551,7 +543,7 @@ namespace BelraTia.protocol.frontend.data_center {
                         if (popup != null)
                         {
                                 // Uses the ids from the last join request.
-                                popup.Setup(_theme_id, _game_id);
+                                popup.Setup(_join_theme_id, _join_game_id);
                                 popup.Show();
                         }
                 }
@@ -563,7 +555,7 @@ namespace BelraTia.protocol.frontend.data_center {
                 else if (error == NO_REMAIN_CAPACITY)
                 {
                         Networker.Instance.Disconnect();
-                        BelraTia.BaseScene.SceneManager.Instance.LoadScene("Title", (BundleManager.bundleDownloadFailed)null);
+                        BelraTia.BaseScene.SceneManager.Instance.LoadScene("Title", null);
                 }
                 else
                 {
